@@ -1,0 +1,14 @@
+namespace ElriDex.Enums
+{
+    /// <summary>
+    /// Lower values are more severe. FATAL is 1 and INFO is 4, with 0 meaning unspecified.
+    /// </summary>
+    public enum Severity
+    {
+        UNSPECIFIED = 0,
+        FATAL,
+        ERROR,
+        WARNING,
+        INFO,
+    }
+}

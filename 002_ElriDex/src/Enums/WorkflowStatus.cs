@@ -1,0 +1,13 @@
+namespace ElriDex.Enums
+{
+    /// <summary>
+    /// Starts at 1, so 0 means no status yet.
+    /// </summary>
+    public enum WorkflowStatus
+    {
+        Draft = 1,
+        Pending = 2,
+        Rejected = 3,
+        Approved = 4
+    }
+}

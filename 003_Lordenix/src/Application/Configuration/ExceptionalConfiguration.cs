@@ -1,0 +1,11 @@
+using System.ComponentModel.DataAnnotations;
+
+
+namespace Lordenix.Application.Configuration
+{
+    public class ExceptionalConfiguration : IConfigurationSettings
+    {
+        [Required]
+        public bool NotifyNLog { get; set; }
+    }
+}

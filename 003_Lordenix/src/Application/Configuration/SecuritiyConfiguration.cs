@@ -1,0 +1,7 @@
+namespace Lordenix.Application.Configuration
+{
+    public class SecuritiyConfiguration : IConfigurationSettings
+    {
+        public string[] CspForm { get; set; }
+    }
+}

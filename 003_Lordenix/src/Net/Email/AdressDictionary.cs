@@ -1,0 +1,12 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace Lordenix.Net.Email
+{
+    [ExcludeFromCodeCoverage]
+    public class AdressDictionary
+    {
+        public AdressDictionary()
+        {
+        }
+    }
+}

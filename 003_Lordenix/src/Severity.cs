@@ -1,0 +1,11 @@
+namespace Lordenix
+{
+    public enum Severity
+    {
+        Fatal,
+        Error,
+        Warning,
+        Note,
+        Unspecified
+    }
+}

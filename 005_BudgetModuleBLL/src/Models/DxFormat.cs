@@ -1,0 +1,8 @@
+namespace BudgetModule.BLL.Models
+{
+    public class DxFormat
+    {
+        public string Type { get; set; }
+        public int Precision { get; set; }
+    }
+}

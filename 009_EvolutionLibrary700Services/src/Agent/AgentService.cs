@@ -1,0 +1,8 @@
+namespace EvolutionLibrary._7._00.Services.Agent
+{
+    using EvolutionLibrary.Contracts.Services.Agent;
+
+    public class AgentService : BaseEvolutionAgentService
+    {
+    }
+}

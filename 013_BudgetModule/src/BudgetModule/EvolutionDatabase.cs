@@ -1,0 +1,42 @@
+using Lordenix.Data.Databases;
+using System.Configuration;
+using Lordenix;
+using Lordenix.Data;
+
+namespace BudgetModule
+{
+    public class EvolutionDatabase
+    {
+        private static EvolutionDatabase instance;
+        public static EvolutionDatabase GetInstance()
+        {
+            return instance ?? (instance = new EvolutionDatabase());
+        }
+        private EvolutionDatabase()
+        {
+        }
+
+        public LordenixCore EvolutionCore
+        {
+            get
+            {
+                return null;
+            }
+        }
+
+        public string SegmentSeparator { get; }
+        public IDatabaseObject GetDb
+        {
+            get
+            {
+                // Every read builds a new Database from the "DevelopmentConnection" entry, so
+                // callers should keep the result rather than re-read the property. A missing entry
+                // throws NullReferenceException here.
+                IDatabaseObject db = new Database("DefaultDbConnection", ConfigurationManager.ConnectionStrings["DevelopmentConnection"].ConnectionString, "System.Data.SqlClient");
+                return db;
+            }
+        }
+    }
+
+
+}
