@@ -6,6 +6,7 @@ namespace Lordenix
         Error,
         Warning,
         Note,
-        Unspecified
+        Unspecified,
+        Critical
     }
 }

@@ -266,7 +266,7 @@ namespace Lordenix.DataAwareObject
         /// <summary>
         /// Saves the current object in the database as an insert or update depending on weather the object was already defined in the database or not.
         /// </summary>
-        public virtual void Save(bool saveLinkedData)
+        public virtual void Save(bool saveLinkedData = true)
         {
             var data = new Dictionary<string, object>();
             var delayedSaving = GetSavableDataStucture(saveLinkedData, data);

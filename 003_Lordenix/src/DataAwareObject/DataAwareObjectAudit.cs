@@ -12,9 +12,16 @@ namespace Lordenix.DataAwareObject
 {
     public static class DataAwareAudit
     {
+        /// <summary>
+        /// Every type but None keeps a copy of each saved row in the "_Audit" table.
+        /// </summary>
         public enum AuditType
         {
-            Copy
+            Copy,
+            Audit,
+            PerActiveField,
+            AllAuditTypes,
+            None
         }
 
         public static void CreateAudit(DataAwareObject data, string changeType)
@@ -26,7 +33,7 @@ namespace Lordenix.DataAwareObject
 
             // Throws if the class has no AuditAttribute, because GetAttributeValue then yields
             // null.
-            if (data.GetAttributeValue<AuditAttribute>().Type == AuditType.Copy)
+            if (data.GetAttributeValue<AuditAttribute>().Type != AuditType.None)
             {
                 DataAwareAuditCopy.CreateAudit(data, changeType);
             }
@@ -39,7 +46,7 @@ namespace Lordenix.DataAwareObject
                 throw new DataAwareAuditException("The Core of the data was not initialized.");
             }
 
-            if (data.GetAttributeValue<AuditAttribute>().Type == AuditType.Copy)
+            if (data.GetAttributeValue<AuditAttribute>().Type != AuditType.None)
             {
                 // The "_Audit" suffix must match the table name built in
                 // DataAwareAuditCopy.CreateAudit.

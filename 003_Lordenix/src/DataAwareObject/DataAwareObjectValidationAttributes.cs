@@ -109,15 +109,21 @@ namespace Lordenix.DataAwareObject
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
     public sealed class TableNameAttribute : Attribute
     {
-        public TableNameAttribute(string tableName, bool appendPrefix = false)
+        public TableNameAttribute(string tableName, bool appendPrefix = false, bool AutoIdentityTable = true)
         {
             TableName = tableName;
             AppendPrefix = appendPrefix;
+            this.AutoIdentityTable = AutoIdentityTable;
         }
 
         public string TableName { get; }
 
         public bool AppendPrefix { get; }
+
+        /// <summary>
+        /// False when the table's ID is not an identity column.
+        /// </summary>
+        public bool AutoIdentityTable { get; }
     }
 
     [ExcludeFromCodeCoverage]
@@ -247,7 +253,7 @@ namespace Lordenix.DataAwareObject
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
     public sealed class AuditAttribute : Attribute
     {
-        public AuditAttribute(DataAwareAudit.AuditType type)
+        public AuditAttribute(DataAwareAudit.AuditType type = DataAwareAudit.AuditType.Copy)
         {
             Type = type;
         }

@@ -52,7 +52,7 @@ namespace Lordenix.Helpers {
         /// <returns>
         /// A collection of types that implement the given interface.
         /// </returns>
-        public static List<Type> GetTypesImplementingInterface(Type myInterface, bool excludeSelf = false)
+        public static List<Type> GetTypesImplementingInterface(this Type myInterface, bool excludeSelf = false)
         {
             var typesImplementingInterface = new List<Type>();
 
@@ -89,7 +89,7 @@ namespace Lordenix.Helpers {
         /// <param name="methodName">methodname to search</param>
         /// <param name="expectedParameterCount">expected method parameters</param>
         /// <returns>method info</returns>
-        public static MethodInfo GetMethodWithParameters(object obj, String methodName, int expectedParameterCount)
+        public static MethodInfo GetMethodWithParameters(this object obj, String methodName, int expectedParameterCount)
         {
             // Returns the first public method with this name and parameter count, so overloads
             // with equal counts are picked in reflection order; null when none match.

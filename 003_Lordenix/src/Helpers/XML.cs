@@ -14,7 +14,7 @@ namespace Lordenix.Helpers {
         /// </summary>
         /// <param name="exc">The exception to return as xml document.</param>
         /// <returns>XML document from an exception.</returns>
-        public static XDocument GetExceptionDocument(Exception exc) {
+        public static XDocument GetExceptionDocument(this Exception exc) {
             var xdoc = new XDocument();
             var exception = new XElement("Exception");
 

@@ -1,5 +1,3 @@
-using Lordenix.Data.Buffers;
-using Lordenix.Helpers.PerformanceCounters;
 using Lordenix.Helpers.Translation;
 using System;
 using System.Collections.Generic;
@@ -19,7 +17,7 @@ namespace Lordenix.Models
 		/// <typeparam name="T">The payload data type.</typeparam>
 		/// <param name="data">The payload data itself.</param>
 		/// <returns>An valid ActionResult.</returns>
-		public static ActionResult<T> ReturnValid<T>(T data)
+		public static ActionResult<T> ReturnValid<T>(this T data)
 		{
 			// The empty message is what marks this result as carrying no error text; the failure
 			// variants below supply a message or an error collection instead.
@@ -64,6 +62,17 @@ namespace Lordenix.Models
 			// A blank or whitespace message is replaced with a fixed text so a failed result never
 			// reaches the caller without one.
 			return new ActionResult<T>(string.IsNullOrWhiteSpace(message) ? "Failed but no message was given." : message, data, exception, errorCollection);
+		}
+		/// <summary>
+		/// Returns an ActionResult which has failed with this message, see <see cref="ReturnFailedMessage{T}(T, string, Exception, ErrorCollection)"/>.
+		/// </summary>
+		/// <typeparam name="T">The payload data type.</typeparam>
+		/// <param name="message">The (error) message that was triggered by the failed method.</param>
+		/// <param name="data">The payload data itself.</param>
+		/// <returns>An failed ActionResult.</returns>
+		public static ActionResult<T> ReturnFailedMessage<T>(this string message, T data, Exception exception = null)
+		{
+			return ReturnFailedMessage(data, message, exception);
 		}
 		/// <summary>
 		/// Returns an ActionResult which has failed and has an error collection.

@@ -1,7 +1,6 @@
 using Lordenix.Data.Databases;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers.Extentions;
-using Lordenix.Helpers.Extentions.DataAwareExtentions;
 using Lordenix.Helpers.Translation;
 using Lordenix.Udfs;
 using System;

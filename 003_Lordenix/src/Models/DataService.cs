@@ -1,4 +1,3 @@
-using Lordenix.Data.Buffers;
 using Lordenix.DataAwareObject;
 
 namespace Lordenix.Models

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using Lordenix.Attributes;
 using Lordenix.Data.Databases.MSSQL;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;

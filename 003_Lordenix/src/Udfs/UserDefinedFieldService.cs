@@ -47,7 +47,7 @@ namespace Lordenix.Udfs
 
                 try
                 {
-                    udf.SaveIfNotExists("FieldName", "DataBaseTableName");
+                    udf.SaveIfNotExists(new[] { "FieldName", "DataBaseTableName" });
                 }
                 catch (Exception ex)
                 {
@@ -359,7 +359,7 @@ END";
 
                 if (string.IsNullOrWhiteSpace(tableName))
                 {
-                    return new ActionResult<bool>("No tablename");
+                    return new ActionResult<bool>("No tablename", false);
                 }
             }
             catch (Exception ex)

@@ -3,7 +3,6 @@ using System.Data;
 using Lordenix.AData.Helpers;
 using Lordenix.Data.Databases;
 using Lordenix.Data.Databases.MSSQL;
-using Lordenix.Data.Databases.MSSQL.Extensions;
 
 namespace Lordenix.AData.Services
 {

@@ -1,5 +1,4 @@
 using System.Web;
-using Lordenix.Helpers.Encryption;
 using Newtonsoft.Json.Converters;
 
 

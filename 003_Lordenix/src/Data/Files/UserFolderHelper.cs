@@ -1,4 +1,3 @@
-using Lordenix.Files;
 using System;
 using System.Diagnostics.CodeAnalysis;
 

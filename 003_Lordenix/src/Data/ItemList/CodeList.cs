@@ -178,7 +178,7 @@ namespace Lordenix.Data.ItemList
 
             // Matches on Code and CodeListId together, so the same code may exist in different
             // lists but only once in one list.
-            item.SaveIfNotExists(nameof(CodeListItem.Code), nameof(CodeListItem.CodeListId));
+            item.SaveIfNotExists(new[] { nameof(CodeListItem.Code), nameof(CodeListItem.CodeListId) });
 
             // An ID of zero or below means nothing was stored.
             if (item.ID <= 0)

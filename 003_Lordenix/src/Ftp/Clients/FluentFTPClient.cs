@@ -134,7 +134,7 @@ namespace Lordenix.Ftp.Clients
             try
             {
                 // Overwrites an existing remote file and does not create missing directories.
-                await client.UploadAsync(input, path, FtpExists.Overwrite, false, null);
+                await client.UploadAsync(input, path, FtpRemoteExists.Overwrite, false, null);
             }
             catch (SocketException ex)
             {

@@ -1,4 +1,3 @@
-using Lordenix.Evolution.Ftp;
 using Lordenix.Ftp.Clients;
 using Lordenix.Ftp.Models;
 using Lordenix.Helpers.Extentions;

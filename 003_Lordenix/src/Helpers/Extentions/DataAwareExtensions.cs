@@ -271,7 +271,7 @@ namespace Lordenix.Helpers.Extentions
     ///<summary>
     /// Method to check wheter the given property's value is unique or not.
     ///<summary>
-    public static bool IsUnique(IDataAwareObject data, string columnName, object value)
+    public static bool IsUnique(this IDataAwareObject data, string columnName, object value)
     {
       ConstructedQuery query = data.LinkedLordenixCore.Database.CreateSelectQuery(data.TableName, new List<string>
                                                                                 {
@@ -352,6 +352,18 @@ namespace Lordenix.Helpers.Extentions
           prop.SetValue(dao, keyToObjectMap[key]);
         }
       });
+    }
+
+    /// <summary>
+    /// The table name without the application prefix "_as_{application}_", so "_as_My_App_Orders"
+    /// gives "Orders"; other names are returned whole.
+    /// </summary>
+    public static string GetShortTableName(this DataAwareObject.DataAwareObject dao)
+    {
+      string prefix = "_as_" + dao.LinkedLordenixCore.ApplicationName.Replace(' ', '_') + "_";
+      return dao.TableName.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)
+        ? dao.TableName.Substring(prefix.Length)
+        : dao.TableName;
     }
   }
 }

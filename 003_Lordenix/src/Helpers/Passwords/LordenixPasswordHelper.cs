@@ -16,7 +16,7 @@ namespace Lordenix.Helpers.Passwords
     private static string defaultSharedSecret = "SHARED_SECRET_PLACEHOLDER";
 
     [SuppressMessage("Microsoft.Reliability", "CA2000", Justification = "Encryption algorithm needs to be cleared")]
-    public static string EncryptStringAES(string plainText, string salt = "", string sharedSecret = "")
+    public static string EncryptStringAES(this string plainText, string salt = "", string sharedSecret = "")
     {
       if (string.IsNullOrEmpty(plainText))
       {
@@ -76,7 +76,7 @@ namespace Lordenix.Helpers.Passwords
     }
 
     [SuppressMessage("Microsoft.Reliability", "CA2000", Justification = "Decryption algorithm needs to be cleared")]
-    public static string DecryptStringAES(string cipherText, string salt = "", string sharedSecret = "")
+    public static string DecryptStringAES(this string cipherText, string salt = "", string sharedSecret = "")
     {
       if (string.IsNullOrEmpty(cipherText))
       {

@@ -18,7 +18,7 @@ namespace Lordenix.Net.Email
             SMTPManager manager= new Email.SMTPManager(core);
 
             SmtpEmailSettings settings = new SmtpEmailSettings(core);
-            IEnumerable<SmtpEmailSettings> list= settings.GetList();
+            IEnumerable<SmtpEmailSettings> list= settings.GetList<SmtpEmailSettings>();
 
 
 

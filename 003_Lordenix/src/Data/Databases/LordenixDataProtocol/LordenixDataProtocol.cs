@@ -114,6 +114,8 @@ namespace Lordenix.Data.Databases.LordenixDataProtocol
                     return string.Format("IN ({0})", this.GetInList(query));
                 case Operators.NotIn:
                     return "NOT IN (" + this.GetInList(query) + ")";
+                case Operators.NotInQuery:
+                    return "NOT IN " + this.Right;
                 default:
                     return "=";
             }

@@ -702,6 +702,36 @@ AND TABLE_SCHEMA = @SchemaName";
 		}
 
 		/// <summary>
+		/// Runs the query inside a transaction of its own.
+		/// </summary>
+		/// <param name="query">Query to run</param>
+		public void RunAsTransaction(string query)
+		{
+			RunAsTransaction(query, null);
+		}
+
+		/// <summary>
+		/// Runs the query with its data inside a transaction of its own.
+		/// </summary>
+		/// <param name="query">Query to run</param>
+		/// <param name="data">The sanitation data to use</param>
+		public void RunAsTransaction(string query, Dictionary<string, object> data)
+		{
+			IDatabaseTransaction transaction = CreateTransaction();
+			transaction.AddQuery(query, data);
+			RunTransaction(transaction);
+		}
+
+		/// <summary>
+		/// Runs all queries of the transaction, committing them together.
+		/// </summary>
+		/// <param name="transaction">The transaction object</param>
+		public void RunTransaction(IDatabaseTransaction transaction)
+		{
+			transaction.Execute();
+		}
+
+		/// <summary>
 		/// Quick function to run a SQL command
 		/// </summary>
 		/// <param name="query">Query to run</param>
@@ -1474,7 +1504,8 @@ AND TABLE_SCHEMA = @SchemaName";
 				&& item.Operator != Operators.StartsWith
 				&& item.Operator != Operators.EndsWith
 				&& item.Operator != Operators.In
-				&& item.Operator != Operators.NotIn)
+				&& item.Operator != Operators.NotIn
+				&& item.Operator != Operators.NotInQuery)
 			{
 				if (item.UseUnsafeLiteral)
 				{

@@ -10,6 +10,10 @@ namespace Lordenix.Data.Databases.MSSQL
     [ExcludeFromCodeCoverage]
     public class SQLQueryOptions : IQueryOptions
     {
+        public SQLQueryOptions() : this(null)
+        {
+        }
+
         public SQLQueryOptions(IDatabaseObject DBObject)
         {
             this.Select = new SelectQueryOption();

@@ -978,7 +978,7 @@ namespace Lordenix.Data.Databases.Pervasive
         {
             // The clone shares the same connection settings object. It gets the fixed name
             // "ClonedDatabase", not this instance's name.
-            return new PervasiveDatabaseObject(core, "ClonedDatabase",
+            return new PervasiveDatabaseObjectODBC(core, "ClonedDatabase",
                 this.Connection as PervasiveDatabaseConnection);
         }
 

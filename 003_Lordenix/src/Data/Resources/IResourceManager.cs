@@ -1,0 +1,7 @@
+namespace Lordenix.Data.Resources
+{
+	public interface IResourceManager
+	{
+		T GetResource<T>(string resourceName);
+	}
+}

@@ -1,0 +1,8 @@
+namespace Lordenix.Ftp.Models
+{
+    public enum FtpFileType
+    {
+        File,
+        Directory
+    }
+}

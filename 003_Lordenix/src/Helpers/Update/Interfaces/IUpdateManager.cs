@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace Lordenix.Helpers.Update.Interfaces
+{
+    public interface IUpdateManager
+    {
+        IList<IUpdateVersion> UpdateVersions { get; set; }
+
+        void RunUpdateScripts();
+
+        bool IsUpgradingRequired();
+    }
+}

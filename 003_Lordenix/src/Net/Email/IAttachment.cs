@@ -1,0 +1,9 @@
+using System.Net.Mail;
+
+namespace Lordenix.Net.Email
+{
+    public interface IAttachment
+    {
+        Attachment GenerateAttachment();
+    }
+}

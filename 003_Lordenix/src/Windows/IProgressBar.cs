@@ -1,0 +1,9 @@
+namespace Lordenix.Windows
+{
+    /// <summary>
+    /// Progress bar for methods that notify the user of their progress.
+    /// </summary>
+    public interface IProgressBar
+    {
+    }
+}
