@@ -27,35 +27,34 @@ using EvolutionLibrary.Contracts.Services.Warehouse;
 using EvolutionLibrary.Contracts.Services.Workflow;
 using System;
 
-using EvolutionLibrary._7._20.Services.Agent;
-using EvolutionLibrary._7._20.Services.Branch;
-using EvolutionLibrary._7._20.Services.ContactPerson;
-using EvolutionLibrary._7._20.Services.Customer;
-using EvolutionLibrary._7._20.Services.DeliveryAddress;
-using EvolutionLibrary._7._20.Services.EscalateGroup;
-using EvolutionLibrary._7._20.Services.FixedAsset;
-using EvolutionLibrary._7._20.Services.GlAccount;
-using EvolutionLibrary._7._20.Services.Incident;
-using EvolutionLibrary._7._20.Services.IncidentType;
-using EvolutionLibrary._7._20.Services.IncidentTypeGroup;
-using EvolutionLibrary._7._20.Services.Initialization;
-using EvolutionLibrary._7._20.Services.InvoiceLine;
-using EvolutionLibrary._7._20.Services.ItemGroup;
-using EvolutionLibrary._7._20.Services.Project;
-using EvolutionLibrary._7._20.Services.StockItem;
-using EvolutionLibrary._7._20.Services.Supplier;
-using EvolutionLibrary._7._20.Services.TaxRateService;
-using EvolutionLibrary._7._20.Services.TransactionCode;
-using EvolutionLibrary._7._20.Services.UnitOfMeasure;
-using EvolutionLibrary._7._20.Services.UserDefinedFIeld;
-using EvolutionLibrary._7._20.Services.Warehouse;
-using EvolutionLibrary._7._20.Services.Workflow;
+using EvolutionLibrary._7._00.Services.Agent;
+using EvolutionLibrary._7._00.Services.Branch;
+using EvolutionLibrary._7._00.Services.ContactPerson;
+using EvolutionLibrary._7._00.Services.Customer;
+using EvolutionLibrary._7._00.Services.DeliveryAddress;
+using EvolutionLibrary._7._00.Services.EscalateGroup;
+using EvolutionLibrary._7._00.Services.FixedAsset;
+using EvolutionLibrary._7._00.Services.GlAccount;
+using EvolutionLibrary._7._00.Services.Incident;
+using EvolutionLibrary._7._00.Services.IncidentType;
+using EvolutionLibrary._7._00.Services.IncidentTypeGroup;
+using EvolutionLibrary._7._00.Services.Initialization;
+using EvolutionLibrary._7._00.Services.InvoiceLine;
+using EvolutionLibrary._7._00.Services.ItemGroup;
+using EvolutionLibrary._7._00.Services.Project;
+using EvolutionLibrary._7._00.Services.StockItem;
+using EvolutionLibrary._7._00.Services.Supplier;
+using EvolutionLibrary._7._00.Services.TaxRate;
+using EvolutionLibrary._7._00.Services.TransactionCode;
+using EvolutionLibrary._7._00.Services.UnitOfMeasure;
+using EvolutionLibrary._7._00.Services.UserDefinedField;
+using EvolutionLibrary._7._00.Services.Warehouse;
+using EvolutionLibrary._7._00.Services.Workflow;
 
 namespace EvolutionLibrary._7._20.Factories {
     /// <summary>
     /// Factory for the 7.20 release of the accounting system; callers select it by comparing
-    /// Version against the target release, so each Get method must return the 7.20 implementation
-    /// of its service and never one from another release's namespace.
+    /// Version against the target release. The 7.20 release is served by the 7.00 services.
     /// </summary>
     public class Evolution720Factory : IEvolutionFactory {
         /// <summary>

@@ -4,7 +4,6 @@ using Lordenix.Data.Databases.MSSQL;
 using EvolutionLibrary.Contracts.Models.GlAccount;
 using EvolutionLibrary.Contracts.Models.Incident;
 using EvolutionLibrary.Contracts.Models.IncidentType;
-using EvolutionLibrary.Contracts.Models.YearToDate;
 
 namespace EvolutionLibrary.Contracts.Helpers
 {

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Caching;
-using Lordenix.AData.Both.Attributes;
 using Lordenix.Data.Databases;
 using EvolutionLibrary.Contracts.Extensions;
 using EvolutionLibrary.Contracts.Helpers;
-using EvolutionLibrary.Contracts.Interfaces;
 using EvolutionLibrary.Contracts.Models.StockItem;
 using EvolutionLibrary.Contracts.Models.UserDefinedField;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using EvolutionLibrary.Contracts.Models.BaseClasses;
+using EvolutionLibrary.Contracts.Models.UserDefinedField;
 
 namespace EvolutionLibrary.Contracts.Models.Customer
 {
@@ -9,7 +10,7 @@ namespace EvolutionLibrary.Contracts.Models.Customer
     /// them by name.
     /// </summary>
     [Serializable()]
-    public sealed class EvolutionContactPerson : BaseEvolutionModel
+    public sealed class EvolutionContactPerson : BaseEvolutionModel, IEvolutionUserDefinedFieldModel
     {
         public override string TableName => "_rtblPeople";
 

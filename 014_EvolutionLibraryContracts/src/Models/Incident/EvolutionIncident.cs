@@ -1,5 +1,4 @@
-using EvolutionLibrary.Contracts.Enums.Incident;
-using EvolutionLibrary.Contracts.Enums.MaintenanceSchedule;
+using IncidentStatus = Lordenix.Evolution.Incidents.IncidentHeader.IncidentStatus;
 using System;
 using System.Collections.Generic;
 

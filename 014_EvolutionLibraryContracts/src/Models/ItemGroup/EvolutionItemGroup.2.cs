@@ -1,10 +1,16 @@
+using System.Collections.Generic;
+
 namespace EvolutionLibrary.Contracts.Models.ItemGroup
 {
     /// <summary>
-    /// Plain data holder; it has no table name or key, unlike the BaseEvolutionModel types.
+    /// The columns of GrpTbl, with the table name and key the base model asks for.
     /// </summary>
-    public class EvolutionItemGroup
+    public partial class EvolutionItemGroup
     {
+        public override string TableName => "GrpTbl";
+
+        public override Dictionary<string, object> PrimaryKeys => new Dictionary<string, object> { { "idGrpTbl", IdGrpTbl } };
+
         public string IdGrpTbl { get; set; }
 
         public string StGroup { get; set; }

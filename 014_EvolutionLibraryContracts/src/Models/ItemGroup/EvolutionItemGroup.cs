@@ -8,7 +8,7 @@ namespace EvolutionLibrary.Contracts.Models.ItemGroup
 	/// model fields are mapped.
 	/// </summary>
 	[EvoDBTableAttribute("GrpTbl", KeyFieldName = "IdgrpTbl", ParentTableName = null, SequenceFieldName = null)]
-	public class EvolutionItemGroup : BaseEvolutionModel
+	public partial class EvolutionItemGroup : BaseEvolutionModel
 	{
 	}
 }

@@ -12,7 +12,7 @@ namespace EvolutionLibrary.Contracts.Models.StockItem
 	/// IEvolutionUserDefinedFieldModel.
 	/// </summary>
 	[Serializable()]
-    public class EvolutionStockItem : BaseEvolutionModel, IEvolutionUserDefinedFieldModel
+    public partial class EvolutionStockItem : BaseEvolutionModel, IEvolutionUserDefinedFieldModel
 	{
 	    public override string TableName => "StkItem";
 

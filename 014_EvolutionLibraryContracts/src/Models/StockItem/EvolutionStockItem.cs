@@ -7,7 +7,7 @@ namespace EvolutionLibrary.Contracts.Models.StockItem
 	/// Maps to the CI_Item table keyed on idStock; it has no parent table and no sequence field.
 	/// </summary>
 	[EvoDBTableAttribute("CI_Item", KeyFieldName = "idStock", ParentTableName = null, SequenceFieldName = null)]
-	public class EvolutionStockItem : BaseEvolutionModel
+	public partial class EvolutionStockItem : BaseEvolutionModel
 	{
 		/// <summary>
 		/// Hides the base Id so that reading or setting Id goes straight to IdStock, and both

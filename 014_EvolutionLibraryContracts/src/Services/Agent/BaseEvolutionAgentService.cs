@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lordenix.AData.Both;
 using Lordenix.AData.Services;
 using EvolutionLibrary.Contracts.Exceptions;
 using EvolutionLibrary.Contracts.Extensions;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Lordenix.AData.Services;
-using Lordenix.Data.Core;
 using Lordenix.Data.Databases.LordenixDataProtocol;
 using Lordenix.Data.Databases.MSSQL;
 using EvolutionLibrary.Contracts.Exceptions;

@@ -1,0 +1,70 @@
+using System;
+using Xunit;
+using EvolutionLibrary._7._00.Services.Customer;
+using EvolutionLibrary._7._00.Services.GlAccount;
+using EvolutionLibrary.Contracts.Exceptions;
+using EvolutionLibrary.Contracts.Models.GlAccount;
+using EvolutionLibrary.Contracts.Structs.Customer;
+
+namespace Program.Tests.EvolutionLibrary
+{
+    public class EvolutionServiceArgumentTests
+    {
+        /// <summary>
+        /// A journal needs a transaction and a non-negative amount; zero passes the checks and
+        /// goes on to posting, whose failure comes back wrapped.
+        /// </summary>
+        [Theory]
+        [InlineData(false, 0, "transaction")]
+        [InlineData(true, -1, "Amount")]
+        [InlineData(true, 0, null)]
+        public void CommitGLTransaction_ChecksTransactionAndAmount(bool hasTransaction, int amount, string rejectedParam)
+        {
+            var transaction = hasTransaction ? new EvolutionGLTransaction { Amount = amount, DebitAccountId = 1, CreditAccountId = 2, TrCodeId = 3 } : null;
+
+            var error = Record.Exception(() => new GLAccountService().CommitGLTransaction(transaction));
+
+            if (rejectedParam != null)
+            {
+                Assert.Equal(rejectedParam, Assert.IsType<EvolutionLibraryArgumentOutOfRangeException>(error).ParamName);
+            }
+            else
+            {
+                Assert.IsType<EvolutionLibraryException>(error);
+            }
+        }
+
+        /// <summary>
+        /// Negative ids are refused before allocating; zero ids and amounts of zero or less are
+        /// refused inside the allocation and arrive wrapped.
+        /// </summary>
+        [Theory]
+        [InlineData(-1, 2, 10, "allocation", false)]
+        [InlineData(1, -2, 10, "allocation", false)]
+        [InlineData(0, 2, 10, "idTransactionA", true)]
+        [InlineData(1, 0, 10, "idTransactionB", true)]
+        [InlineData(1, 2, 0, "amount", true)]
+        [InlineData(1, 2, -5, "amount", true)]
+        public void AllocateTransaction_RejectsInvalidAllocations(long idA, long idB, int amount, string rejectedParam, bool wrapped)
+        {
+            var allocation = new AllocationModel { IdTransactionA = idA, IdTransactionB = idB, Amount = amount };
+
+            var error = Record.Exception(() => new CustomerService().AllocateTransaction(allocation));
+
+            if (wrapped)
+            {
+                Assert.IsType<EvolutionLibraryException>(error);
+                error = error.InnerException;
+            }
+            Assert.Equal(rejectedParam, Assert.IsType<EvolutionLibraryArgumentOutOfRangeException>(error).ParamName);
+        }
+
+        [Fact]
+        public void ClearTransactionAllocations_RequiresTransactionId()
+        {
+            var error = Assert.Throws<EvolutionLibraryArgumentOutOfRangeException>(() => new CustomerService().ClearTransactionAllocations(0));
+
+            Assert.Equal("transactionId", error.ParamName);
+        }
+    }
+}
