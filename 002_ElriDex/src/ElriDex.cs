@@ -1,3 +1,4 @@
+using Lordenix;
 using ElriDex.CategoryModule.Services;
 using ElriDex.Enums;
 using ElriDex.LicensingModule;

@@ -4,11 +4,12 @@ namespace ElriDex.Enums
 {
     /// <summary>
     /// Values are likely persisted, as in ModuleSetting.Module, so never renumber.
-    /// MainWebsiteModule is deliberately out of sequence at 1337. There is no 0 member, and 0 means
-    /// unset.
+    /// MainWebsiteModule is deliberately out of sequence at 1337. Undefined (0) means unset.
     /// </summary>
     public enum Module
     {
+        [Description("Undefined")]
+        Undefined = 0,
         [Description("User Module")]
         UserModule = 1,
         [Description("Category Module")]
@@ -55,6 +56,12 @@ namespace ElriDex.Enums
         EvoOnlineModule = 21,
         [Description("Cashbook Import Module")]
         CashbookImportModule = 22,
+        [Description("Dimension Module")]
+        DimensionModule = 23,
+        [Description("Lordenix Core Api Module")]
+        LordenixCoreApi = 24,
+        [Description("Loyalty Module")]
+        Loyalty = 25,
     }
 
     /// <summary>

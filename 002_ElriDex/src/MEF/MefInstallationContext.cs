@@ -1,3 +1,5 @@
+using Lordenix;
+
 namespace ElriDex.MEF
 {
     /// <summary>

@@ -4,6 +4,7 @@ namespace ElriDex.Services
     using System.Linq;
     using ElriDex.Enums;
     using ElriDex.MEF.Models;
+    using Lordenix;
     using Lordenix.DataAwareObject;
     using Lordenix.Helpers;
 

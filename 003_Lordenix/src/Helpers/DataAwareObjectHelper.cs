@@ -69,7 +69,7 @@ namespace Lordenix.Helpers
         /// </summary>
         /// <typeparam name="T">Type of data aware object</typeparam>
         /// <param name="dt">data table</param>
-        public static List<T> DataTableToList<T>(DataTable dt) where T : DataAwareObject.DataAwareObject, new()
+        public static List<T> DataTableToList<T>(this DataTable dt) where T : DataAwareObject.DataAwareObject, new()
         {
             // Never returns null; a null or empty table gives an empty list.
             if (dt == null || dt.Rows.Count == 0)

@@ -1,6 +1,5 @@
 using ReportContracts.Models.Interfaces;
 using System.Linq;
-using System.Web.Mvc;
 using System;
 using Lordenix.Report;
 using Lordenix.Helpers;

@@ -1,5 +1,4 @@
 using ReportContracts.Models.Interfaces;
-using System.Web.Mvc;
 using Lordenix.Report;
 using Lordenix.Helpers;
 using Lordenix.DataAwareObject;

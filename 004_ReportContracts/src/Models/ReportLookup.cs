@@ -1,5 +1,4 @@
 using ReportContracts.Models.Interfaces;
-using System.Web.Mvc;
 using System;
 using Lordenix.Report;
 using Lordenix.Helpers;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ReportContracts.Models.Interfaces;
 using System.Linq;
-using System.Web.Mvc;
 using System;
 using System.Data;
 using Lordenix.Report;

@@ -3,7 +3,6 @@ using Lordenix.Helpers;
 using System;
 using System.IO;
 using System.Web;
-using System.Web.Mvc;
 using net = System.Net;
 using Newtonsoft.Json;
 using System.Collections.Generic;

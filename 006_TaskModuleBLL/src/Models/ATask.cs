@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lordenix.DataAwareObject.DataAwareAudit;
+using static Lordenix.DataAwareObject.DataAwareAudit;
 using Lordenix.DataAwareObject;
 using Lordenix;
 using TaskModule.BLL.Models;
@@ -170,7 +170,7 @@ namespace TaskModule.BLL.Models
             
             if (new ATaskType().LoadById(this.TypeId) == null)
             {
-                errorCollection.Add(ElriDex.Enums.Severity.Error, "No TaskType with this TaskTypeId found.");
+                errorCollection.Add(ElriDex.Enums.Severity.ERROR, "No TaskType with this TaskTypeId found.");
             }
 
             return errorCollection;

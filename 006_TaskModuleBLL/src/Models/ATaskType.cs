@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Lordenix.DataAwareObject.DataAwareAudit;
 using Lordenix.DataAwareObject;
 using Lordenix;
 using ElriDex.Models;

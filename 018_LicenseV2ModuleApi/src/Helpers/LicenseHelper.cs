@@ -16,6 +16,7 @@ using LicenseV2Models.Enums;
 using LicenseV2Models.Exceptions;
 using LicenseV2Models.Helpers;
 using LicenseV2Models.Models;
+using Settings = LicenseV2Models.Models.Settings;
 using LicenseV2ModuleApi.Models;
 using LicenseV2ModuleApi.Tasks;
 using Newtonsoft.Json;
@@ -768,6 +769,9 @@ namespace LicenseV2ModuleApi.Helpers
         /// </summary>
         public static string GetHardwareCode()
         {
+            // Mono has no WMI (its searcher throws NotImplementedException); there the machine id
+            // the system keeps, else the machine name, stands for the processor id.
+            if (Type.GetType("Mono.Runtime") != null) return System.IO.File.Exists("/etc/machine-id") ? System.IO.File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName;
             // Uses WMI and takes the first processor's id; this throws if no processor row is
             // returned.
             var query = new ManagementObjectSearcher("Select ProcessorId From Win32_processor");

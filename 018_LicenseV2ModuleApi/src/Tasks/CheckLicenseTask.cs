@@ -33,7 +33,7 @@ namespace LicenseV2ModuleApi.Tasks
             if (!LicenseHelper.IsCurrentlyChecking)
             {
                 var helper = new LicenseHelper(_core);
-                await helper.CheckLicense(triggerWarningOnImminentExpiration: true);
+                await helper.CheckLicense(periodicalCheck: true);
             }
         }
 

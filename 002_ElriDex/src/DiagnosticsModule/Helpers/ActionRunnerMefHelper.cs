@@ -1,3 +1,4 @@
+using Lordenix;
 using ElriDex.DiagnosticsModule.Models;
 using Lordenix.Helpers;
 using System;

@@ -10,11 +10,11 @@ namespace ElriDex.DiagnosticsModule.Models
     public interface IActionRunner
     {
         Guid ActionGuid { get; }
-        List<IDiagnosticLogError> RunAction(LordenixCore core);
+        List<IDiagnosticLogError> RunAction(Lordenix.LordenixCore core);
     }
     public interface IDiagnosticLogError
     {
-        Severity Severity { get; set; }
+        Lordenix.Severity Severity { get; set; }
         string Message { get; set; }
         string PayLoad { get; set; }
     }

@@ -1,3 +1,4 @@
+using Lordenix;
 using ElriDex.Enums;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers.Extentions;
@@ -9,7 +10,7 @@ namespace ElriDex.MEF.Models
     /// <summary>
     /// A module setting as a name and value pair, tagged with its owning module.
     /// </summary>
-    public class ModuleSetting : DataAwareObject.DataAwareObject
+    public class ModuleSetting : Lordenix.DataAwareObject.DataAwareObject
     {
         public Module Module { get; set; }
 
@@ -25,7 +26,7 @@ namespace ElriDex.MEF.Models
         [IgnoreProperty]
         public string ModuleName
         {
-            // Zero is not a defined Module value, so an unset module yields an empty name instead
+            // Zero (Undefined) means unset, so an unset module yields an empty name instead
             // of a description lookup.
             get
             {

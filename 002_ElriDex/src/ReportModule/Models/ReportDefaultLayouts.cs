@@ -1,10 +1,11 @@
+using Lordenix;
 using ElriDex.ReportModule.Models.Interfaces;
 using Lordenix.DataAwareObject;
 
 namespace ElriDex.ReportModule.Models
 {
     [TableName("_as_RPM_ReportDefaultLayouts", AutoIdentityTable: false)]
-    public class ReportDefaultLayouts : DataAwareObject.DataAwareObject, IReportDefaultLayouts
+    public class ReportDefaultLayouts : Lordenix.DataAwareObject.DataAwareObject, IReportDefaultLayouts
     {
         public ReportDefaultLayouts() : base(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher())
         {

@@ -1,3 +1,4 @@
+using Lordenix;
 using ElriDex.ReportModule.Models.Interfaces;
 using Lordenix.DataAwareObject;
 using Lordenix.Report;
@@ -6,7 +7,7 @@ using ElriDex.ReportModule.Enums;
 namespace ElriDex.ReportModule.Models
 {
     [TableName("_as_RPM_ReportFilters", AutoIdentityTable: false)]
-    public class ReportFilters : DataAwareObject.DataAwareObject, IReportFilters
+    public class ReportFilters : Lordenix.DataAwareObject.DataAwareObject, IReportFilters
     {
         public ReportFilters() : base(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher())
         {

@@ -1,3 +1,4 @@
+using Lordenix;
 using ElriDex.ReportModule.Models.Interfaces;
 using Lordenix.DataAwareObject;
 using Lordenix.Report;
@@ -5,7 +6,7 @@ using Lordenix.Report;
 namespace ElriDex.ReportModule.Models
 {
     [TableName("_as_RPM_ReportLayout", AutoIdentityTable: false)]
-    public class ReportLayout : DataAwareObject.DataAwareObject, IReportLayout
+    public class ReportLayout : Lordenix.DataAwareObject.DataAwareObject, IReportLayout
     {
         public ReportLayout() : base(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher())
         {

@@ -1,10 +1,11 @@
+using Lordenix;
 using Lordenix.DataAwareObject;
 using Lordenix.Report;
 
 namespace ElriDex.ReportModule.Models
 {
     [TableName("_as_RPM_ReportLookup", AutoIdentityTable: false)]
-    public class ReportLookup : DataAwareObject.DataAwareObject, IReportLookup
+    public class ReportLookup : Lordenix.DataAwareObject.DataAwareObject, IReportLookup
     {
         public ReportLookup() : base(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher())
         {

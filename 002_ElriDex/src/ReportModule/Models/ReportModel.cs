@@ -1,3 +1,4 @@
+using Lordenix;
 using ElriDex.ReportModule.Enums;
 using ElriDex.ReportModule.Models.Interfaces;
 using Lordenix.DataAwareObject;
@@ -6,7 +7,7 @@ using System.Collections.Generic;
 namespace ElriDex.ReportModule.Models
 {
 	[TableName("_as_RPM_ReportModel", AutoIdentityTable: false)]
-	public class ReportModel : DataAwareObject.DataAwareObject, IReportModel
+	public class ReportModel : Lordenix.DataAwareObject.DataAwareObject, IReportModel
 	{
 		public ReportModel() : base(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher())
 		{

@@ -1,3 +1,4 @@
+using Lordenix;
 using ElriDex.ReportModule.Models.Interfaces;
 using Lordenix.DataAwareObject;
 using Lordenix.Report;
@@ -5,7 +6,7 @@ using Lordenix.Report;
 namespace ElriDex.ReportModule.Models
 {
     [TableName("_as_RPM_ReportQuery", AutoIdentityTable: false)]
-    public class ReportQuery : DataAwareObject.DataAwareObject, IReportQuery
+    public class ReportQuery : Lordenix.DataAwareObject.DataAwareObject, IReportQuery
     {
         public ReportQuery() : base(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher())
         {

@@ -1,10 +1,11 @@
+using Lordenix;
 using ElriDex.ReportModule.Models.Interfaces;
 using Lordenix.DataAwareObject;
 
 namespace ElriDex.ReportModule.Models
 {
     [TableName("_as_RPM_ReportRelations", AutoIdentityTable: false)]
-    public class ReportRelations : DataAwareObject.DataAwareObject, IReportRelations
+    public class ReportRelations : Lordenix.DataAwareObject.DataAwareObject, IReportRelations
     {
         public ReportRelations() : base(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher())
         {

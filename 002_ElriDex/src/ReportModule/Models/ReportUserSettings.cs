@@ -1,3 +1,4 @@
+using Lordenix;
 using ElriDex.ReportModule.Models.Interfaces;
 using Lordenix.DataAwareObject;
 using Lordenix.Report;
@@ -5,7 +6,7 @@ using Lordenix.Report;
 namespace ElriDex.ReportModule.Models
 {
     [TableName("_as_RPM_ReportUserSettings", AutoIdentityTable: false)]
-    public class ReportUserSettings : DataAwareObject.DataAwareObject, IReportUserSettings
+    public class ReportUserSettings : Lordenix.DataAwareObject.DataAwareObject, IReportUserSettings
     {
         public ReportUserSettings() : base(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher())
         {

@@ -1,3 +1,4 @@
+using Lordenix;
 using ElriDex.UserModule.Enums;
 using ElriDex.UserModule.Models;
 using System.ComponentModel.Composition;

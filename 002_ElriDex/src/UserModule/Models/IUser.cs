@@ -36,7 +36,7 @@ namespace ElriDex.UserModule.Models
         /// <summary>
         /// Object permissions can be looked up by object or by table name.
         /// </summary>
-        List<object> GetObjectPermissions(DataAwareObject.DataAwareObject dao);
+        List<object> GetObjectPermissions(Lordenix.DataAwareObject.DataAwareObject dao);
         List<object> GetObjectPermissions(string objectTableName);
 
         void SetUserSetting(string settingName, object value);

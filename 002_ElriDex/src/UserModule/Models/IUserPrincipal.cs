@@ -1,3 +1,4 @@
+using Lordenix;
 using System.Security.Principal;
 
 namespace ElriDex.UserModule.Models

@@ -1,3 +1,4 @@
+using Lordenix;
 using ElriDex.UserModule.Models.Permission;
 using Lordenix.DataAwareObject;
 using System;

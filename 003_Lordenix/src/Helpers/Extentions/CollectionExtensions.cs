@@ -18,6 +18,21 @@ namespace Lordenix.Helpers.Extentions
         }
 
         /// <summary>
+        /// The first item for each key, in source order.
+        /// </summary>
+        public static IEnumerable<T> DistinctBy<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)
+        {
+            var seen = new HashSet<TKey>();
+            foreach (T item in source)
+            {
+                if (seen.Add(keySelector(item)))
+                {
+                    yield return item;
+                }
+            }
+        }
+
+        /// <summary>
         /// Adds every entry of items; a key already present is overwritten.
         /// </summary>
         public static void AddRange<TKey, TValue>(this IDictionary<TKey, TValue> target, IDictionary<TKey, TValue> items)

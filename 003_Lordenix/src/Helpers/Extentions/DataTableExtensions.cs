@@ -29,5 +29,24 @@ namespace Lordenix.Helpers.Extentions
 
             return result;
         }
+
+        /// <summary>
+        /// The column's value of every row as T, converted as by FieldOrDefault.
+        /// </summary>
+        public static IEnumerable<T> GetEnumerable<T>(this DataTable table, string columnName)
+        {
+            var result = new List<T>();
+            if (table == null)
+            {
+                return result;
+            }
+
+            foreach (DataRow row in table.Rows)
+            {
+                result.Add(row.FieldOrDefault<T>(columnName));
+            }
+
+            return result;
+        }
     }
 }
