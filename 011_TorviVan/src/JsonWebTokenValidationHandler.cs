@@ -16,11 +16,9 @@ using System.Web;
 using ElriDex;
 using ElriDex.Enums;
 using ElriDex.JsonWebToken;
-using ElriDex.UserModule.Utils;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;
 using TorviVan.Models.UserModule;
-using Lordenix.Security.Permissions;
 
 namespace TorviVan
 {

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lordenix.DataAwareObject;
-using Lordenix.LordenixCore;
+using Lordenix;
 using Lordenix.Data.Databases;
 using Evoflow.Models;
 using System.Data;

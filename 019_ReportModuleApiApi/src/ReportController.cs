@@ -14,10 +14,7 @@ using System.Web;
 using System.Web.Http;
 using Lordenix;
 using Lordenix.DataAwareObject;
-using Lordenix.Entities.Filtering;
-using Lordenix.Helpers.ArrayAndCollection;
 using Lordenix.Helpers.Extentions;
-using Lordenix.Helpers.StringHelper;
 using TorviVan.Attributes;
 using ReportModule.BLL.Services;
 using ReportModuleApi.Models;
@@ -405,7 +402,7 @@ namespace ReportModuleApi.Api
                 var reportRecord = new ImportRecord<ReportModel>(exportableReport);
 
 
-                if (exportableReport.ReportType == ReportType.Bi)
+                if (exportableReport.ReportType == ReportType.BIC)
                 {
                     reportRecord.ExcelTemplates = new List<string>();
                     foreach (ReportLayout layout in exportableReport.ReportLayouts)
@@ -659,7 +656,7 @@ namespace ReportModuleApi.Api
 
             report.Save();
 
-            if (report.ReportType == ReportType.Bi && reportRecord.ExcelTemplates != null)
+            if (report.ReportType == ReportType.BIC && reportRecord.ExcelTemplates != null)
             {
                 for (int i = 0; i < reportRecord.ExcelTemplates.Count; i++)
                 {

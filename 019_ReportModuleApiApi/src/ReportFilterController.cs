@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Cors;
 
-using Lordenix.Core.Application;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers.Extentions;
 using TorviVan.Attributes;
@@ -110,7 +109,7 @@ namespace ReportModuleApi.Api
 
               if (existingReportFilter.Lookup > 0)
               {
-                if (existingReportFilter.Lookup != reportFilter.Lookup || (reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.SingleSelectLookup && reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.MultiSelectLookup))
+                if (existingReportFilter.Lookup != reportFilter.Lookup || (reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.Lookup && reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.MultiLookup))
                 {
                   new ReportLookup().LoadById<ReportLookup>(existingReportFilter.Lookup).Delete();
                 }
@@ -119,7 +118,7 @@ namespace ReportModuleApi.Api
 
             try
             {
-              if (reportFilter.Lookup > 0 && reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.SingleSelectLookup && reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.MultiSelectLookup)
+              if (reportFilter.Lookup > 0 && reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.Lookup && reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.MultiLookup)
               {
                 new ReportLookup().LoadById<ReportLookup>(reportFilter.Lookup).Delete();
                 reportFilter.Lookup = 0;
@@ -190,7 +189,7 @@ namespace ReportModuleApi.Api
                                   Datasource = datasourceId,
                                   FieldName = "##DbLogin##",
                                   Lookup = lookup.ID,
-                                  Type = ReportContracts.Enums.ReportParameterTypes.MultiSelectLookup,
+                                  Type = ReportContracts.Enums.ReportParameterTypes.MultiLookup,
                               };
           filter.Save(false);
 

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Web.Http;
 using Lordenix.DataAwareObject;
-using Lordenix.DataAwareObject.SqlDataAccess;
 using Lordenix.Helpers.Extentions;
 using TorviVan.Attributes;
 using TorviVan.Controllers;
@@ -16,14 +15,10 @@ using ReportModule.BLL.Helpers;
 using ReportModule.BLL.Services;
 using ReportModuleApi.Models;
 using Lordenix.Helpers;
-using DevExpress.XtraReports.UI;
-using Lordenix.Report.Common;
 using Lordenix.Report;
-using Lordenix.Report.Models;
 using System.Xml.Serialization;
 using System.Net.Http;
 using System.Net;
-using Lordenix.Helpers.JWT;
 
 namespace ReportModuleApi.Api
 {
@@ -209,12 +204,12 @@ namespace ReportModuleApi.Api
         [HttpGet, Route("GetPDFReportCategories")]
         public HttpResponseMessage GetPDFReportCategories()
         {
-            var reportsInFavourites = reportService.FilterByPermittedCategories(new ReportModel().GetList<ReportModel>(new Dictionary<string, object> { { "ReportType", (long)ReportType.PDFReport } }));
-            var reportCore = new ReportCore(ModelCoreProviderHelper.CoreFetcher());
-            var result = new List<ReportCategory>();
+            var reportsInFavourites = reportService.FilterByPermittedCategories(new ReportModel().GetList<ReportModel>(new Dictionary<string, object> { { "ReportType", (long)ReportContracts.Enums.ReportType.PDF } }));
+            var reportCore = ModelCoreProviderHelper.CoreFetcher();
+            var result = new List<ReportingCategory>();
             foreach (var r in reportsInFavourites)
             {
-                var reportCategory = new ReportCategory(reportCore);
+                var reportCategory = new ReportingCategory(reportCore);
                 reportCategory.Load(r.ReportCategory);
                 result.Add(reportCategory);
             }

@@ -1,5 +1,4 @@
 using System.Web.Http;
-using Lordenix.DataAwareObject.SqlDataAccess;
 using TorviVan.Attributes;
 using TorviVan.Controllers;
 using ReportContracts.Exceptions;

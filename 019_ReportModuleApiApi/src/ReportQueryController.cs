@@ -9,7 +9,6 @@ using System.Web.Http;
 using System.Web.Http.Cors;
 using Lordenix;
 using ElriDex.UserModule.Services;
-using Lordenix.Data.Logging.Interfaces;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;
@@ -219,7 +218,7 @@ namespace ReportModuleApi.Api
                             FieldName = match.Value,
                             Caption = match.Value.Substring(2, match.Value.Length - 4),
                             Datasource = reportQuery.Datasource,
-                            Type = ReportParameterTypes.SINGLELINE
+                            Type = ReportParameterTypes.Text
                         };
 
                         newFilter.Save(false);

@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Cors;
 
-using Lordenix.Core.Application;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers.Extentions;
 using TorviVan.Attributes;

@@ -8,7 +8,6 @@ using System.Web.Http;
 using System.Web.Http.Cors;
 
 using ElriDex.UserModule.Services;
-using Lordenix.Core.Application;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 using TorviVan.Attributes;

@@ -7,7 +7,6 @@ using System.Web.Http;
 using System.Web.Http.Cors;
 
 using ElriDex.UserModule.Services;
-using Lordenix.Core.Application;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;
@@ -63,7 +62,7 @@ namespace ReportModuleApi.Api
                         var val = (DateTime)values.Rows[0][0];
                         variable.ResolvedValue = val.ToString("yyyy-MM-ddTHH:mm:ss.fff");
                         break;
-                    case ReportParameterTypes.String:
+                    case ReportParameterTypes.Text:
                         variable.ResolvedValue = "'" + Convert.ToString(values.Rows[0][0]) + "'";
                         break;
                     default:

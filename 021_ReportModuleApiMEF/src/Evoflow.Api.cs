@@ -22,7 +22,7 @@ using System.Web.Http.Cors;
 namespace ReportModuleApi.MEF {
 	[Export(typeof(IMefModule))]
 	public class MefModule : IMefModule {
-		public Module ModuleType => Module.Reports;
+		public Module ModuleType => Module.ReportModule;
 
 		public void Initialize(MefInstallationContext context) { }
 
@@ -114,7 +114,7 @@ namespace Evoflow.Api.Api
 				return JsonResponse(fs, HttpStatusCode.OK);
 			}
 
-			fs.SaveToDatabase(model.ObjectID, model.CategoryID, FlowManagement.GetUserID(AuthenticatedUser), FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database);
+			fs.SaveToDatabase(model.ObjectID, model.CategoryID, (int)FlowManagement.GetUserID(AuthenticatedUser), (int)FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database);
 			// FullyAuthorizedEvent is accessed through the type, so the handler is attached before
 			// OnStartFlow runs and is in place if the event is raised during the start.
 			FlowStatus.FullyAuthorizedEvent += FlowStatus_FullyAuthorizedEvent;
@@ -183,12 +183,12 @@ namespace Evoflow.Api.Api
 			}
 			// First() throws InvalidOperationException when GetNextUser returns no agents, so the
 			// request fails before NextStep is called and nothing is resaved.
-			int idToBeAssigned = fs.GetNextUser(FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database).First();
+			int idToBeAssigned = fs.GetNextUser((int)FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database).First();
 			string message = null;
-			bool xx = fs.NextStep(ref message, FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database);
+			bool xx = fs.NextStep(out message, (int)FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database);
 			// The status is resaved whether NextStep returned true or false; the boolean is passed
 			// to the caller unchanged.
-			fs.ResaveToDatabase(FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database);
+			fs.ResaveToDatabase((int)FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database);
 			return JsonResponse(xx, HttpStatusCode.OK);
 		}
 
@@ -200,7 +200,7 @@ namespace Evoflow.Api.Api
 			if (fs.ID == 0) {
 				return JsonResponse("Object could not be found in the workflow.", HttpStatusCode.NotFound);
 			}
-			return JsonResponse(fs.GetNextUser(FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database), HttpStatusCode.OK);
+			return JsonResponse(fs.GetNextUser((int)FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database), HttpStatusCode.OK);
 		}
 		#endregion
 
@@ -271,7 +271,7 @@ namespace Evoflow.Api.Api
 			if (fs.ID == 0) {
 				return JsonResponse("The object you are trying to reject could not be found in the workflow.", HttpStatusCode.NotFound);
 			}
-			bool result = fs.Reject(FlowManagement.GetUserID(AuthenticatedUser), model.Message, model.StepsBack, ModelCoreProviderHelper.CoreFetcher().Database);
+			bool result = fs.Reject((int)FlowManagement.GetUserID(AuthenticatedUser), model.Message, model.StepsBack, ModelCoreProviderHelper.CoreFetcher().Database);
 			return JsonResponse(result, HttpStatusCode.OK);
 		}
 
@@ -281,7 +281,7 @@ namespace Evoflow.Api.Api
 		public HttpResponseMessage Reopen(FlowStatusModel model) {
 			// There is no ID check here, so an object with no flow goes straight to Reopen and the
 			// caller gets only its boolean result.
-			bool result = new FlowStatus(model.ObjectID, model.CategoryID, ModelCoreProviderHelper.CoreFetcher().Database).Reopen(FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database);
+			bool result = new FlowStatus(model.ObjectID, model.CategoryID, ModelCoreProviderHelper.CoreFetcher().Database).Reopen((int)FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database);
 			return JsonResponse(result, HttpStatusCode.OK);
 		}
 		#endregion

@@ -1,6 +1,5 @@
 using Lordenix.DataAwareObject;
 using TorviVan.Controllers;
-using TorviVan.Security;
 using DimensionBackEnd.Models;
 using System.Collections.Generic;
 using System.Web.Http;

@@ -1,5 +1,4 @@
 using TorviVan.Controllers;
-using TorviVan.Security;
 using DimensionBackEnd.Models;
 using System.Collections.Generic;
 using System.Web.Http;

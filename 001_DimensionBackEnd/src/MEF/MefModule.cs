@@ -1,17 +1,23 @@
+using System.ComponentModel.Composition;
 using DimensionBackEnd.Models;
+using ElriDex.Enums;
+using ElriDex.MEF;
 using Lordenix.DataAwareObject.AutoNumbering;
 using Lordenix.Helpers;
 
 namespace DimensionBackEnd.MEF
 {
-    public class MefModule
+    [Export(typeof(IMefModule))]
+    public class MefModule : IMefModule
     {
-        public void Initialize()
+        public Module ModuleType => Module.DimensionModule;
+
+        public void Initialize(MefInstallationContext context)
         {
 
         }
 
-        public void Install()
+        public void Install(MefInstallationContext context)
         {
             CreateTables();
         }

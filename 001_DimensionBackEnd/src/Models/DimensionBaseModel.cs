@@ -51,7 +51,7 @@ namespace DimensionBackEnd.Models
 
             foreach (XmlNode xmlNode in valueNodes)
             {
-                recordDimensionValues.Add(xmlNode.Attributes["key"].Value, xmlNode.Attributes["value"].Value);
+                recordDimensionValues.Add(xmlNode.Attributes["dimensionid"].Value, xmlNode.Attributes["value"].Value);
             }
 
             DimensionValuesJSON = Convert.ToBase64String(Encoding.Default.GetBytes(JsonConvert.SerializeObject(recordDimensionValues)));

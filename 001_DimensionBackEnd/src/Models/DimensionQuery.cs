@@ -70,7 +70,7 @@ namespace DimensionBackEnd.Models
 
                     if (SelectClause.Length >= 3)
                     {
-                        SelectClause = SelectClause.Substring(0, SelectClause.Length - 3);
+                        SelectClause = SelectClause.TrimEnd('\r', '\n', ',');
                     }
                     break;
 
@@ -103,7 +103,7 @@ dv{joinCounter}.Name as [{dimensionName}Name],
 
                     if (SelectClause.Length >= 3)
                     {
-                        SelectClause = SelectClause.Substring(0, SelectClause.Length - 3);
+                        SelectClause = SelectClause.TrimEnd('\r', '\n', ',');
                     }
 
                     break;

@@ -62,6 +62,8 @@ namespace ElriDex.Enums
         LordenixCoreApi = 24,
         [Description("Loyalty Module")]
         Loyalty = 25,
+        [Description("Budget Module")]
+        BudgetModule = 26,
     }
 
     /// <summary>

@@ -10,5 +10,12 @@ namespace ElriDex.Enums
         ERROR,
         WARNING,
         INFO,
+        Error = ERROR,
+        Warning = WARNING,
+        Critical = FATAL,
+        IS_ERROR = ERROR,
+        Block = ERROR,
+        Exception = ERROR,
+        Validation = ERROR,
     }
 }

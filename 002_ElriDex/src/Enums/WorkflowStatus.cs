@@ -8,6 +8,12 @@ namespace ElriDex.Enums
         Draft = 1,
         Pending = 2,
         Rejected = 3,
-        Approved = 4
+        Approved = 4,
+        Initiated = Draft,
+        InApproval = Pending,
+        Delegate = Rejected,
+        Finished = Approved,
+        Completed = Approved,
+        Confirmed = Approved
     }
 }

@@ -17,7 +17,7 @@ namespace Diagnostics.BLL.MEF
         {
             get
             {
-                return Module.Diagnostics;
+                return Module.DiagnosticsModule;
             }
         }
 

@@ -6,6 +6,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Hangfire;
+using Hangfire.Storage;
 using Owin;
 using System.Linq.Expressions;
 using System.Collections.Generic;
@@ -70,7 +71,7 @@ namespace Diagnostics.BLL.MEF
                 }
                 catch (Exception ex)
                 {
-                    WebApiCore.LogException(ex, additionalInfo: new Dictionary<string, string>() {
+                    WebApiCore.LogException(ex, customData: new Dictionary<string, string>() {
                     {"ServerInfoName", serverInfo.Name },
                     {"ServerInfo.ID", serverInfo.ID.ToString() }});
                 }

@@ -12,7 +12,7 @@ namespace Diagnostics.BLL.Models
 
         public Diagnostic(Lordenix.LordenixCore lordenixCore) : base(lordenixCore) { }
 
-        [DataAwareObject.SizeConstraint(256)]
+        [SizeConstraint(256)]
         public string Name { get; set; }
 
         public DiagnosticType DiagnosticType { get; set; }
@@ -23,10 +23,10 @@ namespace Diagnostics.BLL.Models
 
         public long DiagnosticBatchId { get; set; }
 
-        [DataAwareObject.SizeConstraint(256)]
+        [SizeConstraint(256)]
         public string AdditionalInfo { get; set; }
 
-        [DataAwareObject.SizeConstraint(256)]
+        [SizeConstraint(256)]
         public string EmailAddresses { get; set; }
 
         [IgnoreProperty]

@@ -11,9 +11,9 @@ namespace Diagnostics.BLL.Models
 
         public DiagnosticBatch(Lordenix.LordenixCore lordenixCore) : base(lordenixCore) { }
 
-        [DataAwareObject.SizeConstraint(256)]
+        [SizeConstraint(256)]
         public string Name { get; set; }
-        [DataAwareObject.SizeConstraint(256)]
+        [SizeConstraint(256)]
         public string EmailAddresses { get; set; }
 
         public DateTime NextRunDate { get; set; }

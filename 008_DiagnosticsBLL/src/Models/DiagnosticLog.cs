@@ -14,13 +14,13 @@ namespace Diagnostics.BLL.Models
         public DiagnosticLog(Lordenix.LordenixCore lordenixCore) : base(lordenixCore) { }
 
         /// <summary>
-        /// Set to the worst error severity, or Info when there are no errors.
+        /// Set to the worst error severity, or Note when there are no errors.
         /// </summary>
         public Severity Severity { get; set; }
-        [DataAwareObject.SizeConstraint(256)]
+        [SizeConstraint(256)]
         public string ErrorMessage { get; set; }
         public string ReturnData { get; set; }
-        [DataAwareObject.SizeConstraint(256)]
+        [SizeConstraint(256)]
         public string Message { get; set; }
         public DateTime DateExecuted { get; set; }
         public long DiagnosticId { get; set; }

@@ -14,8 +14,15 @@ namespace Diagnostics.BLL.Models
         public DiagnosticLogError() : base(ModelCoreProviderHelper.CoreFetcher()) { }
 
         public DiagnosticLogError(LordenixCore lordenixCore) : base(lordenixCore) { }
+
+        public DiagnosticLogError(Severity severity, string message, string payLoad) : this()
+        {
+            Severity = severity;
+            Message = message;
+            PayLoad = payLoad;
+        }
         public Severity Severity { get; set; }
-        [DataAwareObject.SizeConstraint(256)]
+        [SizeConstraint(256)]
         public string Message { get; set; }
         public string PayLoad { get; set; }
         public long DiagnosticLogId { get; set; }

@@ -114,7 +114,7 @@ namespace Diagnostics.BLL.Services
         public IEnumerable<DiagnosticLogError> GetDiagnosticLogErrorsForLog(long diagnosticLogId)
         {
             if (diagnosticLogId < 1) throw new ArgumentOutOfRangeException("diagnosticLogId cannot be less than 1.");
-            return new Diagnostic(lordenixCore).GetList<DiagnosticLogError>(new Dictionary<string, object>()
+            return new DiagnosticLogError(lordenixCore).GetList<DiagnosticLogError>(new Dictionary<string, object>()
             {
                 {"DiagnosticLogId", diagnosticLogId }
             });
@@ -194,11 +194,11 @@ namespace Diagnostics.BLL.Services
             // ran with 3 errors.".
             diagnosticLog.Message = string.Format("Diagnostic ran with {0} errors.", diagnosticLog.Errors.Count());
             diagnosticLog.DateExecuted = DateTime.Now;
-            diagnosticLog.Severity = Lordenix.Severity.Info;
+            diagnosticLog.Severity = Lordenix.Severity.Note;
             if (diagnosticLog.Errors.Any())
             {
                 // The lowest Severity value counts as the most serious, so Min picks the worst
-                // error; with no errors the log stays Info.
+                // error; with no errors the log stays Note.
                 diagnosticLog.Severity = diagnosticLog.Errors.Min(d => d.Severity);
             }
             // The log is saved first so that its ID exists before each error is linked to it
@@ -211,7 +211,7 @@ namespace Diagnostics.BLL.Services
             }
             // Mail goes out for every run when the setting is NotifyAlways, and otherwise only
             // when errors were found.
-            if (diagnosticLog.Diagnostic.NotificationType == NotificationType.NotifyAlways
+            if (diagnosticLog.Diagnostic.NotificationType == NotificationType.AlwaysNotify
                 || diagnosticLog.Errors.Count() > 0)
             {
                 SendMailForDiagnosticLog(diagnosticLog);
@@ -289,7 +289,7 @@ namespace Diagnostics.BLL.Services
         private void SendMailForDiagnosticBatch(DiagnosticBatch batch, IEnumerable<DiagnosticLog> batchLogs)
         {
             var allErrors = batchLogs.SelectMany(b => b.Errors.Select(e => e.Severity));
-            var highestErrorSeverity = Lordenix.Severity.Info;
+            var highestErrorSeverity = Lordenix.Severity.Note;
             if (allErrors.Any())
             {
                 // Min gives the most serious severity in the batch, using the same ordering as for

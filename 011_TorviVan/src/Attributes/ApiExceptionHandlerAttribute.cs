@@ -49,7 +49,7 @@ namespace TorviVan.Attributes
             {
                 errors.Add(new ErrorMessage()
                 {
-                    Severity = Severity.Error,
+                    Severity = Severity.ERROR,
                     Message = exception.Message,
                 });
                 actionExecutedContext.Response = controller?.JsonResponse(errors, HttpStatusCode.NotFound);
@@ -60,7 +60,7 @@ namespace TorviVan.Attributes
             {
                 errors.Add(new ErrorMessage()
                 {
-                    Severity = Severity.Warning,
+                    Severity = Severity.WARNING,
                     Message = exception.Message,
                 });
                 actionExecutedContext.Response = controller?.JsonResponse(errors, HttpStatusCode.BadRequest);
@@ -70,7 +70,7 @@ namespace TorviVan.Attributes
             // Any other exception gets a fixed message, so its text is not returned to the caller.
             errors.Add(new ErrorMessage()
             {
-                Severity = Severity.Warning,
+                Severity = Severity.WARNING,
                 Message = "An error has occured on the server, please contact an administrator."
             });
             

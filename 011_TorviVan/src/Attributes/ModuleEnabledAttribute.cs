@@ -57,13 +57,13 @@ namespace TorviVan.Attributes
             // value or an unlisted module counts as disabled.
             switch (module)
             {
-                case Module.PMS:
+                case Module.PmsModule:
                     return WebConfigHelper.GetAppSetting("PmsEnabled") == "true";
-                case Module.ContractRetention:
+                case Module.ContractRetentionModule:
                     return WebConfigHelper.GetAppSetting("ContractRetentionEnabled") == "true";
-                case Module.AssetVerification:
+                case Module.AssetVerificationModule:
                     return WebConfigHelper.GetAppSetting("AssetVerificationEnabled") == "true";
-                case Module.Arrears:
+                case Module.ArrearsModule:
                     return WebConfigHelper.GetAppSetting("ArrearsEnabled") == "true";
                 default:
                     return false;

@@ -18,7 +18,6 @@ using System.Linq.Expressions;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using System.Reflection;
 using System.Security.Principal;
 using System.Threading;
 using System.Threading.Tasks;
@@ -75,20 +74,21 @@ namespace TorviVan.Authentication
             if (!TryGetToken(context, request, out token))
                 return Task.FromResult(0);
 
-            // A null or empty payload means the token could not be read with ClientSecret, so
-            // answer 401 before any validator runs.
-            var payloadData = JWTHelper.GetTokenPayload(ClientSecret, token);
-
-            if (payloadData == null || !payloadData.Any())
-            {
-                context.ErrorResult = new AuthenticationFailureResult("Invalid credentials", request, HttpStatusCode.Unauthorized);
-                return Task.FromResult(0);
-            }
-
             // The exception type decides the status: token and access failures give 401, an
             // invalid licence 402, anything else 500. Each one is logged first.
             try
             {
+                // A token whose signature does not match ClientSecret throws
+                // SignatureVerificationException (401); a null or empty payload also answers 401
+                // before any validator runs.
+                var payloadData = JWTHelper.GetTokenPayload(ClientSecret, token);
+
+                if (payloadData == null || !payloadData.Any())
+                {
+                    context.ErrorResult = new AuthenticationFailureResult("Invalid credentials", request, HttpStatusCode.Unauthorized);
+                    return Task.FromResult(0);
+                }
+
                 ValidateToken(request, token, payloadData);
                 // The licence check runs only after the token has passed, so an unauthenticated
                 // caller gets 401 rather than 402.
@@ -182,7 +182,7 @@ namespace TorviVan.Authentication
 
             foreach (var tokenValidator in tokenValidatos)
             {
-                tokenValidator.ValidateToken(token, payloadData, request, Audience, validateExpiry: true, issuer: Issuer);
+                tokenValidator.ValidateToken(token, payloadData, request, Audience, checkExpiration: true, issuer: Issuer);
             }
         }
 

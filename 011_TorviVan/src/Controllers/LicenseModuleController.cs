@@ -160,9 +160,9 @@ namespace TorviVan.Controllers
         {
             switch (args.Reason)
             {
-                case LicenseCheckFailedEventArgs.ERreason.Offline:
+                case LicenseCheckFailedEventArgs.ERreason.LicenseWebSessionMissing:
                     throw new WebSessionException("Product is not licensed or failed on last check. You may try validate your license again.");
-                case LicenseCheckFailedEventArgs.ERreason.Online:
+                case LicenseCheckFailedEventArgs.ERreason.CheckError:
                     var response = "";
                     if (!string.IsNullOrWhiteSpace(args.OfflineResponse))
                     {

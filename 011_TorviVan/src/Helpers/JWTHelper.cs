@@ -8,6 +8,7 @@ using ElriDex.Enums;
 using ElriDex.UserModule.Models;
 using TorviVan.Models.UserModule;
 using JWT;
+using JWT.Serializers;
 using Newtonsoft.Json.Linq;
 
 namespace TorviVan.Helpers
@@ -28,7 +29,7 @@ namespace TorviVan.Helpers
             // A payload with no "tokenType" entry is treated as a WebApi token.
             if (!payloadData.TryGetValue("tokenType", out tokenType))
             {
-                return Module.WebApi;
+                return Module.WebapiModule;
             }
 
             // Enum.Parse is case-sensitive here and throws if the value names no Module member.
@@ -116,7 +117,7 @@ namespace TorviVan.Helpers
             jwtToken = jwtToken.Replace("\"", "");
             // verify: true makes Decode check the signature against the secret and throw if it
             // does not match.
-            string payloadText = JsonWebToken.Decode(jwtToken, Convert.FromBase64String(decodedSecret), verify: true);
+            string payloadText = new JwtDecoder(new JsonNetSerializer(), new JwtValidator(new JsonNetSerializer(), new UtcDateTimeProvider()), new JwtBase64UrlEncoder()).Decode(jwtToken, Convert.FromBase64String(decodedSecret), verify: true);
             var payloadData = JObject.Parse(payloadText).ToObject<Dictionary<string, object>>();
 
             return payloadData;
@@ -126,7 +127,7 @@ namespace TorviVan.Helpers
         {
             Module tokenType = GetTokenType(payloadData);
             //If token type is LordenixWebApp, need to get LordenixCore from databaseId
-            if (tokenType == Module.WebApi)
+            if (tokenType == Module.WebapiModule)
             {
                 // WebApi tokens must carry "databaseId"; a missing key or a non-numeric value
                 // throws.

@@ -7,7 +7,6 @@ using TorviVan.Models.Exceptions;
 using TorviVan.Helpers.Extensions;
 using System.Web;
 using Lordenix.Helpers.Extentions;
-using Lordenix.Data.LicenseModule.Helpers;
 
 namespace TorviVan.Helpers
 {
@@ -59,7 +58,7 @@ namespace TorviVan.Helpers
             lordenixCore.Email = smtpManager;
         }
 
-        public static void SetLordenixCoreOnHttpContext(LordenixCore lordenixCore)
+        public static void SetLordenixCoreOnHttpContext(this LordenixCore lordenixCore)
         {
             if (HttpContext.Current != null)
             {

@@ -12,7 +12,6 @@ using System.Net.Configuration;
 using System.Configuration;
 using System.Web;
 using System.Web.Hosting;
-using Lordenix.Core.Helpers;
 
 namespace TorviVan.Helpers
 {

@@ -1,5 +1,3 @@
-using Lordenix.Core.Helpers;
-using TorviVan.EntityUtilities;
 using TorviVan.Models.UserModule;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using Lordenix.Core.Helpers;
-using Lordenix.Core.Models;
 using System.Configuration;
 using System.Linq;
 

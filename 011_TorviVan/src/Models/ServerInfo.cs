@@ -68,7 +68,7 @@ namespace TorviVan.Models
             }
             catch (Exception ex)
             {
-                ret.Add(ElriDex.Enums.Severity.Error, "Invalid connection, message: " + ex.Message);
+                ret.Add(ElriDex.Enums.Severity.ERROR, "Invalid connection, message: " + ex.Message);
             }
 
             return ret;

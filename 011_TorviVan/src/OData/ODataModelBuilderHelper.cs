@@ -1,11 +1,8 @@
 using Lordenix;
-using Lordenix.ApplicationLogger.Models;
 using Lordenix.Data.Databases;
 using Lordenix.Data.Queryable;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;
-using ElriDex.Logging;
-using ElriDex.Models.Logging.Filters;
 using TorviVan.Models.Exceptions;
 using Microsoft.AspNet.OData.Builder;
 using Microsoft.CSharp;

@@ -7,6 +7,7 @@ using Microsoft.AspNet.OData.Routing.Conventions;
 using System.Web.Http.Controllers;
 using Microsoft.OData.Edm;
 using Microsoft.OData.UriParser;
+using ODataPath = Microsoft.AspNet.OData.Routing.ODataPath;
 
 namespace TorviVan.OData
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Web;
-using Lordenix.Data.EF.Attributes;
 
 namespace TorviVan.Structs
 {

@@ -1,5 +1,4 @@
 using Lordenix.Data.Databases;
-using Lordenix2;
 using System;
 using System.Collections.Generic;
 

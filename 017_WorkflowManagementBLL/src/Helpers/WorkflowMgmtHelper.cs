@@ -1,6 +1,6 @@
 using Lordenix.Data.Databases.MSSQL;
 using Lordenix.Data.Databases.LordenixDataProtocol;
-using AData.Services;
+using Lordenix.AData.Services;
 using System.Linq;
 
 namespace WorkflowManagement.BLL.Helpers

@@ -13,7 +13,7 @@ namespace TaskModule.API.MEF
     [Export(typeof(IMefModule))]
     public class MefModule : IMefModule
     {
-        public Module ModuleType => Module.TASK;
+        public Module ModuleType => Module.TaskModule;
 
         public void Initialize(MefInstallationContext context)
         {

@@ -1,4 +1,3 @@
-using LicenseV2ModuleApi.Exceptions;
 using LicenseV2ModuleApi.Helpers;
 
 namespace TorviVan.Helpers.Licensing
