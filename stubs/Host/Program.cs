@@ -154,6 +154,7 @@ namespace Host
         {
             using (var file = File.OpenRead(filename)) { file.Seek(offset, SeekOrigin.Begin); var buffer = new byte[length]; file.Read(buffer, 0, buffer.Length); output.Write(buffer, 0, buffer.Length); }
         }
+        public override void FlushResponse(bool finalFlush) { if (finalFlush) Done.Set(); }
         public override void EndOfRequest() => Done.Set();
     }
 }
