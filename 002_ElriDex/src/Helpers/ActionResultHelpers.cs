@@ -9,12 +9,12 @@ namespace ElriDex.Helpers
     /// </summary>
     public static class ActionResultHelpers
     {
-        public static ActionResult<T> ReturnValid<T>(T data)
+        public static ActionResult<T> ReturnValid<T>(this T data)
         {
             return new ActionResult<T>("", data);
         }
 
-        public static ActionResult<T> ReturnFailedException<T>(T data, Exception exception)
+        public static ActionResult<T> ReturnFailedException<T>(this T data, Exception exception)
         {
             return new ActionResult<T>(exception.Message, data, exception);
         }
@@ -22,12 +22,12 @@ namespace ElriDex.Helpers
         /// <summary>
         /// Passes only the exception message, not the exception object.
         /// </summary>
-        public static ActionResult<T> ReturnFailedWebMessage<T>(T data, Exception exception)
+        public static ActionResult<T> ReturnFailedWebMessage<T>(this T data, Exception exception)
         {
             return new ActionResult<T>(exception.Message, data);
         }
 
-        public static ActionResult<T> ReturnFailedMessage<T>(T data, string message, Exception exception=null)
+        public static ActionResult<T> ReturnFailedMessage<T>(this T data, string message, Exception exception=null)
         {
             return new ActionResult<T>(message, data, exception);
         }
@@ -35,7 +35,7 @@ namespace ElriDex.Helpers
         /// <summary>
         /// The message is empty here, so callers must read the collection rather than the message.
         /// </summary>
-        public static ActionResult<T> ReturnFailedErrorCollection<T>(T data, ErrorCollection errors)
+        public static ActionResult<T> ReturnFailedErrorCollection<T>(this T data, ErrorCollection errors)
         {
             return new ActionResult<T>("", data, null, errors);
         }

@@ -7,14 +7,12 @@ using BudgetModule.BLL.Models.Budgeting;
 using BudgetModule.BLL.Models.IDP;
 using BudgetModule.BLL.Models.PMS;
 using BudgetModule.BLL.Processors;
-using BudgetModule.Helpers.Filters;
 using System;
 using System.Linq;
 using Evoflow.Helper;
 using System.Collections.Generic;
 using BudgetModuleModels.Models.Import;
 using Lordenix.AData;
-using Lordenix.AData.Migrations;
 
 namespace BudgetModule.BLL.Helpers
 {

@@ -1,5 +1,6 @@
 using Lordenix;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Models;
 using ElriDex.Models.Exceptions;
 using Lordenix.Helpers.Extentions;

@@ -7,6 +7,7 @@ namespace BudgetModule.BLL.Helpers
 
 	using Lordenix;
 	using ElriDex.Enums;
+	using Severity = ElriDex.Enums.Severity;
 	using ElriDex.Models;
 	using Lordenix.Helpers;
 	using Lordenix.Helpers.Extentions;

@@ -1,7 +1,5 @@
 using Lordenix.AData.Services;
-using ElriDex.Constants;
 using ElriDex.Models.Exceptions;
-using Lordenix.Core.Configuration.Settings;
 using Lordenix.Data.Databases;
 using Lordenix.Data.Databases.MSSQL;
 using Lordenix.Helpers.Extentions;

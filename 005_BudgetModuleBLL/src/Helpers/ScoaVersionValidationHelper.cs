@@ -1,5 +1,4 @@
 using Lordenix;
-using ElriDex.Constants;
 using BudgetModule.BLL.Enums;
 using BudgetModule.BLL.Models;
 using BudgetModule.BLL.Models.Budgeting;

@@ -7,7 +7,7 @@ using Lordenix;
 using Lordenix.Data.Databases;
 using BudgetModule.BLL.Models;
 using BudgetModule.BLL.Models.Budgeting;
-using static Lordenix.Helpers.Extentions.DataTableExtentions;
+using static Lordenix.Helpers.Extentions.DataRowExtensions;
 using static Lordenix.Helpers.Extentions.DataAwareExtensions;
 
 namespace BudgetModule.BLL.Helpers
@@ -545,8 +545,7 @@ GROUP BY Accountlink",
                             line.FromAccountName
                         } " +
                     $@"to transfer {line.Amount} from period {
-                            line.FromDate:MM/yyyy
-                        }. Currently there is a total budget of {
+                            line.FromDate:MM/yyyy}. Currently there is a total budget of {
                             budgetDecimal
                         } with a virement movement of {totalVirementThisPeriod}, actual of {actualDecimal} and a commitment of {commitmentDecimal} so that " +
                     $@"at the moment there is {budgetDecimal + totalVirementThisPeriod - actualDecimal - commitmentDecimal} budget available for new virements.");

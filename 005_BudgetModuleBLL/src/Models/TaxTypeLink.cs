@@ -1,6 +1,7 @@
 using Lordenix;
 using ElriDex;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
 using System.ComponentModel.DataAnnotations;

@@ -3,7 +3,6 @@ using ElriDex;
 using ElriDex.Models;
 using ElriDex.Models.Exceptions;
 using Lordenix.DataAwareObject;
-using Lordenix.CommonFunctions;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
 using BudgetModule.BLL.Enums;

@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using Lordenix;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Helpers;
 using ElriDex.Models;
 using Lordenix.Helpers.Extentions;

@@ -8,7 +8,6 @@ using ElriDex.Models;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;
-using Lordenix.QueryBuilder;
 using BudgetModule.BLL.Exceptions;
 using BudgetModule.BLL.Models;
 

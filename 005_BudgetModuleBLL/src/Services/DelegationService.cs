@@ -8,7 +8,6 @@ using System.ComponentModel.Composition;
 using BudgetModule.BLL.Enums;
 using BudgetModule.BLL.Models.IDP;
 using ElriDex.Models;
-using ElriDex.Exceptions;
 using BudgetModule.BLL.Exceptions;
 using System.Collections.Generic;
 using ElriDex.Helpers;

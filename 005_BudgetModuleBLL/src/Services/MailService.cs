@@ -16,7 +16,6 @@ using BudgetModule.BLL.Enums;
 using static BudgetModule.BLL.Enums.Enums;
 using BudgetModule.BLL.Models;
 using BudgetModule.BLL.Models.PMS;
-using BudgetModule.BLL.Models.PMS.REST;
 
 namespace BudgetModule.BLL.Services
 {
@@ -158,7 +157,7 @@ namespace BudgetModule.BLL.Services
             {
                 case BatchType.Actual:
                     return "actuals";
-                case BatchType.KPI:
+                case BatchType.KpiOwnRating:
                     return "kpi ratings";
                 case BatchType.CompetencyRating:
                     return "competency ratings";

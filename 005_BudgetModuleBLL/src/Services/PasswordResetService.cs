@@ -135,7 +135,7 @@ WHERE ID = @id", new Dictionary<string, object>() { { "@password", hashedPasswor
         }
         public string EncryptPassword(string password)
         {
-            return authenticators.FirstOrDefault(a => a.AuthenticationProvider == AuthenticationProvider.Lordenix).EncryptPassword(password);
+            return authenticators.FirstOrDefault(a => a.AuthenticationProvider == AuthenticationProvider.UserModule).EncryptPassword(password);
         }
     }
 }

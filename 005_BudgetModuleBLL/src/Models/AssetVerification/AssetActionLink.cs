@@ -6,12 +6,12 @@
 
 using System.Collections.Generic;
 using Lordenix;
+using Lordenix.Helpers;
 using ElriDex;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
-using Lordenix.Dto.Global.Core;
-using BudgetModule.BLL.Static;
 using System.ComponentModel.DataAnnotations;
 using BudgetModule.BLL.Enums;
 

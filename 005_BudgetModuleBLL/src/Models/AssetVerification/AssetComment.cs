@@ -5,11 +5,9 @@
 #endregion
 
 using Lordenix;
-using Lordenix.LordenixFoundation;
 using ElriDex;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
-using Lordenix.Dto.Global.Core;
 using Lordenix.Helpers;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

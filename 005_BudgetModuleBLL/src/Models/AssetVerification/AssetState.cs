@@ -1,9 +1,9 @@
 using Lordenix;
 using ElriDex;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
-using Lordenix.Dto.Global.Core;
 using Lordenix.Helpers;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,4 +1,4 @@
-using Lordenix.LordenixCore;
+using Lordenix;
 using Lordenix.DataAwareObject;
 using Lordenix.DataAwareObject.SettingsObject;
 using Lordenix.Helpers;

@@ -1,4 +1,4 @@
-using Lordenix.LordenixCore;
+using Lordenix;
 using ElriDex;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;

@@ -1,4 +1,4 @@
-using Lordenix.LordenixCore;
+using Lordenix;
 using Lordenix.DataAwareObject;
 using BudgetModule.BLL.Enums;
 using BudgetModule.BLL.Helpers;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using Lordenix;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 using BudgetModule.BLL.Helpers;
@@ -30,85 +31,85 @@ namespace BudgetModule.BLL.Models.Budgeting
 
         public long AccountExtensionId { get; set; }
 
-         [DataAwareObject.SizeConstraint(50)]
+         [SizeConstraint(50)]
          public string Name { get; set; }
 
         public string Description { get; set; }
 
-        [DataAwareObject.SizeConstraint(15)]
+        [SizeConstraint(15)]
         public string SegmentModel0Code { get; set; }
 
-        [DataAwareObject.SizeConstraint(45)]
+        [SizeConstraint(45)]
         public string SegmentModel0Guid { get; set; }
 
-        [DataAwareObject.IgnoreProperty]
+        [IgnoreProperty]
         public SegmentModel Segment0 { get; set; }
 
 
-        [DataAwareObject.SizeConstraint(15)]
+        [SizeConstraint(15)]
         public string SegmentModel1Code { get; set; }
 
-        [DataAwareObject.SizeConstraint(45)]
+        [SizeConstraint(45)]
         public string SegmentModel1Guid { get; set; }
 
-        [DataAwareObject.IgnoreProperty]
+        [IgnoreProperty]
         public SegmentModel Segment1 { get; set; }
 
 
-        [DataAwareObject.SizeConstraint(15)]
+        [SizeConstraint(15)]
         public string SegmentModel2Code { get; set; }
 
-        [DataAwareObject.SizeConstraint(45)]
+        [SizeConstraint(45)]
         public string SegmentModel2Guid { get; set; }
 
-        [DataAwareObject.IgnoreProperty]
+        [IgnoreProperty]
         public SegmentModel Segment2 { get; set; }
 
 
-        [DataAwareObject.SizeConstraint(15)]
+        [SizeConstraint(15)]
         public string SegmentModel3Code { get; set; }
 
-        [DataAwareObject.SizeConstraint(45)]
+        [SizeConstraint(45)]
         public string SegmentModel3Guid { get; set; }
 
-        [DataAwareObject.IgnoreProperty]
+        [IgnoreProperty]
         public SegmentModel Segment3 { get; set; }
 
 
-        [DataAwareObject.SizeConstraint(15)]
+        [SizeConstraint(15)]
         public string SegmentModel4Code { get; set; }
 
-        [DataAwareObject.SizeConstraint(45)]
+        [SizeConstraint(45)]
         public string SegmentModel4Guid { get; set; }
 
-        [DataAwareObject.IgnoreProperty]
+        [IgnoreProperty]
         public SegmentModel Segment4 { get; set; }
 
 
-        [DataAwareObject.SizeConstraint(15)]
+        [SizeConstraint(15)]
         public string SegmentModel5Code { get; set; }
 
-        [DataAwareObject.SizeConstraint(45)]
+        [SizeConstraint(45)]
         public string SegmentModel5Guid { get; set; }
 
-        [DataAwareObject.IgnoreProperty]
+        [IgnoreProperty]
         public SegmentModel Segment5 { get; set; }
 
 
-        [DataAwareObject.SizeConstraint(15)]
+        [SizeConstraint(15)]
         public string SegmentModel6Code { get; set; }
 
-        [DataAwareObject.IgnoreProperty]
+        [IgnoreProperty]
         public SegmentModel Segment6 { get; set; }
 
 
-        [DataAwareObject.SizeConstraint(15)]
+        [SizeConstraint(15)]
         public string SegmentModel7Code { get; set; }
 
-        [DataAwareObject.SizeConstraint(15)]
+        [SizeConstraint(15)]
         public string SegmentModel8Code { get; set; }
 
-        [DataAwareObject.SizeConstraint(15)]
+        [SizeConstraint(15)]
         public string SegmentModel9Code { get; set; }
 
         public int SCOAVersion { get; set; }
@@ -123,7 +124,7 @@ namespace BudgetModule.BLL.Models.Budgeting
         [MaxLength(255)]
         public string ucOSAFunctionCombi { get; set; }
 
-        [DataAwareObject.IgnoreProperty]
+        [IgnoreProperty]
         public List<SegmentModelAllVersions> SegmentList { get; set; }
 
         public void LoadReportingFields()

@@ -1,5 +1,6 @@
 using System;
 using BudgetModule.BLL.Enums;
+using Lordenix;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 

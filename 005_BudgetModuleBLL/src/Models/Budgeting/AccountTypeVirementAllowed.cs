@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using Lordenix;
-using Lordenix.DataAwareAttributes;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 

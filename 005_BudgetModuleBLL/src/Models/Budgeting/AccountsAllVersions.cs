@@ -1,9 +1,9 @@
 using Lordenix;
 using ElriDex;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Models;
 using BudgetModule.BLL.Exceptions;
-using Lordenix.DataAwareAttributes;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;

@@ -1,5 +1,7 @@
+using Lordenix;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
+using Lordenix.Helpers.Extentions;
 using System.Collections.Generic;
 
 namespace BudgetModule.BLL.Models.Budgeting

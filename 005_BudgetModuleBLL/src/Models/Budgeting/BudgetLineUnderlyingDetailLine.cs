@@ -1,3 +1,4 @@
+using Lordenix;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 

@@ -1,5 +1,7 @@
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Models;
+using Lordenix;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 

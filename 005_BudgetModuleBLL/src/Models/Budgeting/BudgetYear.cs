@@ -1,7 +1,9 @@
 using ElriDex.EvoflowModule;
 using ElriDex.Enums;
+using Lordenix;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
+using Lordenix.Helpers.Extentions;
 using Evoflow;
 using Newtonsoft.Json;
 using System;

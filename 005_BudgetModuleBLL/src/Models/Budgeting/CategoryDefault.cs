@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Lordenix;
-using Lordenix.DataAwareAttributes;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 using BudgetModule.BLL.Helpers;

@@ -1,5 +1,4 @@
 using Lordenix;
-using Lordenix.DataAwareAttributes;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers.Extentions;
 using BudgetModule.BLL.Helpers;

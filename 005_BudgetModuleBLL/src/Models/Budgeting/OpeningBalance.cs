@@ -1,7 +1,6 @@
 using Lordenix;
 using ElriDex;
 using ElriDex.Models;
-using Lordenix.DataAwareAttributes;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;

@@ -1,14 +1,12 @@
 using ElriDex.Enums;
 using ElriDex.EvoflowModule;
-using ElriDex.ManagerModule;
+using Lordenix;
 using Lordenix.Data.Databases;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;
 using BudgetModule.BLL.Exceptions;
 using BudgetModule.BLL.Helpers;
-using BudgetModule.BLL.Helpers.Admin;
-using BudgetModule.BLL.Helpers.Budgeting;
 using BudgetModule.BLL.Models.IDP;
 using Evoflow;
 using Newtonsoft.Json;
@@ -97,7 +95,7 @@ namespace BudgetModule.BLL.Models.Budgeting
         /// Finds if the SDBIP is being approved.
         /// </summary>
         [IgnoreProperty]
-        public bool AreAccountsBeingApproved => FlowStatus.IsObjectBeingApproved((int)ID, (int)(ObjectTypes.Budget), LinkedLordenixCore.Database);
+        public bool AreAccountsBeingApproved => FlowStatus.IsObjectBeingApproved((int)ID, (int)(Enums.Enums.WorkflowCategories.Budgets), LinkedLordenixCore.Database);
         [IgnoreProperty]
         public long KpaId => StrategicObjective?.KpaId ?? 0L;
 

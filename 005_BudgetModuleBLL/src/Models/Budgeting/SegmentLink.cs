@@ -1,4 +1,3 @@
-using Lordenix.DataAwareAttributes;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using Lordenix.LordenixCore;
+using Lordenix;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;

@@ -3,7 +3,6 @@
 using System;
 using Lordenix;
 using Lordenix.DataAwareObject;
-using Lordenix.Dto.Global.Core;
 using Lordenix.Helpers;
 using BudgetModuleModels.Enums;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 #region
 
-using BudgetModule.BLL.Static.Import;
 
 #endregion
 

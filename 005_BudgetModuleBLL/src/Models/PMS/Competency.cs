@@ -6,7 +6,6 @@ using ElriDex.Enums;
 using ElriDex.Models;
 using ElriDex.Models.Exceptions;
 using Lordenix.DataAwareObject;
-using Lordenix.CommonFunctions;
 using BudgetModule.BLL.Enums;
 using BudgetModule.BLL.Exceptions;
 using Lordenix.Helpers;

@@ -5,7 +5,6 @@ using ElriDex.Models;
 using ElriDex.Models.Exceptions;
 using Lordenix.DataAwareObject;
 using System.ComponentModel.DataAnnotations;
-using Lordenix.CommonFunctions;
 using Lordenix.Helpers;
 
 namespace BudgetModule.BLL.Models.PMS

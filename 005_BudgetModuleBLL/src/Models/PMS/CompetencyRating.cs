@@ -4,11 +4,11 @@ using Lordenix;
 using Lordenix.DataAwareObject;
 using ElriDex;
 using ElriDex.Models;
-using ElriDex.Models.Menus;
 using ElriDex.Enums;
-using Lordenix.CommonFunctions;
+using Severity = ElriDex.Enums.Severity;
 using BudgetModule.BLL.Exceptions;
 using Lordenix.Helpers;
+using Lordenix.Helpers.Extentions;
 
 namespace BudgetModule.BLL.Models.PMS
 {

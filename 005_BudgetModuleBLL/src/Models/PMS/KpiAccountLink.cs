@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Lordenix;
 using ElriDex;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers.Extentions;

@@ -5,6 +5,7 @@ using System.Linq;
 using Lordenix;
 using ElriDex;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
 using Lordenix.Helpers.Extentions;
@@ -161,7 +162,7 @@ namespace BudgetModule.BLL.Models.PMS
         }
         #endregion
 
-        public override void Save(bool saveLinkedData)
+        public override void Save(bool saveLinkedData = true)
         {
             // This throws or misbehaves if KpiId names no KPI, because kpi.ResponsiblePersonId is
             // read without a check.

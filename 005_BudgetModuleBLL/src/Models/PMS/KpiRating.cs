@@ -3,9 +3,9 @@ using System.Linq;
 using Lordenix;
 using ElriDex;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
-using Lordenix.DataAwareObject.Extentions;
 using Lordenix.Helpers.Extentions;
 using System.Data;
 using Evoflow;
@@ -168,13 +168,13 @@ namespace BudgetModule.BLL.Models.PMS
             if (IsOwnRating)
             {
                 //Check Actual rating work flow first
-                if (FlowStatus.IsObjectBeingApproved((int)ID, (int)Enums.Enums.WorkFlow.ActualRatingOwnApproval, null))
+                if (FlowStatus.IsObjectBeingApproved((int)ID, (int)Enums.Enums.WorkflowCategories.KpiOwnRatings, null))
                 {
                     WorkflowStatus = WorkflowStatus.InApproval;
                     return;
                 }
             }
-            else if (FlowStatus.IsObjectBeingApproved((int)ID, (int)Enums.Enums.WorkFlow.ActualRatingPanelApproval, null))
+            else if (FlowStatus.IsObjectBeingApproved((int)ID, (int)Enums.Enums.WorkflowCategories.KpiPanelRatings, null))
             {
                 WorkflowStatus = WorkflowStatus.InApproval;
                 return;

@@ -7,10 +7,9 @@ using System.Text.RegularExpressions;
 using Lordenix;
 using ElriDex;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
-using Lordenix.DataAwareObject.Data.Collections;
-using Lordenix.Dto.Global.Core;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;
 using BudgetModule.BLL.Enums;
@@ -89,7 +88,7 @@ namespace BudgetModule.BLL.Models.PMS
             newItem.Save();
         }
 
-        public override void Save(bool saveLinkedData)
+        public override void Save(bool saveLinkedData = true)
         {
             // The string dates are parsed into their DateTime columns on every save, so a null or
             // unparseable PeriodEndDate or DueDate throws here and nothing is written.

@@ -8,13 +8,12 @@ using System.Text.RegularExpressions;
 using Lordenix;
 using ElriDex;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
-using Lordenix.Dto.Global.Core;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;
 using BudgetModule.BLL.Enums;
-using BudgetModule.BLL.Static;
 
 #endregion
 

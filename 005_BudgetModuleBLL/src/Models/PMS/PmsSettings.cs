@@ -5,7 +5,6 @@ using ElriDex.Models;
 using Lordenix.DataAwareObject;
 using Lordenix.DataAwareObject.SettingsObject;
 using Lordenix.Helpers;
-using BudgetModule.BLL.Static;
 
 namespace BudgetModule.BLL.Models.PMS
 {

@@ -4,7 +4,6 @@ using System;
 using Lordenix;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
-using Lordenix.Dto.Global.Core;
 using Lordenix.Helpers;
 using BudgetModule.BLL.Enums;
 using Enums = BudgetModule.BLL.Enums.Enums;

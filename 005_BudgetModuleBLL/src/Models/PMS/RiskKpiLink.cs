@@ -3,7 +3,6 @@
 using Lordenix;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
-using Lordenix.Dto.Global.Core;
 using Lordenix.Helpers;
 using Enums = BudgetModule.BLL.Enums.Enums;
 

@@ -112,7 +112,7 @@ namespace BudgetModule.BLL.Services.AssetVerification
 			}
 			List<VerificationJob> jobs = ModelCoreProviderHelper.CoreFetcher().Database
 				.FillTable($@"SELECT * FROM {new VerificationJob().TableName} " +
-				$@"WHERE {nameof(VerificationJob.Status)} IN({(int)Enums.Enums.VerificationJobStatus.Assigned},{(int)Enums.Enums.VerificationJobStatus.InProgress},{(int)Enums.Enums.VerificationJobStatus.CompletedMaxAbsence}) " +
+				$@"WHERE {nameof(VerificationJob.Status)} IN({(int)Enums.Enums.VerificationJobStatus.NotStarted},{(int)Enums.Enums.VerificationJobStatus.InProgress},{(int)Enums.Enums.VerificationJobStatus.Completed}) " +
 				$@"AND VerificationRunId = @VerificationRunId AND AssignedToUserId = @AssignedToUserId", new Dictionary<string, object>()
 				{ {"AssignedToUserId", authenticatedUserId },
 					{"VerificationRunId", verificationRuns[0].ID } }).DataTableToList<VerificationJob>();

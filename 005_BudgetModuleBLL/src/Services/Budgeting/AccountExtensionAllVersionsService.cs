@@ -3,9 +3,6 @@ using System.Linq;
 using Lordenix;
 using ElriDex.Models;
 using TorviVan.Controllers;
-using BudgetModule.Annotations;
-using BudgetModule.BLL.Contracts;
-using BudgetModule.BLL.Contracts.Budgeting;
 using BudgetModule.BLL.Helpers;
 using BudgetModule.BLL.Models.Budgeting;
 

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Lordenix;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Helpers;
 using ElriDex.Models;
 using TorviVan.Controllers;
-using BudgetModule.BLL.Contracts;
-using BudgetModule.BLL.Contracts.Budgeting;
 using BudgetModule.BLL.Helpers;
 using BudgetModule.BLL.Models.Budgeting;
 

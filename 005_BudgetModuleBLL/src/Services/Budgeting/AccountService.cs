@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Lordenix;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Helpers;
 using ElriDex.Models;
 using ElriDex.Models.Exceptions;

@@ -9,7 +9,6 @@ using ElriDex.Models;
 using ElriDex.Models.Exceptions;
 using Lordenix.DataAwareObject;
 using TorviVan.Controllers;
-using BudgetModule.BLL.Extensions;
 using BudgetModule.BLL.Models.Budgeting;
 using BudgetModule.BLL.Structs;
 

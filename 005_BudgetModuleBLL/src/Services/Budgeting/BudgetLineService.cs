@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Lordenix;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Helpers;
 using ElriDex.Models;
 using ElriDex.Models.Exceptions;

@@ -74,7 +74,7 @@ namespace BudgetModule.BLL.Services.Budgeting
 
             var accountQuery = new AccountExtension(Core);
 
-            var accounts = accountQuery.GetList<AccountExtension>(new Dictionary<string, object>() { { nameof(AccountExtension.OpeningBalanceId), openingBalanceId } });
+            IEnumerable<AccountExtension> accounts = accountQuery.GetList<AccountExtension>(new Dictionary<string, object>() { { nameof(AccountExtension.OpeningBalanceId), openingBalanceId } });
 
             accounts = new AccountValidationHelper(Core).ValidateAccounts(accounts);
 

@@ -1,8 +1,6 @@
 using System;
 using Lordenix;
-using Lordenix.ArgumentHelper;
 using ElriDex.Helpers;
-using ElriDex.Interfaces.Services;
 using ElriDex.Models;
 using ElriDex.Models.Exceptions;
 using Lordenix.DataAwareObject;

@@ -1,5 +1,6 @@
 using Lordenix;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Helpers;
 using ElriDex.Models;
 using ElriDex.Models.Exceptions;

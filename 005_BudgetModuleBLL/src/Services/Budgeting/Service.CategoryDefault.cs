@@ -1,6 +1,5 @@
 using Lordenix;
 using ElriDex.Models;
-using ElriDex.Models.Interfaces;
 using TorviVan.Controllers;
 using BudgetModule.BLL.Exceptions;
 using BudgetModule.BLL.Helpers;

@@ -4,11 +4,9 @@ using ElriDex.Models;
 using ElriDex.Models.Exceptions;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;
-using Lordenix.Models;
 using TorviVan.Controllers;
 using BudgetModule.BLL.Models.Budgeting;
 using BudgetModule.BLL.Structs;
-using EvolutionLibrary.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -93,7 +91,7 @@ GROUP BY SM.NodeGuid";
             {
                 // Each row is loaded, then AllocatedAmount is set from the row, since it comes
                 // from the join and not from the grant table.
-                return ActionResultHelpers.ReturnValid(Core.Database.FillTable(GetFundingGrantsQuery).AsEnumerable().Select(row =>
+                return ActionResultHelpers.ReturnValid<IEnumerable<FundingGrant>>(Core.Database.FillTable(GetFundingGrantsQuery).AsEnumerable().Select(row =>
                 {
                     FundingGrant fundingGrant = new FundingGrant();
                     fundingGrant.LoadFromDataRow(row);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lordenix;
-using Lordenix.ArgumentHelper;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
 using TorviVan.Controllers;

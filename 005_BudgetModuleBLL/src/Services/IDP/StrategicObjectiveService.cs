@@ -2,7 +2,6 @@ using System.Linq;
 using Lordenix;
 using ElriDex.Models;
 using TorviVan.Controllers;
-using BudgetModule.BLL.Contracts.IDP;
 using BudgetModule.BLL.Models.Budgeting;
 using BudgetModule.BLL.Models.IDP;
 

@@ -8,7 +8,7 @@ using BudgetModule.BLL.Services.Import.Handler;
 using BudgetModule.BLL.Structs.Excel;
 using BudgetModule.BLL.Structs.Import;
 using BudgetModuleModels.Enums;
-using Excel;
+using ExcelDataReader;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -370,7 +370,7 @@ namespace BudgetModule.BLL.Services.PMS
         {
             var rating = new KpiRatingService(Core).GetRating(overview.Actual.ID, userId);
             overview.Rating = rating;
-            overview.Statuses.Add(rating == null ? Enums.Enums.ActualsStatus.SelfRatingNeeded : Enums.Enums.ActualsStatus.SelfRatingCompleted);
+            overview.Statuses.Add(rating == null ? Enums.Enums.ActualsStatus.OwnRatingNeeded : Enums.Enums.ActualsStatus.OwnRatingCompleted);
         }
 
         private void LoadActualStatuses(ref KpiActualOverview overview)
@@ -378,10 +378,10 @@ namespace BudgetModule.BLL.Services.PMS
             // A null ActualAchieved is already caught by IsNullOrWhiteSpace. Blank or
             // whitespace-only values count as Incomplete.
             overview.Statuses.Add(string.IsNullOrWhiteSpace(overview.Actual.ActualAchieved) || overview.Actual.ActualAchieved == null
-                                    ? Enums.Enums.ActualsStatus.Incomplete : Enums.Enums.ActualsStatus.Completed);
+                                    ? Enums.Enums.ActualsStatus.ActualsNeeded : Enums.Enums.ActualsStatus.ActualsCompleted);
             // There is always exactly one of Completed/Incomplete and one of
             // PoeCompleted/PoeNotCompleted, in that order.
-            overview.Statuses.Add(overview.Actual.PoeCompleted ? Enums.Enums.ActualsStatus.PoeCompleted : Enums.Enums.ActualsStatus.PoeNotCompleted);
+            overview.Statuses.Add(overview.Actual.PoeCompleted ? Enums.Enums.ActualsStatus.PoECompleted : Enums.Enums.ActualsStatus.PoENeeded);
         }
 
         private void LoadRatings(ref KpiActualOverview overview, long actualId)

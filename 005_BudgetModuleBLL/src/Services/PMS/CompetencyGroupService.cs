@@ -4,7 +4,6 @@ using Lordenix.Data;
 using Lordenix.DataAwareObject;
 
 using TorviVan.Controllers;
-using TorviVan.Extentions;
 
 using ElriDex.Enums;
 using ElriDex.Models;

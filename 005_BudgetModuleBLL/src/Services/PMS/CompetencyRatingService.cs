@@ -8,7 +8,6 @@ using Lordenix.Helpers.Extentions;
 using TorviVan.Controllers;
 using ElriDex.Services;
 using ElriDex.Models;
-using EvolutionLibrary.Contexts;
 using Evoflow;
 using ElriDex.Enums;
 using BudgetModule.BLL.Exceptions;
@@ -18,7 +17,6 @@ using BudgetModule.BLL.Structs;
 using ElriDex.Helpers;
 using ElriDex.UserModule.Models;
 using ElriDex.UserModule.Services;
-using EvolutionLibrary.Security;
 using static Lordenix.Helpers.ModelCoreProviderHelper;
 using static BudgetModule.BLL.Enums.Enums;
 
@@ -300,7 +298,7 @@ namespace BudgetModule.BLL.Services.PMS
                 })
                 .FirstOrDefault().ID;
 
-            var currentStatus = new FlowStatus(batchID, ownRating ? (int)Evoflow.Enums.Category.CompetencyOwnRating : (int)Evoflow.Enums.Category.CompetencyRating);
+            var currentStatus = new FlowStatus(batchID, ownRating ? (int)Enums.Enums.WorkflowCategories.CompetencyOwnRatings : (int)Enums.Enums.WorkflowCategories.CompetencyRatings);
 
             // cAgentType 'A' means the step names a single agent; any other value is treated as an
             // agent group and resolved through its members.
@@ -463,7 +461,7 @@ ELSE
                 batch.LoadWorkflow();
                 var AssignedFlowStatus = new FlowStatus((int)batch.WorkflowId, CoreFetcher().Database)
                 {
-                    CategoryID = (int)Evoflow.Enums.Category.CompetencyOwnRating,
+                    CategoryID = (int)Enums.Enums.WorkflowCategories.CompetencyOwnRatings,
                     ObjectID = (int)batch.ID,
                 };
                 // The requestor's Evolution user id is passed for both user arguments.
@@ -492,7 +490,7 @@ ELSE
                 batch.LoadWorkflow();
                 var AssignedFlowStatus = new FlowStatus((int)batch.WorkflowId, CoreFetcher().Database)
                 {
-                    CategoryID = (int)Evoflow.Enums.Category.CompetencyRating,
+                    CategoryID = (int)Enums.Enums.WorkflowCategories.CompetencyRatings,
                     ObjectID = (int)batch.ID,
                 };
                 AssignedFlowStatus.SaveToDatabase(AssignedFlowStatus.ObjectID, AssignedFlowStatus.CategoryID, (int)requestor.EvolutionUserId, (int)requestor.EvolutionUserId);

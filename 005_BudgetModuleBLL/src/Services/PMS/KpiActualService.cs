@@ -1,14 +1,14 @@
 using ElriDex;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using ElriDex.Helpers;
 using ElriDex.Models;
 using ElriDex.UserModule.Enums;
 using ElriDex.UserModule.Models;
 using ElriDex.UserModule.Services;
-using Lordenix.Data.SqlLanguages;
+using Lordenix;
 using Lordenix.Helpers;
 using Lordenix.Helpers.Extentions;
-using Lordenix.Models;
 using BudgetModule.BLL.Enums;
 using BudgetModule.BLL.Helpers;
 using BudgetModule.BLL.Models.Budgeting;
@@ -21,15 +21,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.Net.Http;
 using System.Threading.Tasks;
-using ElriDex.Reports.Enums;
 using System.ComponentModel.Composition;
 using LicenseV2ModuleApi.Models;
-using Lordenix.Helpers.Extentions.Components;
 using Evoflow;
-using Lordenix.Querying;
 using TorviVan.Controllers;
 using BudgetModule.BLL.Exceptions;
-using Lordenix.Models.Querying;
 using Lordenix.Data.Databases;
 
 namespace BudgetModule.BLL.Services.PMS
@@ -112,7 +108,7 @@ namespace BudgetModule.BLL.Services.PMS
             actualBatch.LoadWorkflow();
             var status = new FlowStatus((int)actualBatch.WorkflowId, Core.Database)
             {
-                CategoryID = (int)Enums.Enums.Category.KpiActualsBatch,
+                CategoryID = (int)Enums.Enums.WorkflowCategories.Actuals,
 				ObjectID = (int)actualBatch.ID                       
 			};
             // The requestor's EvolutionUserId is passed for both user arguments, and the batch ID

@@ -1,9 +1,8 @@
 using ElriDex.Models;
 using BudgetModule.BLL.Exceptions;
-using Lordenix.Data.DataTypes;
 using BudgetModule.BLL.Helpers;
+using Lordenix;
 using Lordenix.Helpers.Extentions;
-using Lordenix.Models;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;

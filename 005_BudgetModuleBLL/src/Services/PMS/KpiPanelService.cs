@@ -5,6 +5,7 @@ using Lordenix;
 using ElriDex.Models;
 using TorviVan.Controllers;
 using ElriDex.Enums;
+using Severity = ElriDex.Enums.Severity;
 using BudgetModule.BLL.Models.PMS;
 
 #endregion

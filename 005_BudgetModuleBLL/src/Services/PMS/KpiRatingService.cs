@@ -183,7 +183,7 @@ namespace BudgetModule.BLL.Services.PMS
 				CategoryID = batch.BatchTypeID == Enums.Enums.BatchType.KpiOwnRating ? 5 : 6, // Categories for evaluations, 5 is evaluating yourself and 6 is evaluating panel.
 				ObjectID = ( int ) batch.ID
 			};
-			status.SaveToDatabase( status.ObjectID, status.CategoryID, userId: ( int ) requestor.EvolutionUserId, ownerId: ( int ) requestor.EvolutionUserId );
+			status.SaveToDatabase( status.ObjectID, status.CategoryID, requesterId: ( int ) requestor.EvolutionUserId, currentAgent: ( int ) requestor.EvolutionUserId );
 			batch.Save();
 
 			return confirmed;

@@ -7,7 +7,7 @@ using BudgetModule.BLL.Models.PMS;
 using ElriDex.Models;
 using ElriDex.Helpers;
 using TorviVan.Controllers;
-using Lordenix.Helpers.ModelCoreProviderHelper;
+using static Lordenix.Helpers.ModelCoreProviderHelper;
 
 namespace BudgetModule.BLL.Services.PMS
 {

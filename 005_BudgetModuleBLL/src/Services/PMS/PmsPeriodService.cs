@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BudgetModule.BLL.Models.PMS;
 using TorviVan.Controllers;
-using Lordenix.Helpers.DictionaryExtensions;
 using ElriDex.Models;
 using ElriDex.Models.Exceptions;
 using ElriDex.Helpers;

@@ -7,11 +7,9 @@ using Lordenix.Data;
 using Lordenix.DataAwareObject;
 
 using TorviVan.Controllers;
-using TorviVan.Extentions;
 
 using Lordenix.Helpers.Extentions;
 using ElriDex.Enums;
-using ElriDex.Models.Filters;
 using ElriDex.Models;
 
 using BudgetModule.BLL.Models.PMS;

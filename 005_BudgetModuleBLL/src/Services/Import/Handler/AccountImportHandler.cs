@@ -566,7 +566,7 @@ SELECT * FROM [SCOA].[dbo].[{scoaTableName}] WHERE SCOAId IN (
             {
                 {"@batchId", batchId},
                 {"@processedStatus", (int) ImportStatus.Processed},
-                {"@alreadyExsitsStatus", (int) ImportStatus.AlreadyExist},
+                {"@alreadyExsitsStatus", (int) ImportStatus.AlreadyExists},
             };
 
             Core.Database.Run($@"
@@ -615,7 +615,7 @@ AND sm6.id IS NOT NULL
 AND ext.Name IS NOT NULL", new Dictionary<string, object>()
             {
                 {"@batchId", batchId}, 
-                {"@alreadyExistsStatus", (int)ImportStatus.AlreadyExist}
+                {"@alreadyExistsStatus", (int)ImportStatus.AlreadyExists}
             });
 
         }

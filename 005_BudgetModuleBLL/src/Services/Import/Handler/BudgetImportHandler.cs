@@ -8,10 +8,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Constants = BudgetModule.BLL.Models.Import.Columns;
 
 namespace BudgetModule.BLL.Services.Import.Handler
 {
+    using Constants = BudgetModule.BLL.Models.Import.Columns;
     /// <summary>
     /// Handles budget imports: Validate checks the sheet, Import stages rows into the import table
     /// and assigns statuses, PushBatch writes staged rows to budget years and budget lines.

@@ -1,0 +1,44 @@
+using System.Linq;
+using ElriDex.Models.Exceptions;
+using BudgetModule.BLL.Models.PMS;
+using BudgetModule.BLL.Services.PMS;
+using Program.Tests.Evoflow;
+using Xunit;
+using CalcMethod = BudgetModule.BLL.Enums.Enums.CalcMethod;
+using KpiValueType = BudgetModule.BLL.Enums.Enums.KpiValueType;
+
+namespace Program.Tests.BudgetModule
+{
+    [Collection(FakeDatabase.Collection)]
+    public class KpiVarianceTests
+    {
+        [Theory]
+        [InlineData(KpiValueType.Number, CalcMethod.MoreIsGood, "100", "90", -10, true)]
+        [InlineData(KpiValueType.Number, CalcMethod.MoreIsGood, "100", "110", 10, false)]
+        [InlineData(KpiValueType.Percentage, CalcMethod.LessIsGood, "5", "7", 2, true)]
+        [InlineData(KpiValueType.Number, CalcMethod.LessIsGood, "5", "3", -2, false)]
+        [InlineData(KpiValueType.Date, CalcMethod.LessIsGood, "2024-03-01", "2024-03-02", 86400, true)] // one day late
+        [InlineData(KpiValueType.Date, CalcMethod.LessIsGood, "2024-03-01", "", 0, false)]
+        [InlineData(KpiValueType.Text, CalcMethod.MoreIsGood, "done", "not done", 0, false)]
+        public void AchievedOnTheWrongSideOfTheTargetNeedsReasons(KpiValueType valueType, CalcMethod method, string target, string achieved, int variance, bool needsReasons)
+        {
+            var fake = FakeDatabase.Install();
+            var header = new KpiHeader(fake.Core) { ValueType = valueType, CalcMethod = method };
+
+            ActualService.CheckIfVarianceRequiresReasons(new KpiActual(fake.Core) { ActualAchieved = achieved }, new KpiActual(fake.Core) { Target = target }, header, out var needs, out var achievedVariance);
+
+            Assert.Equal(needsReasons, needs);
+            Assert.Equal(variance, achievedVariance);
+        }
+
+        [Fact]
+        public void UnreadableNumbersAreRefused()
+        {
+            var fake = FakeDatabase.Install();
+            var header = new KpiHeader(fake.Core) { ValueType = KpiValueType.Number, CalcMethod = CalcMethod.MoreIsGood };
+
+            var e = Assert.Throws<ValidationException>(() => ActualService.CheckIfVarianceRequiresReasons(new KpiActual(fake.Core) { ActualAchieved = "n/a" }, new KpiActual(fake.Core) { Target = "100" }, header, out _, out _));
+            Assert.Contains("can't be parsed", e.ErrorCollection.Errors.Single().Message);
+        }
+    }
+}

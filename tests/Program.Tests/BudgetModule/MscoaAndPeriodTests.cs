@@ -1,0 +1,71 @@
+using BudgetModule.BLL.Helpers;
+using BudgetModule.BLL.Models.Budgeting;
+using Program.Tests.Evoflow;
+using Xunit;
+using PeriodType = BudgetModule.BLL.Enums.Enums.PeriodType;
+
+namespace Program.Tests.BudgetModule
+{
+    [Collection(FakeDatabase.Collection)]
+    public class MscoaAndPeriodTests
+    {
+        [Theory]
+        // SCOA 6.1: asset/liability items ("ITEM AL") and revenue are named from the third level
+        [InlineData(1, "ITEM AL", "", "Assets", "Current Assets", "Cash", "Cash [Assets - Current Assets]")]
+        [InlineData(1, "ITEM RE", "", "Revenue", "Exchange Revenue", "Rent", "Rent [Revenue - Exchange Revenue]")]
+        [InlineData(1, "ITEM AL", "", "Assets", "Current Assets", "", "")]
+        [InlineData(1, "ITEM EX", "", "Expenditure", "Employee Costs", "Salaries", "Employee Costs [Expenditure]")]
+        // later versions: the account number prefix IL/IA takes the place of the file test
+        [InlineData(2, "ITEM AL", "EX", "Assets", "Current Assets", "Cash", "Current Assets [Assets]")]
+        [InlineData(2, "ITEM EX", "IA", "Assets", "Current Assets", "Cash", "Cash [Assets - Current Assets]")]
+        [InlineData(3, "", "IL", "Liabilities", "Current Liabilities", "Creditors", "Creditors [Liabilities - Current Liabilities]")]
+        public void AccountTypeNameFollowsTheScoaVersionRule(int scoaVersion, string scoaFile, string prefix, string desc0, string desc1, string desc2, string expected)
+        {
+            var fake = FakeDatabase.Install();
+            var item = new SegmentModelAllVersions(fake.Core)
+            {
+                SCOAFile = scoaFile,
+                AccountNumberPrefix = prefix,
+                ShortDesc0 = desc0,
+                ShortDesc1 = desc1,
+                ShortDesc2 = desc2
+            };
+
+            Assert.Equal(expected, new AccountTypeHelper(fake.Core).GetAccountTypeName(scoaVersion, item));
+        }
+
+        [Theory]
+        [InlineData("A", "B", "C", "D", "D [A:B:C:D]", "B:C:D")]
+        [InlineData("A", "B", "C", "", "C [A:B:C]", "B:C")]
+        [InlineData("A", "B", "", "", "B [A]", "B:")]
+        public void ReportingCombinationsUseTheDeepestFilledLevel(string d0, string d1, string d2, string d3, string itemCombi, string functionCombi)
+        {
+            var fake = FakeDatabase.Install();
+            var segment = new SegmentModelAllVersions(fake.Core) { ShortDesc0 = d0, ShortDesc1 = d1, ShortDesc2 = d2, ShortDesc3 = d3 };
+
+            Assert.Equal(itemCombi, AccountExtensionAllVersionsHelper.GetucBCACOSEItemCombi(segment));
+            Assert.Equal(functionCombi, AccountExtensionAllVersionsHelper.GetucOSAFunctionCombi(segment));
+        }
+
+        [Theory]
+        [InlineData("6.1", 1)]
+        [InlineData("6.3", 3)]
+        [InlineData("6.4", 0)]
+        [InlineData("", 0)]
+        public void ScoaVersionLabelMapsToItsInternalVersion(string label, int expected)
+        {
+            Assert.Equal(expected, ScoaHelper.GetInternalVersionFromScoaString(label));
+        }
+
+        [Theory]
+        [InlineData(9, PeriodType.Quarter, 7)]
+        [InlineData(2, PeriodType.Quarter, 12)]    // wraps over the year end
+        [InlineData(3, PeriodType.HalfYear, 10)]
+        [InlineData(6, PeriodType.FullYear, 7)]    // financial year July to June
+        [InlineData(12, PeriodType.FullYear, 1)]
+        public void PeriodStartMonthStepsBackWithWrapAround(int endMonth, PeriodType type, int startMonth)
+        {
+            Assert.Equal(startMonth, PeriodTypeHelper.GetStartMonth(endMonth, type));
+        }
+    }
+}
