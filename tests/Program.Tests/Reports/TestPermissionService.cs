@@ -22,10 +22,12 @@ namespace Program.Tests.Reports
         public static List<long> Asked { get; } = new List<long>();
 
         /// <summary>
-        /// Puts this test assembly into the catalog that CompositionHelper.MefCompose builds.
+        /// Puts this test assembly into the catalog that CompositionHelper.MefCompose builds, in
+        /// place of TorviVan.dll's own permission service.
         /// </summary>
         public static void Export()
         {
+            CompositionHelper.AdditionalProjects.Remove("TorviVan.dll");
             var file = Path.GetFileName(typeof(TestPermissionService).Assembly.Location);
             if (!CompositionHelper.AdditionalProjects.Contains(file))
             {
