@@ -29,10 +29,10 @@ namespace BudgetModule
         {
             get
             {
-                // Every read builds a new Database from the "DevelopmentConnection" entry, so
+                // Every read builds a new SQL database object from the "DevelopmentConnection" entry, so
                 // callers should keep the result rather than re-read the property. A missing entry
                 // throws NullReferenceException here.
-                IDatabaseObject db = new Database("DefaultDbConnection", ConfigurationManager.ConnectionStrings["DevelopmentConnection"].ConnectionString, "System.Data.SqlClient");
+                IDatabaseObject db = new Lordenix.Data.Databases.MSSQL.SQLDatabaseObjectParallel(EvolutionCore, "DefaultDbConnection", ConfigurationManager.ConnectionStrings["DevelopmentConnection"].ConnectionString);
                 return db;
             }
         }

@@ -8,8 +8,7 @@ namespace BudgetModule
     /// Holds the text of database scripts as C# string constants. Coverage tools skip this class
     /// because it holds only script text and no logic that tests could exercise.
     /// </summary>
-    [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-    public class StoredProcedures
+    public partial class StoredProcedures
     {
         /// <summary>
         /// Returns the CREATE PROCEDURE text for _as_sp_ValidationSwitchScript. Running it creates
@@ -17,7 +16,7 @@ namespace BudgetModule
         /// is 'Failed', so a caller that gets an empty set has had every Failed check pass. Rows
         /// written as 'Warning' or 'Success' are still PRINTed but never reach the caller.
         /// </summary>
-        private string CreateValidationSwitchScript
+        internal string CreateValidationSwitchScript
         {
             // Builds the script text on every read. Because it is a verbatim C# string, any double
             // quote added to the SQL must be written twice, or the C# will not compile. Single

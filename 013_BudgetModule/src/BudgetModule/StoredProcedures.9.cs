@@ -6,8 +6,7 @@ namespace BudgetModule
     /// Kept out of coverage because the class only holds script text, which runs on the database
     /// server and not in .NET.
     /// </summary>
-    [ExcludeFromCodeCoverage]
-    public class StoredProcedures
+    public partial class StoredProcedures
     {
         private string CreateAutoCertainMapper
         {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
+using System.Text.RegularExpressions;
 namespace BudgetModule
 {
     [ExcludeFromCodeCoverage]
@@ -23,12 +24,17 @@ namespace BudgetModule
         /// </summary>
         public void CreateStoredProcedures()
         {
+            Core.Database.CheckandCreateDatabaseFunctions(GetStoredProcedures());
+        }
+
+        Dictionary<string, string> GetStoredProcedures()
+        {
             // The version decides which body _as_CopySegmentToDORDERA gets. At 20 or above, the
             // routine first looks up the mSCOA account link on the segment. Below 20, it only
             // reads the user-defined columns on _etblGLSegment. Both bodies take the same
             // parameter and return a segment model ID, so _as_CopyAccountToDORDERA works with either
             // one.
-            var version = new BLL.Helpers.CoreHelper(Core).GetCurrentVersion(BLL.Helpers.CoreHelper.EvolutionVersion._v726);
+            var version = new BLL.Helpers.CoreHelper(Core).GetCurrentVersion(BLL.Helpers.CoreHelper.EvolutionVersion.Minor);
 
             var storedProceduresList = new Dictionary<string, string>
             {
@@ -55,11 +61,30 @@ namespace BudgetModule
 
             // Hands the whole name-to-SQL map over in one call. Every body is built before
             // anything reaches the database.
-            Core.Database.CheckandCreateDatabaseFunctions(storedProceduresList);
+            return storedProceduresList;
         }
 
 
-        string CreateDatabaseValidation62StoredProcedure { get; }
+        /// <summary>
+        /// _as_DORDERA_ValidateDatabase6_2: the validation that _as_sp_ValidationSwitchScript was made
+        /// from (its header reads "Call: exec _as_DORDERA_ValidateDatabase6_2"), under its own name.
+        /// </summary>
+        internal string CreateDatabaseValidation62StoredProcedure => CreateValidationSwitchScript.Replace("CREATE PROCEDURE [dbo]._as_sp_ValidationSwitchScript", "CREATE PROCEDURE [dbo]._as_DORDERA_ValidateDatabase6_2");
+
+        /// <summary>
+        /// The CREATE PROCEDURE batch (the last one) of the latest _as_sp_PushBudgetsToSage update script.
+        /// </summary>
+        string CreatePushBudgetsToSageStorecProcedure => Regex.Split(new DORDERA.MEF.UpdateScripts.Version_62.Scripts.UpdatePushBudgetsToSage().UpdateScriptQuery, @"^\s*GO\s*$", RegexOptions.Multiline).Last();
+
+        /// <summary>
+        /// Drops and creates again every routine above, one batch each (split on GO), for the update
+        /// scripts that restore the module's routines.
+        /// </summary>
+        internal string MasterQuery => string.Join(Environment.NewLine + "GO" + Environment.NewLine, GetStoredProcedures().SelectMany(p => new[]
+        {
+            $"IF OBJECT_ID(N'[dbo].[{p.Key}]') IS NOT NULL DROP {(p.Key.StartsWith("_asf_") ? "FUNCTION" : "PROCEDURE")} [dbo].[{p.Key}]",
+            p.Value
+        }));
 
         /// <summary>
         /// Spreads a budget line's twelve month columns over ledger periods, giving one row per
@@ -121,7 +146,7 @@ end
         /// rows. An unknown AccountLink inserts nothing, but the segment routine still runs with
         /// NULL IDs.
         /// </summary>
-        string GetCopyAccountToDORDERA { get; } = @"
+        string GetCopyAccountToDORDERA => @"
 --EXEC _as_CopyAccountToDORDERA 89, 5 --librarian wages
 --EXEC _as_CopyAccountToDORDERA 111, 5 --librarian Medical
 --EXEC _as_CopyAccountToDORDERA 140, 5 --librarian Pension
@@ -227,7 +252,7 @@ END
 ";
 
         //Use this stored procedure if evolution is v6.1-19.0
-        string GetCopySegmentToDORDERAEvoLower20  { get; } = @"
+        string GetCopySegmentToDORDERAEvoLower20  => @"
 
 
 
@@ -341,7 +366,7 @@ END
 
 
         //Use this stored procedure if evolution is v20.0 or higher
-        string GetCopySegmentToDORDERAEvo20EndHigher { get; } = @"
+        string GetCopySegmentToDORDERAEvo20EndHigher => @"
 
 
 

@@ -1,4 +1,3 @@
-using Lordenix.iUDF.IBIS.BudgetModule;
 using System;
 using System.Data.SqlClient;
 using System.Diagnostics.CodeAnalysis;

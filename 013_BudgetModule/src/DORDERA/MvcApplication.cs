@@ -6,16 +6,12 @@ using Lordenix.Helpers;
 using TorviVan;
 using TorviVan.Helpers.MEF;
 using BudgetModule.BLL.Helpers;
-using BudgetModule.BLL.Helpers.CompositionHelper;
-using BudgetModule.Contracts;
-using BudgetModule.DAL.Models;
 using Evoflow;
 using Evoflow.Models;
 using EvolutionLibrary.Contracts.Helpers;
 using EvolutionLibrary.Helpers;
 using Hangfire;
 using Hangfire.SqlServer;
-using LicenseV2;
 using LicenseV2ModuleApi;
 using System;
 using System.Collections.Generic;
@@ -38,6 +34,7 @@ using BudgetModule.MEF.UpdateScripts;
 using LicenseV2Models.Models;
 using DORDERA.Helpers;
 using GlobalConfiguration = System.Web.Http.GlobalConfiguration;
+using Version = System.Version;
 
 namespace DORDERA
 {
@@ -138,7 +135,9 @@ namespace DORDERA
                 JobExpirationCheckInterval = TimeSpan.FromMinutes(5)
             };
 
-            Hangfire.GlobalConfiguration.Configuration.UseSqlServerStorage(budgetModuleConnectionString, options);
+            // What UseSqlServerStorage does; its overloads name a type of Hangfire.Core's net4x build
+            // that the referenced netstandard2.0 build lacks, so the call cannot bind here.
+            Hangfire.GlobalConfiguration.Configuration.UseStorage(new SqlServerStorage(budgetModuleConnectionString, options));
             ScheduleHelper hf = new ScheduleHelper();
             if (timeOfDay.Length > 0)
             {

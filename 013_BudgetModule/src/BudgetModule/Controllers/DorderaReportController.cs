@@ -4,7 +4,6 @@ using TorviVan.Attributes;
 using TorviVan.Controllers;
 using BudgetModule.BLL.Enums;
 using BudgetModule.BLL.Models.Budgeting;
-using Contracts.Manual;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Net;
@@ -27,10 +26,10 @@ namespace BudgetModule.Controllers
         [Authorization("6524d81b-c3a1-4059-a487-45928ad4725a")]
         public HttpResponseMessage GetScoaReport()
         {
-            // Returns only accounts with status ACTIVE_NEW.
+            // Returns only accounts with status New.
             var accounts = new AccountExtension(Core).GetList<AccountExtension>(new Dictionary<string, object>
             {
-                { "Status", Enums.AccountStatus.ACTIVE_NEW}
+                { "Status", Enums.AccountStatus.New}
             });
 
             return JsonResponse(accounts);

@@ -160,7 +160,7 @@ namespace BudgetModule.Controllers
                 return JsonResponse("No files found", HttpStatusCode.BadRequest);
             }
 
-            var result = importService.ImportFile(files[0].InputStream, files[0].FileName, ImportType.BUDGET);
+            var result = importService.ImportFile(files[0].InputStream, files[0].FileName, ImportType.Budget);
 
             return JsonResponse(result, HttpStatusCode.OK);
         }
@@ -176,7 +176,7 @@ namespace BudgetModule.Controllers
                 return JsonResponse("No files found", HttpStatusCode.BadRequest);
             }
 
-            var result = importService.ImportFile(files[0].InputStream, files[0].FileName, ImportType.ACTUAL);
+            var result = importService.ImportFile(files[0].InputStream, files[0].FileName, ImportType.Actual);
 
             return JsonResponse(result, HttpStatusCode.OK);
         }
@@ -199,7 +199,7 @@ namespace BudgetModule.Controllers
             if (!IsValid)
                 return JsonResponse("No valid scoa version given", HttpStatusCode.BadRequest);
 
-            var result = importService.ImportFile(files[0].InputStream, files[0].FileName, ImportType.NT_SUBMISSON,scoaVersion);
+            var result = importService.ImportFile(files[0].InputStream, files[0].FileName, ImportType.NTSubmission,scoaVersion);
 
             return JsonResponse(result, HttpStatusCode.OK);
         }

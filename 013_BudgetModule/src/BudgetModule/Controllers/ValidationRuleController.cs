@@ -30,7 +30,7 @@ namespace BudgetModule.Controllers
         {
             // The route id is not applied to the rule, so the body alone decides which rule is
             // saved.
-            rule.Save();
+            rule.Save(true);
             return EmptyJsonResponse(HttpStatusCode.OK);
         }
     }

@@ -71,15 +71,15 @@ namespace BudgetModule.Helpers
             switch (status.CategoryID)
             {
                 case (int)FlowCategoryType.Accounts:
-                    SetStatus<AccountExtension>(status.ObjectID, WorkflowStatus.AuthorizeList);
+                    SetStatus<AccountExtension>(status.ObjectID, WorkflowStatus.Pending);
                     break;
 
                 case (int)FlowCategoryType.Budget:
-                    SetStatus<BudgetYear>(status.ObjectID, WorkflowStatus.AuthorizeList);
+                    SetStatus<BudgetYear>(status.ObjectID, WorkflowStatus.Pending);
                     break;
 
                 case (int)FlowCategoryType.Virements:
-                    SetStatus<VirementBatch>(status.ObjectID, WorkflowStatus.AuthorizeList);
+                    SetStatus<VirementBatch>(status.ObjectID, WorkflowStatus.Pending);
                     break;
 
                 case (int)FlowCategoryType.Actuals:
@@ -129,7 +129,7 @@ namespace BudgetModule.Helpers
                             { "{department}", batch.Department.Name }
                         };
                         mailService.SendEmailByEvolutionId(
-                            EmailType.RejectedPmsConfirmation, status.RequesterId, true, rejectedEmailVariables);
+                            EmailType.KpiActualRejection, status.RequesterId, true, rejectedEmailVariables);
                     }
                     break;
 
@@ -181,11 +181,11 @@ namespace BudgetModule.Helpers
             {
                 case (int)FlowCategoryType.Accounts:
                     new MscoaController().CreateAccountsForSDBIP(status.ObjectID);
-                    SetStatus<Sdbip>(status.ObjectID, WorkflowStatus.Accepted);
+                    SetStatus<Sdbip>(status.ObjectID, WorkflowStatus.Approved);
                     break;
 
                 case (int)FlowCategoryType.Budget:
-                    new BudgetYearSwitchApproveService(Core).ApproveBudgetYear(status.ObjectID, status.RequesterId, true, acceptDelegates: false);
+                    new BudgetYearSwitchApproveService(Core).ApproveBudgetYear(status.ObjectID, status.RequesterId, true, batchMode: false);
                     break;
 
                 case (int)FlowCategoryType.Virements:
@@ -215,7 +215,7 @@ namespace BudgetModule.Helpers
                             { "{department}", batch.Department.Name }
                         };
                         mailService.SendEmailByEvolutionId(
-                            EmailType.AuthorisedPmsConfirmation, status.RequesterId, true, authorisedEmailVariables);
+                            EmailType.KpiActualApproval, status.RequesterId, true, authorisedEmailVariables);
                     }
                     break;
 
@@ -231,7 +231,7 @@ namespace BudgetModule.Helpers
             obj = obj.LoadById(id);
             if (obj is IHasWorkflow)
             {
-                (obj as IHasWorkflow).WorkflowStatus = WorkflowStatus.AuthorizeList;
+                (obj as IHasWorkflow).WorkflowStatus = WorkflowStatus.Pending;
                 (obj as IHasWorkflow).WorkflowId = workflowId;
                 obj.Save(false);
             }

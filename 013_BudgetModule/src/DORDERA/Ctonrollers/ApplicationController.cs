@@ -1,11 +1,6 @@
-using BudgetModule.BLL.BudgetImportHelper;
-using BudgetModule.BLL.Factory;
 using BudgetModule.BLL.Helpers;
 using BudgetModule.BLL.Services;
-using BudgetModule.Contracts;
-using BudgetModule.DAL.Models;
 using Hangfire;
-using LicenseV2Models.Settings;
 using System.Net;
 using System.Net.Http;
 using System.Web.Http;
@@ -17,13 +12,11 @@ using System.Collections.Concurrent;
 using System.Diagnostics.CodeAnalysis;
 using LicenseV2Models;
 using Newtonsoft.Json;
-using LicenseV2;
 using BudgetModule.Helpers;
 using Lordenix.Helpers;
 using Evoflow.Models;
 using Hangfire.SqlServer;
 using Lordenix.DataAwareObject;
-using Lordenix.Repository;
 
 namespace DORDERA.Ctonrollers
 {

@@ -181,7 +181,7 @@ LEFT JOIN _as_DORDERA_PmsPeriod per
               content.Append($"<li>{item.DepartmentName} ({item.PeriodName}, due {item.PeriodDueDate.ToString("MM/dd/yyyy")})</li>");
             }
             content.Append("</ul>");
-            mailService.SendEmailByEmail(EmailType.PreDueDateReminder, user.UserName, user.Email, placeholders: new Dictionary<string, string>() { { "{periods}", content.ToString() } }, core: core);
+            mailService.SendEmailByEmail(EmailType.KpiActualsDue, user.UserName, user.Email, includeSignature: true, customParameters: new Dictionary<string, string>() { { "{periods}", content.ToString() } }, core: core);
           }
         }
       }

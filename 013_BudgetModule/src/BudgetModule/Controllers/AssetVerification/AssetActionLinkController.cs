@@ -12,7 +12,6 @@ using Lordenix.Helpers.Extentions;
 using Lordenix.DataAwareObject;
 using BudgetModule.BLL.Services.AssetVerification;
 using ElriDex.Models;
-using BudgetModule.BLL.Extensions;
 using BudgetModule.BLL.Services;
 
 namespace BudgetModule.Controllers.AssetVerification

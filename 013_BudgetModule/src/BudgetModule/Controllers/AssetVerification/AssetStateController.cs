@@ -8,6 +8,7 @@ using System.Web.UI;
 using BudgetModule.BLL.Models.AssetVerification;
 using BudgetModule.BLL.Services.AssetVerification;
 using ElriDex.Models.Exceptions;
+using Lordenix.Helpers.Extentions;
 using TorviVan.Attributes;
 using TorviVan.Controllers;
 

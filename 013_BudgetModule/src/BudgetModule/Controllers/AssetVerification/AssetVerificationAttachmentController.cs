@@ -9,7 +9,6 @@ using System.Web.Http.Cors;
 using System.Web.UI;
 using TorviVan.Attributes;
 using TorviVan.Controllers;
-using EvolutionLibrary.EventsArgs;
 using TorviVan;
 using TorviVan.Helpers;
 using BudgetModule.BLL.Models.AssetVerification;
@@ -121,7 +120,7 @@ namespace BudgetModule.Controllers.AssetVerification
             // Converts the URL-safe base64 secret to standard base64 before decoding it. Padding
             // is not restored, so the configured secret must already be padded.
             var secret = WebConfigHelper.GetAppSetting("Secret").Replace('-', '+').Replace('_', '/');
-            var payloadString = JsonWebToken.Decode(token, Convert.FromBase64String(secret), true);
+            var payloadString = new JwtDecoder(new JWT.Serializers.JsonNetSerializer(), new JwtValidator(new JWT.Serializers.JsonNetSerializer(), new UtcDateTimeProvider()), new JwtBase64UrlEncoder()).Decode(token, Convert.FromBase64String(secret), true);
             var payloadObject = JObject.Parse(payloadString);
             var payloadData = payloadObject.ToObject<Dictionary<string, Object>>();
 

@@ -42,7 +42,7 @@ namespace BudgetModule.Controllers.AssetVerification
         [Authorization("f1db4645-12fe-494a-b87a-1ae5a9bc7e27")]
         public HttpResponseMessage PostVerificationJobGroup([FromBody] IEnumerable<VerificationJob> jobs)
         {
-            ActionResult<VerificationJob> result = null;
+            ActionResult<VerificationJob> result = default;
             foreach (var job in jobs)
             {
                 result = GetController().Save(job, AuthenticatedUser.ID);
@@ -51,8 +51,8 @@ namespace BudgetModule.Controllers.AssetVerification
                     return this.JsonResponse(result.Messages, HttpStatusCode.Forbidden);
                 }
             }
-            // For an empty list, result is still null here, and both this check and the throw
-            // below act on null.
+            // For an empty list, result is still default here, and both this check and the throw
+            // below act on default.
             if (result)
             {
                 return this.JsonResponse(result.Data, System.Net.HttpStatusCode.OK);

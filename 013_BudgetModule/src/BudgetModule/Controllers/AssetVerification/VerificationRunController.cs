@@ -7,6 +7,7 @@ using System.Web.UI;
 using BudgetModule.BLL.Models.AssetVerification;
 using BudgetModule.BLL.Services.AssetVerification;
 using ElriDex.Models.Exceptions;
+using Lordenix.Helpers.Extentions;
 using TorviVan.Attributes;
 using TorviVan.Controllers;
 using BudgetModule.BLL.Enums;
@@ -64,8 +65,8 @@ namespace BudgetModule.Controllers.AssetVerification
             // current server time. Every other status clears the date, so reopening a run removes
             // it.
             switch (run.Status)  {
-                case Enums.VerificationRunStatus.Closed:
-                case Enums.VerificationRunStatus.Completed:
+                case Enums.VerificationRunStatus.ManuallyCompleted:
+                case Enums.VerificationRunStatus.FullyCompleted:
                     if (!run.CompletedDate.HasValue)
                     {
                         run.CompletedDate = DateTime.Now;

@@ -11,6 +11,7 @@ using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Cors;
 using System.ComponentModel.DataAnnotations;
+using ValidationException = ElriDex.Models.Exceptions.ValidationException;
 using System.Linq;
 
 namespace BudgetModule.Controllers.Budgeting

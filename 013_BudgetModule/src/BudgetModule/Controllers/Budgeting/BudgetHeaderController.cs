@@ -1,5 +1,3 @@
-using ElriDex.Attributes;
-using ElriDex.Interfaces.Services;
 using ElriDex.Models;
 using Lordenix.DataAwareObject;
 using TorviVan.Attributes;

@@ -30,7 +30,7 @@ namespace BudgetModule.Controllers.Budgeting
 		public HttpResponseMessage ApproveBudgetYear(bool includeVirements, [FromBody]long budgetYearId)
 		{
 			// The user id is cast to int, so an id above int range would not survive the cast.
-			var result = GetService().ApproveBudgetYear(budgetYearId, (int)AuthenticatedUser.ID, includeVirements);
+			var result = GetService().ApproveBudgetYear(budgetYearId, (int)AuthenticatedUser.ID, includeVirements, false);
 
 			if (result)
 				return JsonResponse(result.Data, HttpStatusCode.OK);

@@ -1,11 +1,9 @@
-using ElriDex.Attributes;
 using ElriDex.Helpers;
 using ElriDex.Models;
 using TorviVan.Attributes;
 using TorviVan.Controllers;
 using BudgetModule.BLL.Helpers;
 using BudgetModule.BLL.Models.Budgeting;
-using BudgetModule.BLL.Models.ModuleSetup;
 using BudgetModule.BLL.Services.Budgeting;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using ElriDex.Attributes;
 using ElriDex.Models;
 using TorviVan.Attributes;
 using TorviVan.Controllers;

@@ -2,7 +2,6 @@ using TorviVan.Controllers;
 using System.Web.Http.Cors;
 using System.Web.Http;
 using BudgetModule.BLL.Models.PMS;
-using System.Web.Http.Formatting;
 using TorviVan.Attributes;
 using BudgetModule.BLL.Services.PMS;
 using System.Diagnostics.CodeAnalysis;

@@ -2,15 +2,12 @@ using TorviVan.Controllers;
 using System.Web.Http.Cors;
 using System.Web.Http;
 using BudgetModule.BLL.Models.PMS;
-using System.Web.Http.Formatting;
 using TorviVan.Attributes;
 using System.Diagnostics.CodeAnalysis;
-using ElriDex.BaseServices;
 using BudgetModule.BLL.Exceptions;
 using Lordenix.Helpers.Extentions;
 using BudgetModule.BLL.Services.PMS;
 using BudgetModule.BLL.Structs;
-using ElriDex.SecurityService;
 using System.Net;
 using System;
 

@@ -1,6 +1,5 @@
 using ElriDex.Models;
 using ElriDex.Models.Exceptions;
-using Lordenix.EvoWorkflow.Contracts;
 using TorviVan.Attributes;
 using TorviVan.Controllers;
 using BudgetModule.BLL.Models.PMS;

@@ -27,7 +27,7 @@ namespace BudgetModule.MEF.DefaultReports
                 {
                     Description = "Budget vs actuals",
                     Name = "BvA",
-                    ReportType = ReportType.Budget,
+                    ReportType = ReportType.BIC,
                     ReportLayouts = new IReportLayout[]
                     {
                         new ReportLayout()

@@ -7,6 +7,7 @@ using System.Net;
 using System.Text;
 using System.Web.Hosting;
 using Lordenix;
+using Diagnostics.BLL.Models;
 using ElriDex.DiagnosticsModule.Models;
 using Lordenix.Helpers;
 using BudgetModule.BLL.Helpers;

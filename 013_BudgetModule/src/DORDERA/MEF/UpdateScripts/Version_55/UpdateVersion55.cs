@@ -1,6 +1,5 @@
 using Lordenix.Helpers.Update.Interfaces;
 using BudgetModule.MEF.UpdateScripts;
-using BudgetModule.MEF.UpdateScripts.Scripts;
 using DORDERA.MEF.UpdateScripts.Version_55.Scripts;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using Lordenix.Helpers.Update.Extensions;
 using BudgetModule.MEF.UpdateScripts;
 using DORDERA.MEF.UpdateScripts.Version_61.Scripts;
 using System.Collections.Generic;

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using Lordenix.Helpers.Update.Interfaces;
-using BudgetModule.MEF.UpdateScripts.Version_49.Scripts;
-using BudgetModule.MEF.UpdateScripts.Version_49.Scripts;
-using BudgetModule.MEF.UpdateScripts.Version_49.Scripts;
-using BudgetModule.MEF.UpdateScripts.Version_49.Scripts;
 using BudgetModule.MEF.UpdateScripts;
 using DORDERA.MEF.UpdateScripts.Version_62.Scripts;
 namespace DORDERA.MEF.UpdateScripts.Version_62

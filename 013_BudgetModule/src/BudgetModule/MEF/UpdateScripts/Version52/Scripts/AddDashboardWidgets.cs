@@ -3,7 +3,6 @@ using Lordenix.Helpers.Update.Interfaces;
 using BudgetModule.BLL.Models.Budgeting;
 using BudgetModule.BLL.Models.IDP;
 using BudgetModule.BLL.Models.PMS;
-using BudgetModule.BLL.Models.SDBIP;
 using Hangfire;
 using Hangfire.Common;
 using Newtonsoft.Json.Linq;

@@ -27,5 +27,7 @@ namespace DORDERA.MEF.UpdateScripts.Version_55.Scripts
                 return "Master query for SCOA 6.4";
             }
         }
+
+        public string UpdateScriptQuery => new BudgetModule.StoredProcedures(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher()).MasterQuery;
     }
 }

@@ -31,7 +31,7 @@ namespace DORDERA.MEF.UpdateScripts.Version_57.Scripts
                 // match what the sender fills in.
                 new EmailTemplate
                 {
-                    EmailType = EmailType.KPIApproved,
+                    EmailType = EmailType.KpiActualApproval,
                     Subject = "KPI actuals have been approved",
                     Body = "<p>Dear {username},</p>" +
                             "<p>A KPI actual batch has been approved for department {department} and period {period}.</p>"
@@ -40,7 +40,7 @@ namespace DORDERA.MEF.UpdateScripts.Version_57.Scripts
                 // identical in both.
                 new EmailTemplate
                 {
-                    EmailType = EmailType.KPIRejected,
+                    EmailType = EmailType.KpiActualRejection,
                     Subject = "KPI actuals have been rejected",
                     Body = "<p>Dear {username},</p>" +
                             "<p>A KPI actual batch has been rejected for department {department} and period {period}.</p>"
@@ -48,7 +48,7 @@ namespace DORDERA.MEF.UpdateScripts.Version_57.Scripts
                 // The footer has an empty subject, since it is only appended to other e-mails.
                 new EmailTemplate
                 {
-                    EmailType = EmailType.Footer,
+                    EmailType = EmailType.Signature,
                     Subject = "",
                     Body = "<p>Kind regards,</p>" +
                             "<p>PMS System</p>"

@@ -31,7 +31,7 @@ namespace DORDERA.MEF.UpdateScripts.Version_58.Scripts
                 // edited by a user, is kept as it is.
                 new EmailTemplate
                 {
-                    EmailType = EmailType.KPIsDue,
+                    EmailType = EmailType.KpiActualsDue,
                     Subject = "KPI actuals due for update",
                     Body = "<p>Dear {username},</p>" +
                             "<p>KPI actuals are due for:</p>" +

@@ -3,7 +3,6 @@ using System.Data.SqlClient;
 using System.Web;
 using Lordenix.Helpers.Update.Interfaces;
 using Lordenix.Helpers.Update;
-using Lordenix.Helpers.Extensions;
 using BudgetModule.BLL;
 using BudgetModule.MEF.UpdateScripts;
 

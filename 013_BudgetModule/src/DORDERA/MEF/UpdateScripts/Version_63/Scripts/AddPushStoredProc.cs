@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using Lordenix.Helpers.Update.Interfaces;
 using Lordenix.Helpers.Update;
-using Lordenix.Helpers.Extensions;
 using BudgetModule.BLL;
 
 namespace DORDERA.MEF.UpdateScripts.Version_63.Scripts

@@ -2,7 +2,6 @@ using Lordenix.Helpers;
 using Lordenix.Helpers.Update.Abstracts;
 using Lordenix.Helpers.Update.Interfaces;
 
-using LordenixModels;
 
 using TorviVan.Helpers;
 

@@ -1,4 +1,4 @@
-using Lordenix.Helpers.ModelCoreProviderHelper;
+using static Lordenix.Helpers.ModelCoreProviderHelper;
 using Lordenix.Helpers.Update.Abstracts;
 using TorviVan.Helpers;
 using System.Collections.Generic;

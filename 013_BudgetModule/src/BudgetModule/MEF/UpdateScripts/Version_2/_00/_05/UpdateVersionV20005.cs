@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Lordenix.Helpers.Update.Interfaces;
 using BudgetModule.MEF.UpdateScripts.Version_2._00._05.Scripts;
-using EvoflowW.HelperMethods;
 
 namespace BudgetModule.MEF.UpdateScripts.Version_2._00._05
 {

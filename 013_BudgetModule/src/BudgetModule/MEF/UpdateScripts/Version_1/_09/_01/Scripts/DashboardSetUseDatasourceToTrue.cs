@@ -1,5 +1,4 @@
 using Lordenix.Helpers.Update.Interfaces;
-using Lordenix.Helpers.UtilityMethods;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 

@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using Lordenix.Helpers.Update.Helpers;
 using Lordenix.Helpers.Update.Interfaces;
 using Lordenix.Helpers.Update.Models;
 

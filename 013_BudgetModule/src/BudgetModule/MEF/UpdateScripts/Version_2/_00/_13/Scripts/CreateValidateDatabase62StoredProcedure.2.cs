@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Lordenix.Helpers.Update.Interfaces;
-using Evolution.Upgrade.DataLinking;
-using Evolution.Upgrade.Models.Adapters;
-using BudgetModule.ServicesApi;
 
 namespace BudgetModule.MEF.UpdateScripts.Version_2._00._13.Scripts
 {

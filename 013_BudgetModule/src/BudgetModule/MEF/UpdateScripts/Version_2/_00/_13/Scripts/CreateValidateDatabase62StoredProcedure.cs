@@ -16,5 +16,7 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._00._13.Scripts
         /// Readable label for this step; it does not hold the procedure's SQL.
         /// </summary>
         public string UpdateScriptName => $"Create the _as_DORDERA_ValidateDatabase6_2 stored procedure";
+
+        public string UpdateScriptQuery => new BudgetModule.StoredProcedures(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher()).CreateDatabaseValidation62StoredProcedure;
     }
 }

@@ -28,5 +28,7 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._00._14.Scripts
             // Shown as the step's description, so it should keep naming the procedure it creates.
             get { return "Create the _as_DORDERA_ValidateDatabase6_2 stored procedure"; }
         }
+
+        public string UpdateScriptQuery => new BudgetModule.StoredProcedures(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher()).CreateDatabaseValidation62StoredProcedure;
     }
 }

@@ -18,5 +18,7 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._01._00.Scripts
     {
       get { return "Create the _as_DORDERA_ValidateDatabase6_2 stored procedure"; }
     }
+
+    public string UpdateScriptQuery => new BudgetModule.StoredProcedures(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher()).CreateDatabaseValidation62StoredProcedure;
   }
 }

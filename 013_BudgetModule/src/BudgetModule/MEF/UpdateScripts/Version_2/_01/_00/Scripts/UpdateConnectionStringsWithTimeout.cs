@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lordenix.Helpers.Update.Interfaces;
-using TorviVan.WebApiCore;
+using static TorviVan.WebApiCore;
 
 namespace BudgetModule.MEF.UpdateScripts.Version_2._01._00.Scripts {
     [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]

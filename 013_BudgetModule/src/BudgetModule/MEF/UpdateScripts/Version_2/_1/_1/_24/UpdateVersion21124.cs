@@ -1,4 +1,3 @@
-using BudgetModule.Contracts.Update;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using BudgetModule.MEF.UpdateScripts.Version_2._1._1._24.Scripts;

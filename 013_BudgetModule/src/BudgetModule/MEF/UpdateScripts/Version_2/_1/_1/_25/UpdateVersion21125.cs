@@ -1,4 +1,3 @@
-using BudgetModule.Contracts.Update;
 using BudgetModule.MEF.UpdateScripts.Version_2._1._1._25.Scripts;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using Lordenix.HelperContracts.Proxy.Lordenix.Web.API.Update;
 using Lordenix.Helpers.Update.Interfaces;
 using BudgetModule.MEF.UpdateScripts.Version_2._1._3._4.Scripts;
 

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Lordenix.Data.Databases;
-using Lordenix.HelperContracts.Proxy.Lordenix.Web.API.Update;
-using Lordenix.Helpers.ModelCore;
 using Lordenix.Helpers.Update.Interfaces;
-using BudgetModule.MEF.UpdateScripts.Helpers;
-using BudgetModule.MEF.UpdateScripts.Version_2._1._3._1.Scripts;
 using BudgetModule.MEF.UpdateScripts.Version_2._1._3._6.Scripts;
 
 namespace BudgetModule.MEF.UpdateScripts.Version_2._1._3._6

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Lordenix.Helpers.Update.Interfaces;
-using TorviVan.WebApiCore;
+using static TorviVan.WebApiCore;
 
 namespace BudgetModule.MEF.UpdateScripts.Version_2._1._0._0.Scripts
 {

@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using Lordenix.Helpers.Update.Interfaces;
-using br = Lordenix.Helpers.Common.Email.Generic.LordenixEmailDisplay;
 using System.Data.SqlClient;
 using System.Diagnostics.CodeAnalysis;
 
@@ -26,5 +25,7 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._1._1._24.Scripts
 		{
 			get { return "Update the database validation script"; }
 		}
+
+		public string UpdateScriptQuery => new BudgetModule.StoredProcedures(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher()).CreateDatabaseValidation62StoredProcedure;
 	}
 }

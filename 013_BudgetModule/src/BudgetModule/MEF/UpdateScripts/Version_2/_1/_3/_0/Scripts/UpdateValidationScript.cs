@@ -2,7 +2,6 @@ using Lordenix.Helpers.Update.Interfaces;
 
 using BudgetModule.Helpers;
 
-using BudgetModuleModels.Validation;
 
 using System.ComponentModel.Composition;
 using System.Data.SqlClient;
@@ -22,5 +21,7 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._1._3._0.Scripts
         /// Display name for this step, shown instead of the class name.
         /// </summary>
         public string UpdateScriptName { get { return "Updates the validation script"; } }
+
+        public string UpdateScriptQuery => new BudgetModule.StoredProcedures(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher()).CreateDatabaseValidation62StoredProcedure;
     }
 }

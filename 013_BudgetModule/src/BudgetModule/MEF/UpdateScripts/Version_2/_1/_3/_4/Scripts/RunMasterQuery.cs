@@ -1,8 +1,6 @@
 using Lordenix.Helpers.Update.Interfaces;
 
-using BudgetModule.DTOs.DTO.BaseCommunication;
 using BudgetModule.Helpers;
-using BudgetModule.Interfaces;
 
 using System.Diagnostics.CodeAnalysis;
 
@@ -23,5 +21,7 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._1._3._4.Scripts
         public int UpdateScriptRunOrder => 10;
 
         public string UpdateScriptName => "Runs the Master SQL to restore all views and functions";
+
+        public string UpdateScriptQuery => new BudgetModule.StoredProcedures(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher()).MasterQuery;
     }
 }

@@ -13,5 +13,7 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._1._3._4.Scripts
         public int UpdateScriptRunOrder => 3;
 
         public string UpdateScriptName => "Update the validate database script";
+
+        public string UpdateScriptQuery => new BudgetModule.StoredProcedures(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher()).CreateDatabaseValidation62StoredProcedure;
     }
 }

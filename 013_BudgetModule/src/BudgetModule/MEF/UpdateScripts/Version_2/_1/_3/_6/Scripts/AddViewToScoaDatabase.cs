@@ -1,6 +1,5 @@
 using Lordenix.Data.Databases;
 using Lordenix.Helpers;
-using Lordenix.Helpers.ModelCore;
 using Lordenix.Helpers.Update.Interfaces;
 using BudgetModule.BLL.Helpers;
 using System.Collections.Generic;

@@ -15,5 +15,7 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._1._3._7.Scripts
         public int UpdateScriptRunOrder => 1;
 
         public string UpdateScriptName => "Runs the Master SQL to restore all views and functions";
+
+        public string UpdateScriptQuery => new BudgetModule.StoredProcedures(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher()).MasterQuery;
     }
 }

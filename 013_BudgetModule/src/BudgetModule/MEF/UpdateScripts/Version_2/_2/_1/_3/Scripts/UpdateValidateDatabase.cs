@@ -17,5 +17,8 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._2._1._3.Scripts
         public int UpdateScriptRunOrder => 1;
 
         public string UpdateScriptName => "Update the stored procedure _as_DORDERA_ValidateDatabase6_2";
+
+        public string UpdateScriptQuery => "IF OBJECT_ID(N'[dbo].[_as_DORDERA_ValidateDatabase6_2]') IS NOT NULL DROP PROCEDURE [dbo].[_as_DORDERA_ValidateDatabase6_2]" + System.Environment.NewLine + "GO" + System.Environment.NewLine
+            + new BudgetModule.StoredProcedures(Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher()).CreateDatabaseValidation62StoredProcedure;
     }
 }

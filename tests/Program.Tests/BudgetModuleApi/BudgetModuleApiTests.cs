@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Web;
+using BudgetModule.BLL.Enums;
+using BudgetModule.BLL.Models;
+using BudgetModule.BLL.Models.AssetVerification;
+using BudgetModule.BLL.Models.Budgeting;
+using BudgetModule.BLL.Models.PMS;
+using BudgetModule.Controllers;
+using BudgetModule.Controllers.AssetVerification;
+using BudgetModule.Controllers.Budgeting;
+using BudgetModule.Controllers.Pms;
+using BudgetModule.Helpers;
+using BudgetModule.MEF.UpdateScripts;
+using BudgetModule.MEF.UpdateScripts.Version_1._09._10;
+using DORDERA.MEF.UpdateScripts.Version_62;
+using ElriDex.Enums;
+using ElriDex.MEF;
+using Lordenix.Helpers;
+using Lordenix.Security.UserManagement;
+using Moq;
+using Program.Tests.Reports;
+using Xunit;
+
+namespace Program.Tests.BudgetModuleApi
+{
+    /// <summary>
+    /// The budget module's jobs through its MEF module and Web API controllers, on the in-memory
+    /// database.
+    /// </summary>
+    [Collection("Reports")]
+    public class BudgetModuleApiTests : IDisposable
+    {
+        private readonly InMemoryDatabase db = new InMemoryDatabase();
+
+        public BudgetModuleApiTests()
+        {
+            ModelCoreProviderHelper.CoreFetcher = () => db.Core;
+            var user = new Mock<IUser>();
+            user.Setup(u => u.ID).Returns(7);
+            user.Setup(u => u.DisplayName).Returns("Auditor");
+            db.Core.CurrentUser = user.Object;
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/api/", ""), new HttpResponse(TextWriter.Null));
+            HttpContext.Current.Items["LordenixCore"] = db.Core;
+        }
+
+        public void Dispose()
+        {
+            HttpContext.Current = null;
+        }
+
+        private static string Body(System.Net.Http.HttpResponseMessage response)
+        {
+            return response.Content.ReadAsStringAsync().Result;
+        }
+
+        [Fact]
+        public void Start_ModuleIsExportedAndHandsOverEveryUpdateVersionOnce()
+        {
+            using (var container = new CompositionContainer(new AssemblyCatalog(typeof(global::BudgetModule.MEF.MefModule).Assembly)))
+            {
+                var module = container.GetExportedValues<IMefModule>().OfType<global::BudgetModule.MEF.MefModule>().Single();
+                Assert.Equal(Module.BudgetModule, module.ModuleType);
+            }
+
+            var versions = UpdateScriptHelper.GetUpdateScripts().Select(v => v.DatabaseVersion).ToList();
+            Assert.Equal(versions.Count, versions.Distinct().Count());
+            Assert.Equal(63, versions.Max());
+        }
+
+        [Fact]
+        public void Start_UpdateVersionsRunEveryBatchOfAScriptOnItsOwn()
+        {
+            new UpdateVersionV10910().RunUpdateScripts();
+            new UpdateVersion62().RunUpdateScripts();
+
+            var batches = db.RawQueries.Select(q => q.Key).ToList();
+            Assert.Contains(batches, b => b.Contains("CREATE PROCEDURE [dbo]._as_DORDERA_ValidateDatabase6_2"));
+            Assert.Contains(batches, b => b.Contains("CREATE PROCEDURE [dbo]._as_sp_PushBudgetsToSage"));
+            Assert.DoesNotContain(batches, b => Regex.IsMatch(b, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase));
+        }
+
+        [Fact]
+        public void StoredProcedures_HandsEveryRoutineWithItsCreationText()
+        {
+            Dictionary<string, string> routines = null;
+            db.Mock.Setup(d => d.CheckandCreateDatabaseFunctions(It.IsAny<Dictionary<string, string>>()))
+                .Callback((Dictionary<string, string> r) => routines = r);
+
+            new global::BudgetModule.StoredProcedures(db.Core).CreateStoredProcedures();
+
+            Assert.All(routines, r => Assert.Matches(@"(?i)CREATE\s+(PROCEDURE|FUNCTION)\s+(\[dbo\]\.)?\[?" + Regex.Escape(r.Key), r.Value));
+            Assert.Contains("_as_sp_PushBudgetsToSage", routines.Keys);
+        }
+
+        [Fact]
+        public void Budgeting_BudgetTypesAreListed()
+        {
+            db.Add(new BudgetType(db.Core).TableName, new { Name = "Original Budget", Code = "OB" });
+
+            var body = Body(new BudgetTypeController().Get());
+
+            Assert.Contains("Original Budget", body);
+        }
+
+        [Fact]
+        public void Budgeting_AStartedBudgetFlowPutsTheBudgetYearInApproval()
+        {
+            var table = new BudgetYear(db.Core).TableName;
+            var id = db.Add(table, new { WorkflowStatus = (long)WorkflowStatus.Draft, WorkflowId = 0L });
+
+            // The budget year's audit copy runs plain queries that the in-memory database does not keep.
+            db.Mock.Setup(d => d.Run(It.Is<global::Lordenix.Data.Databases.ConstructedQuery>(q => q.GetType().Name != "TableQuery")));
+            HttpContext.Current = null;
+            CompositionHelper.AdditionalProjects.Add("TorviVan.dll");
+            try
+            {
+                new WorkflowHelper(db.Core).HandleStartFlow(new global::Evoflow.FlowStatus(db.Core) { CategoryID = 2, ObjectID = (int)id, WorkflowId = 9 });
+            }
+            finally
+            {
+                CompositionHelper.AdditionalProjects.Remove("TorviVan.dll");
+            }
+
+            var row = db.Rows(table).Single();
+            Assert.Equal((long)WorkflowStatus.Pending, Convert.ToInt64(row["WorkflowStatus"]));
+            Assert.Equal(9L, Convert.ToInt64(row["WorkflowId"]));
+        }
+
+        [Fact]
+        public void Import_BudgetWithoutAFileIsRefused()
+        {
+            var response = new ImportController().Budget();
+
+            Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+        }
+
+        [Fact]
+        public void Pms_KpiClassificationsAreListed()
+        {
+            db.Add(new KpiClassification(db.Core).TableName, new { Name = "Strategic" });
+
+            var body = Body(new KpiClassificationController().Get());
+
+            Assert.Contains("Strategic", body);
+        }
+
+        [Theory]
+        [InlineData(Enums.VerificationRunStatus.FullyCompleted, true)]
+        [InlineData(Enums.VerificationRunStatus.ManuallyCompleted, true)]
+        [InlineData(Enums.VerificationRunStatus.InProgress, false)]
+        public void AssetVerification_OnlyACompletedRunKeepsACompletionDate(Enums.VerificationRunStatus status, bool dated)
+        {
+            new VerificationRunController().Post(new VerificationRun { Name = "Run", Status = status, CompletedDate = null });
+
+            var row = db.Rows(new VerificationRun().TableName).Single();
+            Assert.Equal(dated, row["CompletedDate"] is DateTime);
+            Assert.Equal(7L, Convert.ToInt64(row["CreatedByUserId"]));
+        }
+
+        [Fact]
+        public void ValidationRules_PutSwitchesAStoredRuleOff()
+        {
+            var table = new ValidationRule(db.Core).TableName;
+            var id = db.Add(table, new { Rule = 1L, Description = "Account names are required", Enabled = true });
+
+            new ValidationRuleController().Put(id, new ValidationRule(db.Core) { ID = id, Rule = (Enums.ValidationRule)1, Description = "Account names are required", Enabled = false });
+
+            Assert.False(Convert.ToBoolean(db.Rows(table).Single()["Enabled"]));
+        }
+    }
+}
