@@ -1,6 +1,7 @@
 using TorviVan.Authentication;
 using TorviVan.Helpers;
 using TorviVan.Helpers.Licensing;
+using TorviVan.Helpers.MEF;
 using TorviVan.Models.Exceptions;
 using TorviVan.Models.UserModule;
 using TorviVan.Structs;
@@ -10,6 +11,7 @@ using System.Security.Principal;
 using System.Web.Http;
 using System.Web.Http.Cors;
 using System.Web.Http.Controllers;
+using System.Web.Http.Dispatcher;
 
 namespace TorviVan
 {
@@ -30,6 +32,8 @@ namespace TorviVan
 
             config.Filters.Add(new LicenseExceptionFilterAttribute());
 
+            config.Services.Replace(typeof(IHttpControllerSelector), new HttpControllerSelector(config));
+            config.Services.Replace(typeof(IHttpActionSelector), new HttpActionSelector());
             config.MapHttpAttributeRoutes();
             App_Start.ApiRouteConfig.RegisterRoutes(config.Routes);
 

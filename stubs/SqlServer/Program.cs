@@ -62,7 +62,7 @@ namespace SqlServer
                         case Login7: Login(message, reply); break;
                         case TransactionManager: Transaction(message, reply); break;
                         case Attention: Done(reply, 0xFD, DoneAttention); break;
-                        case Rpc: Done(reply, 0xFE, DoneFinal); break;
+                        case Rpc: ReturnStatus(reply); Done(reply, 0xFE, DoneFinal); break;
                         default: Done(reply, 0xFD, DoneFinal); break;
                     }
                     Send(reply.ToArray());
@@ -231,6 +231,13 @@ namespace SqlServer
             reply.WriteByte(type);
             reply.Write(newValue, 0, newValue.Length);
             reply.Write(oldValue, 0, oldValue.Length);
+        }
+
+        /// <summary>RETURNSTATUS (0x79) 0: the procedure ended successfully.</summary>
+        static void ReturnStatus(MemoryStream reply)
+        {
+            reply.WriteByte(0x79);
+            reply.Write(new byte[4], 0, 4);
         }
 
         /// <summary>DONE (0xFD) or DONEPROC (0xFE) with no row count.</summary>
