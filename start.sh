@@ -5,7 +5,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 PORT=${PORT:-8080}; SQL_PORT=${SQL_PORT:-14330}; LICENCE_PORT=${LICENCE_PORT:-14331}
-SECRET=${SECRET:-$(head -c 32 /dev/urandom | base64 | tr -d '/+=')}
+SECRET=${SECRET:-$(head -c 30 /dev/urandom | base64 | tr '+/' '-_')}
 SITE=${SITE:-$PWD/site}
 export MONO_IOMAP=all
 [ "${NO_BUILD:-}" = 1 ] || dotnet build Program.sln -c Release

@@ -69,7 +69,7 @@ namespace TorviVan.Helpers.MEF
                 collection.Add(asmb);
             }
 
-            return collection;
+            return collection.Distinct().ToList();
         }
     }
 }
