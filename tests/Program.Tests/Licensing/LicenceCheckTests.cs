@@ -133,7 +133,7 @@ namespace Program.Tests.Licensing
             [MethodImpl(MethodImplOptions.NoInlining)]
             private static string LicenceAddress()
             {
-                return LicenseV2Models.Models.Settings.NetworkSettings.BaseAddress;
+                return global::LicenseV2Models.Models.Settings.NetworkSettings.BaseAddress;
             }
 
             public string[] Activate()
