@@ -16,8 +16,6 @@ using DORDERA.Controllers.AuditLogs;
 using ElriDex.Enums;
 using ElriDex.MEF.Models;
 using ElriDex.Services;
-using ElriDex.UserModule.Authentication;
-using ElriDex.UserModule.Enums;
 using Lordenix;
 using Lordenix.Helpers;
 using Lordenix.Security.UserManagement;
@@ -29,21 +27,6 @@ using Xunit;
 
 namespace Program.Tests.BudgetModuleApi
 {
-    /// <summary>
-    /// Test double for the user module's authenticator, exported (IAuthenticator is an inherited
-    /// export) when this test assembly is in the MEF catalog: hashes a password as "hash(...)".
-    /// </summary>
-    public class AdminJobsUserModuleAuthenticator : IAuthenticator
-    {
-        public AuthenticationProvider AuthenticationProvider => AuthenticationProvider.UserModule;
-        public string EncryptPassword(string password) => "hash(" + password + ")";
-        public global::ElriDex.UserModule.Models.IUser Login(LordenixCore lordenixCore, ILoginModel loginModel) { throw new NotSupportedException(); }
-        public bool Logout() { throw new NotSupportedException(); }
-        public string DecryptPassword(string password) { throw new NotSupportedException(); }
-        public global::ElriDex.UserModule.Models.IChangePasswordResponse ChangePassword(global::ElriDex.UserModule.Models.IChangePasswordRequest changePasswordRequest, long databaseId = 0) { throw new NotSupportedException(); }
-        public bool ForgotPassword(IForgotPasswordModel forgotPasswordModel) { throw new NotSupportedException(); }
-    }
-
     /// <summary>
     /// The password controller on the signed-in request's core. Handed in here, not through
     /// HttpContext: under Mono, reading appSettings (as the mail service does) while a bare test
@@ -109,14 +92,19 @@ namespace Program.Tests.BudgetModuleApi
             var fake = FakeDatabase.Install();
             SignInAsUser7(fake.Core);
             Catalog("TorviVan.dll");
-            Catalog(Path.GetFileName(typeof(AdminJobsTests).Assembly.Location));
-            fake.Scalars = (q, v) => IsPasswordCheck(q) && Equals(v["@oldPassword"], "hash(old)") && Convert.ToInt64(v["@userId"]) == 7 ? (object)1 : null;
+            object stored = null;
+            // UM_User holds user 7's stored text; the old password passes only when its text matches.
+            fake.Scalars = (q, v) => IsPasswordCheck(q) && (stored == null || Equals(v["@oldPassword"], stored)) && Convert.ToInt64(v["@userId"]) == 7 ? (object)1 : null;
+            var controller = new SignedInPasswordResetController(fake.Core);
+            controller.ChangePassword(new ChangePasswordModel { oldPassword = "first", newPassword = "old" });
+            stored = fake.Executed.Last(e => e.Key.Contains("UPDATE UM_User")).Value["@password"];
 
-            var response = new SignedInPasswordResetController(fake.Core).ChangePassword(new ChangePasswordModel { oldPassword = "old", newPassword = "new" });
+            var response = controller.ChangePassword(new ChangePasswordModel { oldPassword = "old", newPassword = "new" });
 
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            var update = fake.Executed.Single(e => e.Key.Contains("UPDATE UM_User"));
-            Assert.Equal("hash(new)", update.Value["@password"]);
+            var update = fake.Executed.Last(e => e.Key.Contains("UPDATE UM_User"));
+            Assert.NotEqual("new", update.Value["@password"]);
+            Assert.NotEqual(stored, update.Value["@password"]);
             Assert.Equal(7L, Convert.ToInt64(update.Value["@userId"]));
         }
 
@@ -125,7 +113,6 @@ namespace Program.Tests.BudgetModuleApi
         {
             var fake = FakeDatabase.Install();
             Catalog("TorviVan.dll");
-            Catalog(Path.GetFileName(typeof(AdminJobsTests).Assembly.Location));
             fake.Scalars = (q, v) => IsPasswordCheck(q) ? (object)0 : null;
 
             var result = new PasswordResetService(fake.Core).ChangePassword(7, new ChangePasswordModel { oldPassword = "wrong", newPassword = "new" });

@@ -29,9 +29,11 @@ namespace TorviVan.Helpers.MEF
                 {
                     throw;
                 }
-                // Route value, controller and descriptor must all point at ErrorController before
-                // the second base call, or it matches against the original controller again.
+                // Route value, controller and descriptor must all point at ErrorController, and an
+                // attribute route's sub-routes be dropped, before the second base call, or it matches
+                // against the original controller's actions again.
                 controllerContext.RouteData.Values["action"] = "Handle404";
+                controllerContext.RouteData.Values.Remove("MS_SubRoutes");
                 IHttpController custom404Controller = new ErrorController();
                 controllerContext.Controller = custom404Controller;
                 controllerContext.ControllerDescriptor = new HttpControllerDescriptor(
