@@ -117,14 +117,16 @@ namespace Program.Tests.BudgetModuleApi
             // The budget year's audit copy runs plain queries that the in-memory database does not keep.
             db.Mock.Setup(d => d.Run(It.Is<global::Lordenix.Data.Databases.ConstructedQuery>(q => q.GetType().Name != "TableQuery")));
             HttpContext.Current = null;
-            CompositionHelper.AdditionalProjects.Add("TorviVan.dll");
+            // Another test may have put TorviVan.dll in already; twice would export its services twice.
+            bool added = !CompositionHelper.AdditionalProjects.Contains("TorviVan.dll");
+            if (added) CompositionHelper.AdditionalProjects.Add("TorviVan.dll");
             try
             {
                 new WorkflowHelper(db.Core).HandleStartFlow(new global::Evoflow.FlowStatus(db.Core) { CategoryID = 2, ObjectID = (int)id, WorkflowId = 9 });
             }
             finally
             {
-                CompositionHelper.AdditionalProjects.Remove("TorviVan.dll");
+                if (added) CompositionHelper.AdditionalProjects.Remove("TorviVan.dll");
             }
 
             var row = db.Rows(table).Single();
