@@ -117,17 +117,9 @@ namespace Program.Tests.BudgetModuleApi
             // The budget year's audit copy runs plain queries that the in-memory database does not keep.
             db.Mock.Setup(d => d.Run(It.Is<global::Lordenix.Data.Databases.ConstructedQuery>(q => q.GetType().Name != "TableQuery")));
             HttpContext.Current = null;
-            // Another test may have put TorviVan.dll in already; twice would export its services twice.
-            bool added = !CompositionHelper.AdditionalProjects.Contains("TorviVan.dll");
-            if (added) CompositionHelper.AdditionalProjects.Add("TorviVan.dll");
-            try
-            {
-                new WorkflowHelper(db.Core).HandleStartFlow(new global::Evoflow.FlowStatus(db.Core) { CategoryID = 2, ObjectID = (int)id, WorkflowId = 9 });
-            }
-            finally
-            {
-                if (added) CompositionHelper.AdditionalProjects.Remove("TorviVan.dll");
-            }
+            if (!CompositionHelper.AdditionalProjects.Contains("TorviVan.dll"))
+                CompositionHelper.AdditionalProjects.Add("TorviVan.dll");
+            new WorkflowHelper(db.Core).HandleStartFlow(new global::Evoflow.FlowStatus(db.Core) { CategoryID = 2, ObjectID = (int)id, WorkflowId = 9 });
 
             var row = db.Rows(table).Single();
             Assert.Equal((long)WorkflowStatus.Pending, Convert.ToInt64(row["WorkflowStatus"]));
