@@ -87,7 +87,7 @@ namespace DimensionBackEnd.Controllers
             var dbd = new DimensionValueField();
             dbd.Load(id);
 
-            var ddv = new DimensionValue().GetList<DimensionValue>();
+            var ddv = new DimensionValue().GetList<DimensionValue>().Where(w => w.DimensionId == dbd.DimensionID);
             foreach (DimensionValue v in ddv)
             {
                 v.DeleteValue(dbd.Name);
