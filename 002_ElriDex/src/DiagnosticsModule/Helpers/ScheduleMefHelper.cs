@@ -7,7 +7,7 @@ namespace ElriDex.DiagnosticsModule.Helpers
 {
     /// <summary>
     /// The import allows a default, so with no export the initializer stays null and Initialize
-    /// throws a NullReferenceException.
+    /// skips the call.
     /// </summary>
     public class ScheduleMefHelper
     {
@@ -19,7 +19,8 @@ namespace ElriDex.DiagnosticsModule.Helpers
             // Composition must run before the call below, or the import is unset.
             CompositionHelper.MefCompose(this);
 
-            this.IScheduleInitializer.InitializeAppDomain(app, connectionString);
+            if (this.IScheduleInitializer != null)
+                this.IScheduleInitializer.InitializeAppDomain(app, connectionString);
         }
     }
 }
