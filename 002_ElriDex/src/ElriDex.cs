@@ -67,7 +67,7 @@ namespace ElriDex
                 case Module.UserModule:
                     {
                         var plugins = MefExports.GetInstance();
-                        return plugins.Authenticator != null;
+                        return plugins.Authenticator != null && plugins.Authenticator.Any();
                     }
                 case Module.LicensingModule:
                     return LicenseAction != null;
@@ -222,7 +222,7 @@ namespace ElriDex.UserModule.Authentication
         public override void OnAuthorization(AuthorizationContext authorizationContext)
         {
             IUser tempUser = null;
-            if (tempUser == null)
+            if (CurrentUser == null)
             {
                 lastRequest = "";
             }
@@ -252,13 +252,16 @@ namespace ElriDex.UserModule.Authentication
             if (authorizationContext.HttpContext.Request.Url.ToString().ToLower().IndexOf("/api/") > 0)
             {
                 authorizationOption = authorizationOptions.FirstOrDefault(a => a.GetType().Name.IndexOf("Api") >= 0);
-                if (authorizationOption.OnAuthorization(this.Name))
+                if (authorizationOption != null)
                 {
-                    return;
+                    if (authorizationOption.OnAuthorization(this.Name))
+                    {
+                        return;
+                    }
+                    authorizationOption.HandleUnauthorizedRequest(authorizationContext);
                 }
-                authorizationOption.HandleUnauthorizedRequest(authorizationContext);
             }
-            authorizationOption = authorizationOptions.FirstOrDefault(a => a.GetType().Name.IndexOf("api") == -1);
+            authorizationOption = authorizationOptions.FirstOrDefault(a => a.GetType().Name.IndexOf("Api") == -1);
             if (authorizationOption.OnAuthorization(this.Name))
             {
                 lastRequest = "";
