@@ -39,7 +39,7 @@ namespace ElriDex.MEF.Models
             try
             {
                 // Any failure here, such as a type that cannot load or a duplicate key, is
-                // swallowed. Controllers added before the failure stay, and the rest are skipped.
+                // passed on to the caller, so the module does not load with only some controllers.
                 var types = this.assembly.GetTypes().Where(t => typeof(IController).IsAssignableFrom(t));
 
                 foreach (var type in types)
@@ -49,7 +49,7 @@ namespace ElriDex.MEF.Models
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 

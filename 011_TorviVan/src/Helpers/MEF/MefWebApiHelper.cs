@@ -82,12 +82,19 @@ namespace TorviVan.Helpers.MEF
             foreach (var file in allModulePathFiles)
             {
                 // The module name is the name of the folder that holds the DLL; every DLL in that
-                // folder gets its own entry.
+                // folder gets its own entry. A load or type failure is logged and that file skipped.
                 var moduleInfo = new DirectoryInfo(file).Parent;
                 if (moduleInfo != null)
                 {
                     string moduleName = moduleInfo.Name;
-                    ModuleInfos.Add(new ModuleInfo(moduleName, file));
+                    try
+                    {
+                        ModuleInfos.Add(new ModuleInfo(moduleName, file));
+                    }
+                    catch (System.Exception e)
+                    {
+                        e.LogException(null, true, null);
+                    }
                 }
             }
         }
