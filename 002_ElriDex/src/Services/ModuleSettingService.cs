@@ -52,6 +52,7 @@ namespace ElriDex.Services
                     new ModuleSetting().TableName, new Dictionary<string, object> { { "Value", value } },
                     new Dictionary<string, object> { { "Module", module }, { "Name", settingName } });
                 core.Database.Run(queryToRun);
+                setting.Value = value;
                 returnedSetting = setting;
             }
             else
