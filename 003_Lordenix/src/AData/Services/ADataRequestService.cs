@@ -7,6 +7,7 @@ using Lordenix.Data.Databases.MSSQL;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Lordenix.AData.Models;
 using Lordenix.Data.Databases;
 using Lordenix.Data.Databases.LordenixDataProtocol;
@@ -76,6 +77,10 @@ namespace Lordenix.AData.Services
 
             if (!string.IsNullOrWhiteSpace(aDataRequestOptions.Distinct))
             {
+                if (!IsColumnList(aDataRequestOptions.Distinct))
+                {
+                    throw new ArgumentException("Invalid distinct column list.");
+                }
                 var distinctOptions = new SQLQueryOptions(db)
                 {
                     Select =
@@ -99,6 +104,10 @@ namespace Lordenix.AData.Services
             }
             if (!string.IsNullOrWhiteSpace(aDataRequestOptions.SelectString))
             {
+                if (!IsColumnList(aDataRequestOptions.SelectString))
+                {
+                    throw new ArgumentException("Invalid select column list.");
+                }
                 options.Select.Columns = aDataRequestOptions.SelectString.Split(',').ToList();
             }
 
@@ -212,6 +221,23 @@ namespace Lordenix.AData.Services
                 Results = result,
                 Count = count
             };
+        }
+
+        // A column list item is a column (a.b, [a b], a.*, *), a number, a quoted text or a function
+        // of those (one level of nesting), optionally named by "alias = item" or "item [AS] alias".
+        private const string Identifier = @"(\[[^\[\]]+\]|[\p{L}_][\w@$#]*)";
+        private const string Column = @"(\*|" + Identifier + @"(\.(" + Identifier + @"|\*))*)";
+        private const string Value = @"(" + Column + @"|-?\d+(\.\d+)?|N?'[^']*')";
+        private const string Call = Identifier + @"\s*\(\s*(" + Value + @"(\s*,\s*" + Value + @")*)?\s*\)";
+        private const string Argument = @"(" + Call + "|" + Value + ")";
+        private const string Term = @"(" + Identifier + @"\s*\(\s*(" + Argument + @"(\s*,\s*" + Argument + @")*)?\s*\)|" + Value + ")";
+        private const string Item = @"\s*(" + Identifier + @"\s*=\s*" + Term + "|" + Term + @"(\s+(AS\s+)?" + Identifier + @")?)\s*";
+
+        private static readonly Regex ColumnListPattern = new Regex("^" + Item + "(," + Item + ")*$", RegexOptions.IgnoreCase);
+
+        private static bool IsColumnList(string value)
+        {
+            return ColumnListPattern.IsMatch(value);
         }
     }
 }
