@@ -1010,7 +1010,7 @@ AND TABLE_SCHEMA = @SchemaName";
 			Type baseType = named_object.Value?.GetType();
 			if (baseType != null)
 			{
-				if(baseType.IsArray || baseType.ImplementsIEnumerable())
+				if(baseType != typeof(byte[]) && (baseType.IsArray || baseType.ImplementsIEnumerable()))
 				{
 					AddArrayParametersDynamically(
 						command,
@@ -1316,6 +1316,11 @@ AND TABLE_SCHEMA = @SchemaName";
 
 			if (queryOptions.Take > 0)
 			{
+				if (queryOptions.Sort.SortBy.Count == 0)
+				{
+					resultQuery.Query += " ORDER BY (SELECT NULL)";
+				}
+
 				resultQuery.Query += $" OFFSET {Math.Max(0, queryOptions.Skip)} ROWS FETCH NEXT {queryOptions.Take} ROWS ONLY;";
 			}
 
@@ -1466,7 +1471,7 @@ AND TABLE_SCHEMA = @SchemaName";
 			int resolver = 0;
 			while (query.Values.ContainsKey(clauseName))
 			{
-				clauseName = $"@Condition{resolver}{item.Left}";
+				clauseName = $"@Condition{resolver}{item.Left}".Replace("[", "").Replace("]", "").Replace(".", "");
 				++resolver;
 			}
 
@@ -1591,7 +1596,7 @@ AND TABLE_SCHEMA = @SchemaName";
 					}
 
 					Type baseType = pair.Value?.GetType();
-					bool isEnumerable = baseType != null && (baseType.IsArray || baseType.ImplementsIEnumerable());
+					bool isEnumerable = baseType != null && baseType != typeof(byte[]) && (baseType.IsArray || baseType.ImplementsIEnumerable());
 					if (isEnumerable)
 					{
 						IEnumerable<object> itemList = ((IEnumerable)pair.Value).Cast<object>();
