@@ -73,7 +73,7 @@ END
                 {
                     enumValuesStringBuilder.Append(string.Format(@"INSERT INTO {0}(CreatedOnDate, LastModificationDate, EnumType, EnumName, EnumValue)
 VALUES (SYSUTCDATETIME(), SYSUTCDATETIME(), '{1}', '{2}', {3});
-", tableName, enumVariable.Name, enumitem, (int)enumitem));
+", tableName, enumVariable.Name, enumitem, Convert.ToInt64(enumitem)));
                 }
             }
 
