@@ -68,7 +68,7 @@ namespace Program.Tests.Lordenix
         [InlineData(JoinType.Left, "LEFT JOIN T t ON a = t.b")]
         [InlineData(JoinType.INNER, "INNER JOIN T t ON a = t.b")]
         [InlineData(JoinType.Right, "RIGHT JOIN T t ON a = t.b")]
-        [InlineData(JoinType.Outer, "OUTER JOIN T t ON a = t.b")]
+        [InlineData(JoinType.Outer, "FULL OUTER JOIN T t ON a = t.b")]
         public void JoinsAreWrittenByType(JoinType join, string expected)
         {
             var option = new SQLJoinType { Join = join, TableName = "T t", LeftColumn = "a", RightColumn = "t.b" };

@@ -25,7 +25,7 @@ namespace Lordenix.Data.Databases.MSSQL
                     return string.Format("INNER JOIN {0} ON {1} = {2}", TableName, LeftColumn, RightColumn);
                         
                 case LordenixDataProtocol.JoinType.Outer:
-                    return string.Format("OUTER JOIN {0} ON {1} = {2}", TableName, LeftColumn, RightColumn);
+                    return string.Format("FULL OUTER JOIN {0} ON {1} = {2}", TableName, LeftColumn, RightColumn);
 
                 default:
                     return "";
