@@ -118,14 +118,15 @@ namespace Lordenix.Data.Databases.MSSQL
             // the flag off. A missing key gives an empty string, so ToLower never sees null.
             var trusted = GetValue(connectionString, trustedAliases).ToLower() == "yes";
             var timeout = int.TryParse(GetValue(connectionString, timeoutAliases), out int timeoutValue) ? timeoutValue : 0;
-            // Only "true" in any case enables this. Note that GetConnectionString writes the flag
-            // back as "yes", which this check does not accept.
-            var trustServerCertificate = GetValue(connectionString, trustServerCertificateAliases).ToLower() == "true";
+            // Only "true" or "yes" in any case enables this. GetConnectionString writes the flag
+            // back as "yes".
+            var trustServerCertificateText = GetValue(connectionString, trustServerCertificateAliases).ToLower();
+            var trustServerCertificate = trustServerCertificateText == "true" || trustServerCertificateText == "yes";
 
             // Server and database are required. Everything else falls back to the values from
             // Defaults().
-            if (string.IsNullOrWhiteSpace(server)) { throw new LordenixDatabaseException($"No server was found in the connection string {connectionString}"); }
-            if (string.IsNullOrWhiteSpace(database)) { throw new LordenixDatabaseException($"No database was found in the connection string {connectionString}"); }
+            if (string.IsNullOrWhiteSpace(server)) { throw new LordenixDatabaseException("No server was found in the connection string."); }
+            if (string.IsNullOrWhiteSpace(database)) { throw new LordenixDatabaseException("No database was found in the connection string."); }
 
             ret.Server = server;
             ret.Database = database;
@@ -247,9 +248,14 @@ namespace Lordenix.Data.Databases.MSSQL
 
             // For example, MinimumPool 10 with MaximumPool 5 is reported here. Equal values pass.
             if (MinimumPool > MaximumPool) { ret.Errors.Add(string.Format("Connection as a minimum pool({0}) larger then the maximum pool({1}).", MinimumPool, MaximumPool)); }
-            // When any error was found, the generated connection string is added as the last entry
-            // of the error list.
-            if (ret.Errors.Count > 0) { ret.Errors.Add(GetConnectionString()); }
+            // When any error was found, the generated connection string, with the password masked,
+            // is added as the last entry of the error list.
+            if (ret.Errors.Count > 0)
+            {
+                var masked = (SqlDatabaseConnection)Clone();
+                if (!string.IsNullOrEmpty(masked.Password)) { masked.Password = "****"; }
+                ret.Errors.Add(masked.GetConnectionString());
+            }
 
             return ret;
         }
