@@ -299,8 +299,17 @@ namespace Lordenix.Data.Databases.MSSQL
                         }
                         else
                         {
+                            var defaultScript = string.Empty;
+
+                            if (mapping.Rules.DefaultValue != null)
+                            {
+                                var value = (mapping.DataType == typeof(string)) ? "'" + mapping.Rules.DefaultValue.ToString().Replace("'", "''") + "'" : mapping.Rules.DefaultValue;
+
+                                defaultScript = $" CONSTRAINT [DF{mappings.Name}_{mapping.Name}] DEFAULT (({value}))";
+                            }
+
                             newTableColumns.Add(creator.mappings[mapping.DataType].Invoke(mapping) + " " +
-                                                (mapping.Rules.AllowNull ? "NULL" : "NOT NULL"));
+                                                (mapping.Rules.AllowNull ? "NULL" : "NOT NULL") + defaultScript);
                         }
                     }
                 }
