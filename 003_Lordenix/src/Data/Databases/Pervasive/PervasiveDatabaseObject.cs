@@ -141,6 +141,14 @@ namespace Lordenix.Data.Databases.Pervasive
             OleDbDataAdapter adaptor = new OleDbDataAdapter(query, this.connection);
             DataTable fillingTable = new DataTable();
 
+            if (data != null)
+            {
+                foreach (var item in data)
+                {
+                    adaptor.SelectCommand.Parameters.AddWithValue(item.Key, item.Value ?? DBNull.Value);
+                }
+            }
+
             try
             {
                 adaptor.Fill(fillingTable);
@@ -223,6 +231,14 @@ namespace Lordenix.Data.Databases.Pervasive
 
             try
             {
+                if (data != null)
+                {
+                    foreach (var item in data)
+                    {
+                        command.Parameters.AddWithValue(item.Key, item.Value ?? DBNull.Value);
+                    }
+                }
+
                 this.OpenConnection();
                 command.ExecuteNonQuery();
             }
@@ -452,10 +468,13 @@ namespace Lordenix.Data.Databases.Pervasive
             if (andClause != null && andClause.Count > 0)
             {
                 construct.Append(" where ");
+                string separator = string.Empty;
                 foreach (var andItem in andClause)
                 {
                     string valueKeyItem = "@Condition" + andItem.Key;
 
+                    construct.Append(separator);
+                    separator = " and ";
                     construct.Append(andItem.Key);
                     construct.Append(" = ");
                     construct.Append(valueKeyItem);
@@ -606,10 +625,13 @@ namespace Lordenix.Data.Databases.Pervasive
             if (andClause != null && andClause.Count > 0)
             {
                 construct.Append(" where ");
+                string separator = string.Empty;
                 foreach (var andItem in andClause)
                 {
                     string valueKeyItem = "@Condition" + andItem.Key;
 
+                    construct.Append(separator);
+                    separator = " and ";
                     construct.Append(andItem.Key);
                     construct.Append(" = ");
                     construct.Append(valueKeyItem);
@@ -635,6 +657,7 @@ namespace Lordenix.Data.Databases.Pervasive
                 try
                 {
                     this.OpenConnection();
+                    return;
                 }
                 catch (Exception ex)
                 {
@@ -706,7 +729,7 @@ namespace Lordenix.Data.Databases.Pervasive
                     }
                     else
                     {
-                        value = this.SafeString(item.Value.ToString());
+                        value = this.SafeString(Convert.ToString(item.Value, System.Globalization.CultureInfo.InvariantCulture));
                     }
 
                     builtItems.Add(string.Format(baseItem, "\"" + item.Key + "\"", value));
