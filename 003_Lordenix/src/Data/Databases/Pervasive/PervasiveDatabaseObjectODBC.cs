@@ -623,17 +623,17 @@ namespace Lordenix.Data.Databases.Pervasive
                         sb.Append(" and ");
                     }
                     firstCondition = false;
-                    // Condition parameters take the "@Condition" prefix, so a column can appear in
+                    // Condition parameter keys take the "@Condition" prefix, so a column can appear in
                     // the where clause without clashing with a "@column" value from another
-                    // builder. For example, column Id becomes "Id = @ConditionId".
+                    // builder. For example, column Id becomes "Id = ?" with the key "@ConditionId".
                     var conditionKey = "@Condition" + restriction.Key;
                     sb.Append(restriction.Key);
                     sb.Append(" = ");
-                    sb.Append(conditionKey);
+                    sb.Append("?");
                     query.Values.Add(conditionKey, restriction.Value);
                 }
             }
-            // The resulting text looks like " select a, b from dbo.T where Id = @ConditionId;".
+            // The resulting text looks like " select a, b from dbo.T where Id = ?;".
             sb.Append(";");
             query.Query = sb.ToString();
 
@@ -662,8 +662,8 @@ namespace Lordenix.Data.Databases.Pervasive
         {
             var query = new ConstructedQuery();
 
-            // For {Id: 1, Name: "x"} this produces "insert into dbo.T  (Id, Name) VALUES (@Id,
-            // @Name);" and adds @Id and @Name to query.Values.
+            // For {Id: 1, Name: "x"} this produces "insert into dbo.T  (Id, Name) VALUES (?,
+            // ?);" and adds @Id and @Name to query.Values.
             query.Query = string.Format("insert into {0}.{1} {2}", schemaName, tableName, buildInsertColumns(columnsAndValues, query.Values));
 
             return query;
@@ -737,8 +737,8 @@ namespace Lordenix.Data.Databases.Pervasive
             foreach (var cav in columnsAndValues)
             {
                 // Each assignment gets a leading ", " and a trailing newline. For example, {A: 1,
-                // B: 2} gives "A = @A\nB = @B\n" once the first two characters are cut off.
-                columnData += string.Format(", {0} = @{0}\n", cav.Key);
+                // B: 2} gives "A = ?\nB = ?\n" once the first two characters are cut off.
+                columnData += string.Format(", {0} = ?\n", cav.Key);
             }
             // An empty columnsAndValues leaves this string empty, and Substring(2) on it throws
             // ArgumentOutOfRangeException. At least one column is required.
@@ -768,7 +768,7 @@ namespace Lordenix.Data.Databases.Pervasive
                     var conditionKey = "@Condition" + restriction.Key;
                     sb.Append(restriction.Key);
                     sb.Append(" = ");
-                    sb.Append(conditionKey);
+                    sb.Append("?");
                     query.Values.Add(conditionKey, restriction.Value);
                 }
             }
@@ -844,7 +844,7 @@ namespace Lordenix.Data.Databases.Pervasive
                     var conditionKey = "@Condition" + restriction.Key;
                     sb.Append(restriction.Key);
                     sb.Append(" = ");
-                    sb.Append(conditionKey);
+                    sb.Append("?");
                     query.Values.Add(conditionKey, restriction.Value);
                 }
             }
@@ -949,7 +949,7 @@ namespace Lordenix.Data.Databases.Pervasive
             foreach (KeyValuePair<string, object> restriction in andClause)
             {
                 columns.Add(restriction.Key);
-                values.Add("@" + restriction.Key);
+                values.Add("?");
                 // Parameters are added to the caller's collection passed in as an argument. The
                 // ConstructedQuery receives its values through this side effect, not through the
                 // return value.
@@ -961,10 +961,10 @@ namespace Lordenix.Data.Databases.Pervasive
         private void InitConnection()
         {
             // The doubled braces are string.Format escapes and produce one literal pair around the
-            // driver name. The configured database value is appended straight after "DBQ=@".
+            // driver name. The configured database value is appended straight after "DBQ=".
             connection = new OdbcConnection(
                 string.Format(
-                    "Driver={{Pervasive ODBC Engine Interface}};DBQ=@{0};",
+                    "Driver={{Pervasive ODBC Engine Interface}};DBQ={0};",
                     connectionSettings.Database
                     )
                 );
