@@ -101,7 +101,16 @@ namespace Lordenix.Data.Files.Documents
 
 			try
 			{
-				if (File.Exists(destFile))
+				bool exists;
+				if (networkCredentials != null)
+				{
+					using (new NetworkConnection(FullPath, networkCredentials))
+						exists = File.Exists(destFile);
+				}
+				else
+					exists = File.Exists(destFile);
+
+				if (exists)
 				{
 					// A name clash inserts a timestamp before the last dot, so "a.pdf" becomes
 					// "a20240101120000.pdf"; a name without a dot gets LastIndexOf -1 and Insert
@@ -152,7 +161,16 @@ namespace Lordenix.Data.Files.Documents
 
 			try
 			{
-				if (File.Exists(destFile))
+				bool exists;
+				if (networkCredentials != null)
+				{
+					using (new NetworkConnection(FullPath, networkCredentials))
+						exists = File.Exists(destFile);
+				}
+				else
+					exists = File.Exists(destFile);
+
+				if (exists)
 				{
 					// A name clash becomes "name timestamp.ext"; Replace acts on every match of
 					// the extension text, not just the final one.
@@ -197,7 +215,14 @@ namespace Lordenix.Data.Files.Documents
 		{
 			// Only top-level files are moved; subfolders stay behind, and the list is taken before
 			// the destination exists.
-			var files = Directory.GetFiles(FullPath);
+			string[] files;
+			if (networkCredentials != null)
+			{
+				using (new NetworkConnection(FullPath, networkCredentials))
+					files = Directory.GetFiles(FullPath);
+			}
+			else
+				files = Directory.GetFiles(FullPath);
 
 			if (!Directory.Exists(destination))
 			{
@@ -333,7 +358,10 @@ namespace Lordenix.Data.Files.Documents
 				if (networkCredentials != null)
 				{
 					using (new NetworkConnection(FullPath, networkCredentials))
+					{
 						di = new DirectoryInfo(FullPath);
+						return di.GetFiles().Where(pWhere => (pWhere.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden).ToList();
+					}
 				}
 				else
 					di = new DirectoryInfo(FullPath);
