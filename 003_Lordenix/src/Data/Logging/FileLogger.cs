@@ -120,7 +120,7 @@ namespace Lordenix.Data.Logging
 
 			isWriting = true;
 
-			Task.Factory.StartNew(() =>
+			var task = Task.Factory.StartNew(() =>
 			{
 				try
 				{
@@ -146,7 +146,7 @@ namespace Lordenix.Data.Logging
 			});
 
 			if (waitUntillDone)
-				Task.WaitAll();
+				task.Wait();
 
 			return true;
 		}
