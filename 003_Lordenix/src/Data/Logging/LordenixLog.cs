@@ -20,7 +20,7 @@ namespace Lordenix.Data.Logging
 
 		public DateTime LogDateTime { get; set; }
 		public string LogName { get; set; }
-		public string UserAccount => Environment.UserDomainName;
+		public string UserAccount => Environment.UserName;
 		public string MachineName => Environment.MachineName;
 		public string Message { get; set; }
 		public string Detail { get; set; }
