@@ -148,6 +148,8 @@ BEGIN
 	declare @PaddingAmount int;
 	declare @VarcharNumber varchar(30);
 
+	BEGIN TRAN;
+
 	-- Select the values from the datatable.
 	select 
 	@Number = CurrentNumber, 
@@ -155,7 +157,7 @@ BEGIN
 	@PostFix = PostFix,
 	@PaddingCharacter = PaddingCharacter,
 	@PaddingAmount = PostPadding
-	from _as_AutoNumberingModel where TypeName = @TypeName;
+	from _as_AutoNumberingModel WITH (UPDLOCK, HOLDLOCK) where TypeName = @TypeName;
 
 	-- Preconvert the length number. We need this in 3 different places...
 	set @VarcharNumber = CONVERT(VARCHAR(30), @Number);
@@ -169,6 +171,8 @@ BEGIN
 
 	update _as_AutoNumberingModel set CurrentNumber = @Number + 1 where TypeName = @TypeName
 
+	COMMIT TRAN;
+
 	-- return REPLICATE(@PaddingCharacter, @PaddingAmount) + CONVERT(VARCHAR(30), @Number)
 	-- return RIGHT(REPLICATE(@PaddingCharacter, @PaddingAmount) + CONVERT(VARCHAR(30), @Number), @PaddingAmount);
 
@@ -181,7 +185,7 @@ BEGIN
 
 	set @Audit = CONCAT(@PreFix, 
 	CASE
-		WHEN COALESCE(@PaddingAmount, 0) > 0 
+		WHEN COALESCE(@PaddingAmount, 0) > 0 AND @PaddingCharacter IS NOT NULL
 			THEN RIGHT(REPLICATE(@PaddingCharacter, @PaddingAmount) + @VarcharNumber, @PaddingAmount)
 		ELSE @VarcharNumber 
 	END, @PostFix);
