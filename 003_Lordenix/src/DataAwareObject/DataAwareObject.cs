@@ -142,6 +142,10 @@ namespace Lordenix.DataAwareObject
             // properties Name and Code this reads "[Name] = @Name AND [Code] = @Code".
             var whereClause = string.Join(" AND ", columnsAndProperties.Keys.Select(p => "[" + columnsAndProperties[p].ColumnName + "] = @" + columnsAndProperties[p].PropertyName));
 
+            // Auto numbering prepends its own statements and parameters, so it must run before the
+            // IF NOT EXISTS text is built from query.Query.
+            ResolveSpectialCases(query);
+
             // The insert only runs when no row matches the compared columns, so a second call with
             // the same values adds nothing.
             var queryString = "IF NOT EXISTS(SELECT * FROM " + schemaName + "." + tableName + " WHERE " + whereClause + ") BEGIN " + query.Query + " END";
@@ -150,9 +154,6 @@ namespace Lordenix.DataAwareObject
             // later than the one written to the row.
             creationDate = DateTime.Now;
             createdOnDate = DateTimeOffset.UtcNow;
-            // Auto numbering prepends its own statements and parameters, so it must run after the
-            // IF NOT EXISTS text has been built from query.Query.
-            ResolveSpectialCases(query);
 
             // Date and time parameters are normalised the same way as the stored column, so the
             // comparison in the WHERE clause matches stored values.
@@ -218,6 +219,8 @@ namespace Lordenix.DataAwareObject
                 StringComparer.InvariantCultureIgnoreCase)).ToDictionary(x => x.Key, x => x.Value);
 
             var whereClause = string.Join(" AND ", columnsAndProperties.Keys.Select(p => "[" + columnsAndProperties[p].ColumnName + "] = @" + columnsAndProperties[p].PropertyName));
+            ResolveSpectialCases(queryInsert);
+
             // Semicolons are removed from the update text so its WHERE clause can be appended to
             // the same statement.
             var str2 = $"IF NOT EXISTS(SELECT * FROM {schemaName}.{tableName} WHERE {whereClause}) " +
@@ -228,8 +231,6 @@ namespace Lordenix.DataAwareObject
                     $"\r\nSELECT {nameof(ID)}, {nameof(CreationDate)}, {nameof(LastUpdateDate)} " +
                         $"FROM {schemaName}.{tableName} WHERE {whereClause}" +
                     " END";
-
-            ResolveSpectialCases(queryInsert);
 
             foreach (var kvp in columnsAndProperties.Where(kvp => kvp.Value.IsTime || kvp.Value.IsDate))
             {
@@ -1085,7 +1086,7 @@ namespace Lordenix.DataAwareObject
             string result = null;
             if (this.propertyCollection.DefaultNameProperty.Info != null)
             {
-                result = this.propertyCollection.DefaultNameProperty.Info.GetValue(this, null).ToString();
+                result = this.propertyCollection.DefaultNameProperty.Info.GetValue(this, null)?.ToString();
             }
             if (this.propertyCollection.DefaultDescriptionProperty.Info != null)
             {
@@ -1103,7 +1104,7 @@ namespace Lordenix.DataAwareObject
             string result = null;
             if (this.propertyCollection.DefaultNameProperty.Info != null)
             {
-                result = this.propertyCollection.DefaultNameProperty.Info.GetValue(this, null).ToString();
+                result = this.propertyCollection.DefaultNameProperty.Info.GetValue(this, null)?.ToString();
             }
 
             return result;
