@@ -819,8 +819,8 @@ namespace Lordenix.DataAwareObject
 
             if (propertyCollection.DefaultNameProperty.Info != null)
             {
-                // Throws when the name property's value is null.
-                val = propertyCollection.DefaultNameProperty.Info.GetValue(this, null).ToString();
+                // A null name property value leaves val null.
+                val = propertyCollection.DefaultNameProperty.Info.GetValue(this, null)?.ToString();
             }
 
             if (propertyCollection.DefaultDescriptionProperty.Info != null)
@@ -845,7 +845,7 @@ namespace Lordenix.DataAwareObject
 
             if (propertyCollection.DefaultNameProperty.Info != null)
             {
-                val = propertyCollection.DefaultNameProperty.Info.GetValue(this, null).ToString();
+                val = propertyCollection.DefaultNameProperty.Info.GetValue(this, null)?.ToString();
             }
 
             return val;
