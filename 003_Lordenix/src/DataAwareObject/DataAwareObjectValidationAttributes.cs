@@ -193,8 +193,13 @@ namespace Lordenix.DataAwareObject
         {
             var result = ValidationResult.Success;
 
+            if (value == null)
+            {
+                return result;
+            }
+
             // Splits on the current culture's decimal separator, so the check depends on the
-            // thread culture; a null value throws here.
+            // thread culture; a null value passes above.
             var splitValue = value.ToString().Split(Convert.ToChar(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator));
             // Example: Decimal(5, 2) allows 3 digits before the separator and 2 after, so 123.45
             // passes and 1234.5 fails.
@@ -225,6 +230,11 @@ namespace Lordenix.DataAwareObject
         }
 
         public bool IsUnicode { get; set; }
+
+        protected override ValidationResult IsValid(object value, ValidationContext validationContext)
+        {
+            return ValidationResult.Success;
+        }
     }
 
     [ExcludeFromCodeCoverage]
@@ -382,7 +392,7 @@ namespace Lordenix.DataAwareObject
 
             // Compares against the default of the underlying type, so a boxed 0, false or
             // Guid.Empty fails while a non-empty value passes.
-            if (object.Equals(value, Activator.CreateInstance(Nullable.GetUnderlyingType(type) ?? type)))
+            if (type.IsValueType && object.Equals(value, Activator.CreateInstance(Nullable.GetUnderlyingType(type) ?? type)))
             {
                 return new ValidationResult("The " + validationContext.GetDisplayName() + " field requires a non-default value", new[] { validationContext.MemberName });
             }
