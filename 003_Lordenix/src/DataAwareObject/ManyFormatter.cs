@@ -26,12 +26,12 @@ namespace Lordenix.DataAwareObject
             // the result.
             if (string.Compare(ownType.Name, foreignType.Name) == 1)
             {
-                // Unlike the other constructor, this one keeps spaces in the application name.
-                tableName = string.Format(format, parent.LinkedLordenixCore.ApplicationName, parent.GetShortTableName());
+                // Like the other constructor, this one replaces spaces in the application name with underscores.
+                tableName = string.Format(format, parent.LinkedLordenixCore.ApplicationName.Replace(' ', '_'), parent.GetShortTableName());
             }
             else
             {
-                tableName = string.Format(format, parent.LinkedLordenixCore.ApplicationName, parent.GetShortTableName());
+                tableName = string.Format(format, parent.LinkedLordenixCore.ApplicationName.Replace(' ', '_'), parent.GetShortTableName());
             }
         }
 
