@@ -217,6 +217,8 @@ namespace Lordenix.DataAwareObject.SettingsObject
                 return null;
             }
 
+            type = Nullable.GetUnderlyingType(type) ?? type;
+
             if (type == typeof(DateTime))
             {
                 try
@@ -265,6 +267,15 @@ namespace Lordenix.DataAwareObject.SettingsObject
                 // A null numeric value is read as 0 and written back into the element, which marks
                 // it dirty.
                 element.Value = element.Value ?? "0";
+            }
+
+            if (type == typeof(Guid))
+            {
+                return Guid.Parse(element.Value);
+            }
+            else if (type == typeof(TimeSpan))
+            {
+                return TimeSpan.Parse(element.Value);
             }
 
             // Convert.ChangeType uses the current culture, so decimal separators in stored numbers
