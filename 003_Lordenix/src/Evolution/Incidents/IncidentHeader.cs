@@ -371,12 +371,12 @@ SELECT @triIncidentStatusID  = {csrId.ToString()} -- 1. Not started, 2 In progre
 SELECT @trbRequireAck  = {Convert.ToInt32(isOpen).ToString()} -- 1 = open 0 = closed
 SELECT @triDebtorID  = {debtId.ToString()} -- Customer
 SELECT @triPersonID  = {contId.ToString()} -- Concact Person
-SELECT @triIncidentCatID  = {0} 
+SELECT @triIncidentCatID  = {IncidentCategory.ToString()} 
 SELECT @triIncidentTypeID  = {rId.ToString()} -- incident type id
 SELECT @trcOurRef = @incref -- ref velden cmdefaults
 SELECT @trcYourRef = '{ref1.ToString()}' -- ref velden
 SELECT @trcOutline = '{txt.ToString()}' -- outline
-SELECT @triPriorityID = 4
+SELECT @triPriorityID = {cmPri.ToString()}
 SELECT @triEscalateGrpID = 0
 SELECT @triAgentGroupID = {jrId.ToString()} -- Agent Group
 SELECT @triCurrentAgentID = {aId.ToString()} -- new user id
@@ -396,7 +396,7 @@ SELECT @triFixedAssetID = 0
 SELECT @triEmployeeID = 0
 SELECT @trcUserFields = ''
 SELECT @trcUserFields2 = ''
-SELECT @triProjectID = {cmPri.ToString()}
+SELECT @triProjectID = 0
 SELECT @triJobCostingID = 0
 SELECT @triProspectID = 0
 SELECT @triOpportunityID = 0
@@ -649,6 +649,11 @@ SELECT AgentID =
    ELSE COALESCE((SELECT top 1 iAgentID FROM _rtblAgentGroupMembers where iGroupID = @UG),0) END";
             }
             
+            if (recheckSQL.Length == 0)
+            {
+                return 0;
+            }
+
             using (var table = core.Database.FillTable(recheckSQL))
             {
                 if (table.Rows.Count > 0)
@@ -696,9 +701,9 @@ SELECT AgentID =
                     CustomerID = row.FieldOrDefault<int>("iDebtorID");
                     ContactID = row.FieldOrDefault<int>("iPersonID");
                     IncidentCategory = row.FieldOrDefault<int>("iIncidentCatID");
-                    OurReference = row.FieldOrDefault<string>("cOurRef");
-                    YourReference = row.FieldOrDefault<string>("cYourRef");
-                    Outline = row.FieldOrDefault<string>("cOutline");
+                    OurReference = row.FieldOrDefault<string>("cOurRef") ?? string.Empty;
+                    YourReference = row.FieldOrDefault<string>("cYourRef") ?? string.Empty;
+                    Outline = row.FieldOrDefault<string>("cOutline") ?? string.Empty;
                     PriorityID = row.FieldOrDefault<int>("iPriorityID");
                     EscalationGroupID = row.FieldOrDefault<int>("iEscalateGrpID");
                     AgentGroupID = row.FieldOrDefault<int>("iAgentGroupID");
@@ -765,8 +770,8 @@ SELECT AgentID =
             {
                 foreach (DataRow drw in dt.Rows)
                 {
-                    sb.Append("<b><span style=\"color:blue\">" + drw["Actioned"].ToString() + "</span></b><br/>");
-                    sb.Append(drw["cResolution"].ToString() + "\r\n\r\n <br/>");
+                    sb.Append("<b><span style=\"color:blue\">" + System.Net.WebUtility.HtmlEncode(drw["Actioned"].ToString()) + "</span></b><br/>");
+                    sb.Append(System.Net.WebUtility.HtmlEncode(drw["cResolution"].ToString()) + "\r\n\r\n <br/>");
                 }
                 return sb.ToString();
             }
