@@ -142,9 +142,11 @@ namespace Lordenix.Ftp
 
         public ActionResult<bool> TestConnection(FtpServer ftpServer)
         {
-            var ftpClient = BuildFtpClient(ftpServer);
-
-            return ftpClient.TestConnection();
+            // The client built for the check is released once the check ends.
+            using (var ftpClient = BuildFtpClient(ftpServer))
+            {
+                return ftpClient.TestConnection();
+            }
         }
 
         public IFtpClient BuildFtpClient(FtpServer server)

@@ -59,8 +59,8 @@ namespace Lordenix.Ftp.Clients
             ActionResult<FtpClient> connectResult = ConnectClient();
             if (!connectResult) return connectResult.CopyTo<bool>();
 
-            // The using block disposes the shared native client once the check ends.
-            using (FtpClient client = connectResult)
+            // The shared native client stays usable once the check ends.
+            FtpClient client = connectResult;
             {
                 try
                 {
