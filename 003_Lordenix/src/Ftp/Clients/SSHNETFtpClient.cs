@@ -66,6 +66,10 @@ namespace Lordenix.Ftp.Clients
                 {
                     return ActionResultHelpers.ReturnFailedMessage<SftpClient>(null, "Failed to connect to the proxy", proxy);
                 }
+                catch(Renci.SshNet.Common.SshOperationTimeoutException timeout)
+                {
+                    return ActionResultHelpers.ReturnFailedMessage<SftpClient>(null, "Connection to the server timed out", timeout);
+                }
             }
             return ActionResultHelpers.ReturnValid(this.nativeClient);
         }
@@ -78,11 +82,15 @@ namespace Lordenix.Ftp.Clients
                 return connectionAction.CopyTo<bool>();
             }
 
-            using (connectionAction.Data)
+            // The shared native client stays usable once the check ends.
             {
                 try
                 {
-                    connectionAction.Data.ChangeDirectory(this.ftpServer.DefaultPath);
+                    // The default path is optional; without one only the connection is tested.
+                    if (!string.IsNullOrWhiteSpace(this.ftpServer.DefaultPath))
+                    {
+                        connectionAction.Data.ChangeDirectory(this.ftpServer.DefaultPath);
+                    }
                     return ActionResultHelpers.ReturnValid(true);
                 }
                 catch (Renci.SshNet.Common.SftpPermissionDeniedException permission)
