@@ -40,7 +40,7 @@ namespace Lordenix.Helpers
                     netType = typeof(DateTime);
                     break;
                 case "tinyint":
-                    netType = typeof(char);
+                    netType = typeof(byte);
                     break;
                 case "image":
                     netType = typeof(byte[]);
