@@ -67,9 +67,8 @@ namespace Lordenix.Helpers.Extentions
       }
       catch (ReflectionTypeLoadException e)
       {
-        // After a partial load failure all loadable types come back, without the DataAwareObject
-        // filter.
-        return e.Types.Where(x => x != null);
+        // After a partial load failure the loadable subclasses of DataAwareObject come back.
+        return e.Types.Where(x => x != null && x.IsSubclassOf(typeof(DataAwareObject.DataAwareObject)));
       }
     }
 
