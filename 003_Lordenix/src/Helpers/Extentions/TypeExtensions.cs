@@ -27,7 +27,7 @@ namespace Lordenix.Helpers.Extentions
         public static bool ImplementsIEnumerable(this Type type)
         {
             // String is excluded on purpose, even though it implements IEnumerable<char>.
-            return type != typeof(string) && type.GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>));
+            return type != typeof(string) && type.GetInterfaces().Concat(new[] { type }).Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>));
         }
 
         /// <summary>
