@@ -249,12 +249,17 @@ namespace Lordenix.Helpers
             { (".JP2","00 00 00 0C 6A 50 20 20") },
             { (".JPE","FF D8 FF E0") },
             { (".JPE","FF D8 FF E0") },
+            { (".JPE","FF D8 FF E1") },
+            { (".JPE","FF D8 FF DB") },
             { (".JPEG","FF D8 FF E0") },
             { (".JPEG","FF D8 FF E2") },
             { (".JPEG","FF D8 FF E3") },
+            { (".JPEG","FF D8 FF E1") },
+            { (".JPEG","FF D8 FF DB") },
             { (".JPG","FF D8 FF E0") },
             { (".JPG","FF D8 FF E1") },
             { (".JPG","FF D8 FF E8") },
+            { (".JPG","FF D8 FF DB") },
             { (".JTP","4E 42 2A 00") },
             { (".KGB","4B 47 42 5F 61 72 63 68") },
             { (".KOZ","49 44 33 03 00 00 00") },
@@ -519,6 +524,11 @@ namespace Lordenix.Helpers
         
 
         };
+        private static readonly Dictionary<string, int> SignatureOffsetPerExtension = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
+        {
+            { ".MOV", 4 },
+            { ".TAR", 257 }
+        };
         /// <summary>
         /// Checks that the file has the signature of the provided extension
         /// </summary>
@@ -528,6 +538,19 @@ namespace Lordenix.Helpers
         public static bool IsAllowedFile(string extension,byte[] fileBytes)
             => SignaturePerExtension.Where(kvp =>
             string.Compare(kvp.Extension, extension, true) == 0 ||
-            string.IsNullOrWhiteSpace(extension) && kvp.Extension == "*").Select(kvp => kvp.Signature.BytesStringToByteArray()).Any(signature => fileBytes.StartsWith(signature));
+            string.IsNullOrWhiteSpace(extension) && kvp.Extension == "*").Any(kvp => MatchesSignature(fileBytes, kvp.Signature.BytesStringToByteArray(), kvp.Extension));
+
+        private static bool MatchesSignature(byte[] fileBytes, byte[] signature, string extension)
+        {
+            int offset;
+            if (!SignatureOffsetPerExtension.TryGetValue(extension, out offset))
+                return fileBytes.StartsWith(signature);
+            if (fileBytes.Length < offset + signature.Length)
+                return false;
+            for (int i = 0; i < signature.Length; i++)
+                if (fileBytes[offset + i] != signature[i])
+                    return false;
+            return true;
+        }
     }
 }
