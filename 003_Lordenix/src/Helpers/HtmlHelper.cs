@@ -1,4 +1,5 @@
 using System.Data;
+using System.Web;
 using System.Web.UI.WebControls;
 
 namespace Lordenix.Helpers {
@@ -24,7 +25,7 @@ namespace Lordenix.Helpers {
                 var header = new TableHeaderRow();
                 for (var i = 0; i < colCount; i++) {
                     var cell = new TableHeaderCell {
-                        Text = dt.Columns[i].ColumnName
+                        Text = HttpUtility.HtmlEncode(dt.Columns[i].ColumnName)
                     };
                     header.Cells.Add(cell);
                 }
@@ -39,7 +40,7 @@ namespace Lordenix.Helpers {
                     var cell = new TableCell();
                     // ToString on a DBNull value gives an empty string, so null cells render as
                     // empty cells.
-                    cell.Text = dt.Rows[i][j].ToString();
+                    cell.Text = HttpUtility.HtmlEncode(dt.Rows[i][j].ToString());
                     row.Cells.Add(cell);
                 }
 
@@ -50,8 +51,8 @@ namespace Lordenix.Helpers {
         }
 
         /// <summary>
-        /// Builds the markup by string concatenation; column names and cell values are inserted as
-        /// they are, without HTML encoding.
+        /// Builds the markup by string concatenation; column names and cell values are HTML encoded
+        /// before they are inserted.
         /// </summary>
         public static string DataTableToHtmlString(DataTable dt, bool includeHeaders) {
             var result = "<table>\r\n\t";
@@ -60,7 +61,7 @@ namespace Lordenix.Helpers {
             if (includeHeaders) {
                 result += "<tr>\r\n\t\t";
                 for (var i = 0; i < dt.Columns.Count; i++) {
-                    result += "<th>" + dt.Columns[i].ColumnName + "</th>";
+                    result += "<th>" + HttpUtility.HtmlEncode(dt.Columns[i].ColumnName) + "</th>";
                 }
                 // Each row gets a tab indent and line breaks around its cells, but the cells of
                 // one row stay on a single line.
@@ -72,7 +73,7 @@ namespace Lordenix.Helpers {
                 result += "<tr>\r\n\t\t";
 
                 for (var j = 0; j < dt.Columns.Count; j++) {
-                    result += "<td>" + dt.Rows[i][j] + "</td>";
+                    result += "<td>" + HttpUtility.HtmlEncode(dt.Rows[i][j].ToString()) + "</td>";
                 }
 
                 result += "\r\n\t</tr>";
