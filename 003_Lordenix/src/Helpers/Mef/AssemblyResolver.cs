@@ -37,9 +37,22 @@ namespace Lordenix.Helpers.Mef
       // Searches subfolders too, and every matching DLL is loaded into the current AppDomain.
       string[] enumerableFiles = Directory.GetFileSystemEntries(AppDomain.CurrentDomain.BaseDirectory, "*.dll", SearchOption.AllDirectories);
       return
-          (searchFilter == null ? enumerableFiles : (enumerableFiles).Where(searchFilter).ToArray()).Select(Assembly.LoadFrom)
+          (searchFilter == null ? enumerableFiles : (enumerableFiles).Where(searchFilter).ToArray()).Select(TryLoadFrom)
+            .Where(a => a != null)
             .Union(new[] { Assembly.GetExecutingAssembly() })
             .ToArray();
+    }
+
+    private static Assembly TryLoadFrom(string path)
+    {
+      try
+      {
+        return Assembly.LoadFrom(path);
+      }
+      catch (BadImageFormatException)
+      {
+        return null;
+      }
     }
   }
 }
