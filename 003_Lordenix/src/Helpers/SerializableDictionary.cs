@@ -77,6 +77,10 @@ namespace Lordenix.Helpers {
                     reader.ReadEndElement();
                     reader.MoveToContent();
                 }
+                else
+                {
+                    reader.Skip();
+                }
             }
 
             reader.ReadEndElement();
