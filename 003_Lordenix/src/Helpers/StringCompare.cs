@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 
@@ -21,7 +22,7 @@ namespace Lordenix.Helpers {
 
         [ExcludeFromCodeCoverage]
         public int GetHashCode(string obj) {
-            return obj.GetHashCode();
+            return (_checkCase ? StringComparer.CurrentCulture : StringComparer.CurrentCultureIgnoreCase).GetHashCode(obj);
         }
     }
 }
