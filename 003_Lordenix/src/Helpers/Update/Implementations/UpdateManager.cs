@@ -28,6 +28,7 @@ namespace Lordenix.Helpers.Update.Implementations {
             // Versions run in ascending DatabaseVersion order, and any version at or below the
             // stored one is skipped.
             var orderedUpdateVersions = UpdateVersions.OrderBy(v => v.DatabaseVersion);
+            IUpdateVersion lastAppliedVersion = null;
             foreach (var version in orderedUpdateVersions)
             {
                 if (version.DatabaseVersion <= updateManagerSettings.DatabaseVersion)
@@ -38,15 +39,21 @@ namespace Lordenix.Helpers.Update.Implementations {
                 try
                 {
                     version.RunUpdateScripts();
+                    lastAppliedVersion = version;
                     ModelCoreProviderHelper.CoreFetcher().LogManager.Write($"Upgrade to database version: {version.DatabaseVersion} and app version: {version.ApplicationVersion} succesfully completed", "Upgrade succesvol");
                 }
                 catch (Exception e)
                 {
                     ModelCoreProviderHelper.CoreFetcher().LogManager.Write($"Error during upgrade scripts to database version: {version.DatabaseVersion} and Applicationversion: {version.ApplicationVersion}", "Upgrade error");
                     ModelCoreProviderHelper.CoreFetcher().LogManager.Write(e, "Upgrade error");
-                    // Stops on the first failure without saving, so the stored version stays at
-                    // the last saved value and the versions that already ran are run again next
-                    // time.
+                    // Stops on the first failure and stores the last version that completed in
+                    // this run, so the versions that already ran are not run again next time.
+                    if (lastAppliedVersion != null)
+                    {
+                        updateManagerSettings.DatabaseVersion = lastAppliedVersion.DatabaseVersion;
+                        updateManagerSettings.ApplicationVersion = lastAppliedVersion.ApplicationVersion;
+                        updateManagerSettings.Save();
+                    }
                     return;
                 }
             }
