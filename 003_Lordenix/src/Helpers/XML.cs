@@ -98,9 +98,9 @@ namespace Lordenix.Helpers {
         public static XElement GetData(object x) {
             var result = new XElement("Value");
 
-            // A string is also IEnumerable, so it is written as one Value element per character
-            // rather than as text.
-            if(x is IEnumerable enumerable)
+            // A string is also IEnumerable, but it is written as text rather than as one Value
+            // element per character.
+            if(x is IEnumerable enumerable && !(x is string))
             {
                 foreach(object e in enumerable)
                 {
