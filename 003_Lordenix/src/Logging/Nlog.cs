@@ -247,8 +247,8 @@ END
             // The "*" pattern sends every logger within the configured level range to the database
             // target.
             LogManager.Configuration.AddRule(configuration.MinLevel, configuration.MaxLevel, dbTarget, "*");
-            // Reload applies the added target and rule to loggers that already exist.
-            LogManager.Configuration.Reload();
+            // Reconfiguring applies the added target and rule to loggers that already exist.
+            LogManager.ReconfigExistingLoggers();
         }
     }
 
