@@ -53,7 +53,7 @@ namespace Lordenix.Net.Email
             this.MailsOutstanding--;
             if (e.Error != null)
             {
-                throw e.Error;
+                System.Diagnostics.Trace.TraceError(e.Error.ToString());
             }
         }
 
@@ -83,6 +83,7 @@ namespace Lordenix.Net.Email
             {
                 ReInitialize();
             }
+            this.MailsOutstanding++;
             await this.client.SendMailAsync(mail);
         }
     }
