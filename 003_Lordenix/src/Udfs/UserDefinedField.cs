@@ -143,7 +143,7 @@ namespace Lordenix.Udfs
             if (DataType == UdfDataType.Boolean)
                 return value.ToString() == "1" || value.ToString().ToLower() == "true";
             // Convert.ChangeType throws when the value cannot be converted to the field's type.
-            return Convert.ChangeType(value, UserDefinedField.GetDotNetType(DataType));
+            return Convert.ChangeType(value, DataType == UdfDataType.PureDate ? typeof(DateTime) : UserDefinedField.GetDotNetType(DataType));
         }
 
         /// <summary>
