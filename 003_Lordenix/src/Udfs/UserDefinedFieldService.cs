@@ -123,7 +123,9 @@ BEGIN
 	" + dropDefaultSQl + @";
 	ALTER TABLE " + QuoteIdentifier(tableName) + @"	ALTER COLUMN " + QuoteIdentifier(columnName) + " " + columnType[udf.DataType] + " " + nullOrNot + @";
 	" + addDefaultSQL + @";
-END";
+END
+ELSE
+	RAISERROR('Column not found', 16, 1);";
 
             try
             {
@@ -324,6 +326,14 @@ END";
                         var type = allUdfs.FirstOrDefault(u => u.FieldName.ToLower() == udf.Key.ToLower()).DataType;
                         if ((type == UdfDataType.DateTimeOffset) || (type == UdfDataType.PureDate) || (type == UdfDataType.PureTime))
                         {
+                            if (udf.Value is DateTimeOffset)
+                            {
+                                return ((DateTimeOffset)udf.Value).ToLocalTime();
+                            }
+                            if (udf.Value is DBNull)
+                            {
+                                return udf.Value;
+                            }
                             return ((DateTimeOffset)(DateTime)udf.Value).ToLocalTime();
                         }
                         return udf.Value;
@@ -391,7 +401,7 @@ END";
             string pkIdentifer = @"
 SELECT INF.COLUMN_NAME
 FROM SYS.objects SYS
-LEFT JOIN INFORMATION_SCHEMA.KEY_COLUMN_USAGE INF ON OBJECT_NAME(SYS.parent_object_id) = INF.TABLE_NAME 
+LEFT JOIN INFORMATION_SCHEMA.KEY_COLUMN_USAGE INF ON OBJECT_NAME(SYS.parent_object_id) = INF.TABLE_NAME AND SYS.name = INF.CONSTRAINT_NAME
 WHERE SYS.type_desc ='PRIMARY_KEY_CONSTRAINT'
 AND INF.TABLE_NAME = @TableName
 ";
