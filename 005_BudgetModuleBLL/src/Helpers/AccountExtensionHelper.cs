@@ -237,7 +237,7 @@ WHERE SDBIPId = @SDBIPId";
             var segmentHelper = new SegmentHelper(Core);
             var functionSegment = segmentHelper.GetSegmentFromAccount("Function", account);
             // If the account's segments were not loaded yet, they are loaded once and the lookup
-            // is retried. The second result may still be null, and it is passed on unchecked.
+            // is retried. The second result may still be null, and then the type check is skipped.
             if (functionSegment == null)
             {
                 account.LoadSegments();
@@ -249,7 +249,8 @@ WHERE SDBIPId = @SDBIPId";
             // The core/non-core check applies only to new accounts (ID of zero or less) and only
             // when ExclusiveCoreNonCoreFunction is set. Existing accounts always pass here,
             // whatever their function segment.
-            if (settings.ExclusiveCoreNonCoreFunction && account.ID <= 0 && FunctionSegmentIsWrongType(functionSegment))
+            if (settings.ExclusiveCoreNonCoreFunction && account.ID <= 0 && functionSegment != null &&
+                FunctionSegmentIsWrongType(functionSegment))
                 return false;
 
             return true;
