@@ -78,7 +78,7 @@ SELECT
 		THEN SM0.ShortCode 
 		ELSE (CONCAT(
 			SM0.ShortCode, 
-			(SELECT MAX(InternalBreakdownNumber) + 1 
+			(SELECT ISNULL(MAX(InternalBreakdownNumber), 0) + 1 
 				FROM _as_DORDERA_SegmentModel 
 				WHERE BreakDownSegmentParentGuid = SM0.SCOAId 
 				AND SCOAVersion = @scoaVersion)
@@ -86,7 +86,7 @@ SELECT
 		AS 'SegmentModel0Code' -- updated
 	, CASE WHEN SM0.BreakdownAllowed = 'No' 
 		THEN 0 
-		ELSE (SELECT MAX(InternalBreakdownNumber) + 1 FROM _as_DORDERA_SegmentModel WHERE BreakDownSegmentParentGuid = SM0.SCOAId AND SCOAVersion = @scoaVersion ) END 
+		ELSE (SELECT ISNULL(MAX(InternalBreakdownNumber), 0) + 1 FROM _as_DORDERA_SegmentModel WHERE BreakDownSegmentParentGuid = SM0.SCOAId AND SCOAVersion = @scoaVersion ) END 
 		AS 'SegmentModel0InternalBreakdownNumber' -- updated
 	, CASE WHEN SM0.BreakdownAllowed = 'No' 
 		THEN 0 
@@ -120,7 +120,7 @@ SELECT
 		THEN SM1.ShortCode 
 		ELSE (CONCAT(
 			SM1.ShortCode, 
-			(SELECT MAX(InternalBreakdownNumber) + 1 
+			(SELECT ISNULL(MAX(InternalBreakdownNumber), 0) + 1 
 				FROM _as_DORDERA_SegmentModel 
 				WHERE BreakDownSegmentParentGuid = SM1.SCOAId 
 				AND SCOAVersion = @scoaVersion)
@@ -128,7 +128,7 @@ SELECT
 		AS 'SegmentModel1Code' -- updated
 	, CASE WHEN SM1.BreakdownAllowed = 'No' 
 		THEN 0 
-		ELSE (SELECT MAX(InternalBreakdownNumber) + 1 FROM _as_DORDERA_SegmentModel WHERE BreakDownSegmentParentGuid = SM1.SCOAId AND SCOAVersion = @scoaVersion ) END 
+		ELSE (SELECT ISNULL(MAX(InternalBreakdownNumber), 0) + 1 FROM _as_DORDERA_SegmentModel WHERE BreakDownSegmentParentGuid = SM1.SCOAId AND SCOAVersion = @scoaVersion ) END 
 		AS 'SegmentModel1InternalBreakdownNumber' -- updated
 	, CASE WHEN SM1.BreakdownAllowed = 'No' 
 		THEN 0 
@@ -162,7 +162,7 @@ SELECT
 		THEN SM2.ShortCode 
 		ELSE (CONCAT(
 			SM2.ShortCode, 
-			(SELECT MAX(InternalBreakdownNumber) + 1 
+			(SELECT ISNULL(MAX(InternalBreakdownNumber), 0) + 1 
 				FROM _as_DORDERA_SegmentModel 
 				WHERE BreakDownSegmentParentGuid = SM2.SCOAId 
 				AND SCOAVersion = @scoaVersion)
@@ -170,7 +170,7 @@ SELECT
 		AS 'SegmentModel2Code' -- updated
 	, CASE WHEN SM2.BreakdownAllowed = 'No' 
 		THEN 0 
-		ELSE (SELECT MAX(InternalBreakdownNumber) + 1 FROM _as_DORDERA_SegmentModel WHERE BreakDownSegmentParentGuid = SM2.SCOAId AND SCOAVersion = @scoaVersion ) END 
+		ELSE (SELECT ISNULL(MAX(InternalBreakdownNumber), 0) + 1 FROM _as_DORDERA_SegmentModel WHERE BreakDownSegmentParentGuid = SM2.SCOAId AND SCOAVersion = @scoaVersion ) END 
 		AS 'SegmentModel2InternalBreakdownNumber' -- updated
 	, CASE WHEN SM2.BreakdownAllowed = 'No' 
 		THEN 0 
@@ -204,7 +204,7 @@ SELECT
 		THEN SM3.ShortCode 
 		ELSE (CONCAT(
 			SM3.ShortCode, 
-			(SELECT MAX(InternalBreakdownNumber) + 1 
+			(SELECT ISNULL(MAX(InternalBreakdownNumber), 0) + 1 
 				FROM _as_DORDERA_SegmentModel 
 				WHERE BreakDownSegmentParentGuid = SM3.SCOAId 
 				AND SCOAVersion = @scoaVersion)
@@ -212,7 +212,7 @@ SELECT
 		AS 'SegmentModel3Code' -- updated
 	, CASE WHEN SM3.BreakdownAllowed = 'No' 
 		THEN 0 
-		ELSE (SELECT MAX(InternalBreakdownNumber) + 1 FROM _as_DORDERA_SegmentModel WHERE BreakDownSegmentParentGuid = SM3.SCOAId AND SCOAVersion = @scoaVersion ) END 
+		ELSE (SELECT ISNULL(MAX(InternalBreakdownNumber), 0) + 1 FROM _as_DORDERA_SegmentModel WHERE BreakDownSegmentParentGuid = SM3.SCOAId AND SCOAVersion = @scoaVersion ) END 
 		AS 'SegmentModel3InternalBreakdownNumber' -- updated
 	, CASE WHEN SM3.BreakdownAllowed = 'No' 
 		THEN 0 
@@ -246,7 +246,7 @@ SELECT
 		THEN SM4.ShortCode 
 		ELSE (CONCAT(
 			SM4.ShortCode, 
-			(SELECT MAX(InternalBreakdownNumber) + 1 
+			(SELECT ISNULL(MAX(InternalBreakdownNumber), 0) + 1 
 				FROM _as_DORDERA_SegmentModel 
 				WHERE BreakDownSegmentParentGuid = SM4.SCOAId 
 				AND SCOAVersion = @scoaVersion)
@@ -254,7 +254,7 @@ SELECT
 		AS 'SegmentModel4Code' -- updated
 	, CASE WHEN SM4.BreakdownAllowed = 'No' 
 		THEN 0 
-		ELSE (SELECT MAX(InternalBreakdownNumber) + 1 FROM _as_DORDERA_SegmentModel WHERE BreakDownSegmentParentGuid = SM4.SCOAId AND SCOAVersion = @scoaVersion ) END 
+		ELSE (SELECT ISNULL(MAX(InternalBreakdownNumber), 0) + 1 FROM _as_DORDERA_SegmentModel WHERE BreakDownSegmentParentGuid = SM4.SCOAId AND SCOAVersion = @scoaVersion ) END 
 		AS 'SegmentModel4InternalBreakdownNumber' -- updated
 	, CASE WHEN SM4.BreakdownAllowed = 'No' 
 		THEN 0 
@@ -288,7 +288,7 @@ SELECT
 		THEN SM5.ShortCode 
 		ELSE (CONCAT(
 			SM5.ShortCode, 
-			(SELECT MAX(InternalBreakdownNumber) + 1 
+			(SELECT ISNULL(MAX(InternalBreakdownNumber), 0) + 1 
 				FROM _as_DORDERA_SegmentModel 
 				WHERE BreakDownSegmentParentGuid = SM5.SCOAId 
 				AND SCOAVersion = @scoaVersion)
@@ -296,7 +296,7 @@ SELECT
 		AS 'SegmentModel5Code' -- updated
 	, CASE WHEN SM5.BreakdownAllowed = 'No' 
 		THEN 0 
-		ELSE (SELECT MAX(InternalBreakdownNumber) + 1 FROM _as_DORDERA_SegmentModel WHERE BreakDownSegmentParentGuid = SM5.SCOAId AND SCOAVersion = @scoaVersion ) END 
+		ELSE (SELECT ISNULL(MAX(InternalBreakdownNumber), 0) + 1 FROM _as_DORDERA_SegmentModel WHERE BreakDownSegmentParentGuid = SM5.SCOAId AND SCOAVersion = @scoaVersion ) END 
 		AS 'SegmentModel5InternalBreakdownNumber' -- updated
 	, CASE WHEN SM5.BreakdownAllowed = 'No' 
 		THEN 0 
