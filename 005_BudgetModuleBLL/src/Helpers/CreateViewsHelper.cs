@@ -72,10 +72,10 @@ AS
 			(
 				SELECT
 					   COUNT(*)
-					FROM  _as_DORDERA_AssetVerification
-						  LEFT JOIN dbo._as_DORDERA_VerificationJob AMVJ ON AMAV.JobId = AMVJ.ID
+					FROM  _as_DORDERA_AssetVerification AMAV2
+						  LEFT JOIN dbo._as_DORDERA_VerificationJob AMVJ ON AMAV2.JobId = AMVJ.ID
 
-					WHERE AMVJ.VerificationRunId = AMVR.id
+					WHERE AMVJ.VerificationRunId = AMVR.id AND AMAV2.IsScanned = 1
 			) ScannedAssets
 		  ,
 			(
@@ -115,8 +115,8 @@ AS
 		{
 			get
 			{
-				// The count subqueries compare CurrentLocationId with LocationId from the outer
-				// select, so they count by location rather than by job or run.
+				// The count subqueries compare JobId with the job ID from the outer select, so
+				// they count by job rather than by location.
 				return @"CREATE VIEW [dbo].[_as_av_job_overview] AS 
 SELECT DISTINCT
 	AMVJ.ID JobId
@@ -138,14 +138,14 @@ SELECT DISTINCT
 		   SELECT
 				  COUNT(*)
 			   FROM   dbo._as_DORDERA_AssetVerification AMAV2
-			   WHERE AMAV2.CurrentLocationId = LocationId AND IsScanned = 1
+			   WHERE AMAV2.JobId = AMVJ.ID AND IsScanned = 1
 	   ) ScannedAssets
 	 ,
 	   (
 		   SELECT
 				  COUNT(*)
 			   FROM   dbo._as_DORDERA_AssetVerification AMAV2
-			   WHERE AMAV2.CurrentLocationId = LocationId
+			   WHERE AMAV2.JobId = AMVJ.ID
 	   ) TotalAssets
 	   From dbo._as_DORDERA_VerificationJob AMVJ 
 		 LEFT JOIN dbo._as_DORDERA_AssetVerification AMAV on AMVJ.ID = AMAV.JobId
