@@ -25,6 +25,7 @@ namespace BudgetModule.BLL.Helpers
 		/// </summary>
 		private static Task<DataTable> ValidationTask;
 		private static List<int> Listeners;
+		private static readonly object SyncRoot = new object();
 
 		public DatabaseValidationHelper(LordenixCore core)
 		{
@@ -56,17 +57,31 @@ namespace BudgetModule.BLL.Helpers
 		/// </summary>
 		private static DataTable RunValidationResultsAsync(LordenixCore core, int databaseVersion)
 		{
-			if (Listeners == null)
+			Task<DataTable> task;
+			lock (SyncRoot)
 			{
-				Listeners = new List<int>();
+				if (Listeners == null)
+				{
+					Listeners = new List<int>();
+				}
+				Listeners.Add(Thread.CurrentThread.ManagedThreadId);
+				CheckCreateTask(core, databaseVersion);
+				task = ValidationTask;
 			}
-			Listeners.Add(Thread.CurrentThread.ManagedThreadId);
-			CheckCreateTask(core, databaseVersion);
-			Task.WaitAll(ValidationTask);
-			var dataTable = ValidationTask.Result;
-			Listeners.Remove(Thread.CurrentThread.ManagedThreadId);
-			CleanupTask();
-			return dataTable;
+			try
+			{
+				Task.WaitAll(task);
+				var dataTable = task.Result;
+				return dataTable;
+			}
+			finally
+			{
+				lock (SyncRoot)
+				{
+					Listeners.Remove(Thread.CurrentThread.ManagedThreadId);
+					CleanupTask();
+				}
+			}
 		}
 
 		/// <summary>
