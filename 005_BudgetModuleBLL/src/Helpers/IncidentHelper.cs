@@ -138,7 +138,7 @@ END
 SELECT @triID = {triID} -- new = 0 
 SELECT @trdCreated = GetDate() -- Should this be filled in on update?
 SELECT @trdLastModified = GetDate()
-SELECT @trdDueBy = '" + (dueBy == DateTime.MinValue ? DBNull.Value.ToString() : dueBy.ToString("yyyy-MM-dd HH:mm:00")) + $@"'
+SELECT @trdDueBy = " + (dueBy == DateTime.MinValue ? "NULL" : "'" + dueBy.ToString("yyyy-MM-dd HH:mm:00") + "'") + $@"
 SELECT @triClassID = 1 -- int
 SELECT @triIncidentStatusID  = {triIncidentStatusID} -- 1. Not started, 2 In progress, 3 Completed
 SELECT @trbRequireAck  = 0 -- 1 = open 0 = closed
