@@ -44,7 +44,7 @@ namespace BudgetModule.BLL.Helpers
 					var existing = (from s in new SegmentModel(core).GetList<SegmentModel>(new System.Collections.Generic.Dictionary<string, object> {
 						{ "NodeGuid", segment.NodeGuid },
 						{ "Description", segment.Description },
-						{ "SCOAVersion", scoaVersion }
+						{ "SCOAVersion", segment.SegmentNumber < 6 ? scoaVersion : 1 }
 					}) select s).FirstOrDefault();
 
 					if (existing != null)
@@ -69,7 +69,7 @@ namespace BudgetModule.BLL.Helpers
 					segmentAllVersions.Upsert(new string[] { "Code", "SCOAVersion" });
 				}
 
-				segment.Upsert(new string[] { "Code" });
+				segment.Upsert(new string[] { "Code", "SCOAVersion" });
 				return segment.ID;
 			}
 		}
