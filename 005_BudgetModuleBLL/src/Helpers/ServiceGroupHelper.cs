@@ -172,11 +172,12 @@ SELECT
 	--		WHERE RTB2.iRateTariffID = RTB.iRateTariffID AND RTB2.fToValue = RTB.fToValue 
 	--			AND P_Start2.iYearID <= @YearID-1 AND P_End2.iYearID >= @YearID-1 )
 
-	PriorYearRate = (SELECT RTB2.fBandAmount FROM _mtblRateTariffBands RTB2 
+	PriorYearRate = (SELECT TOP 1 RTB2.fBandAmount FROM _mtblRateTariffBands RTB2 
 								LEFT JOIN _etblPeriod P_Start2 ON RTB2.iFromPeriodID = P_Start2.idPeriod
 								LEFT JOIN _etblPeriod P_End2 ON RTB2.iToPeriodID = P_End2.idPeriod
 			WHERE RTB2.iRateTariffID = RTB.iRateTariffID AND RTB2.fToValue = RTB.fToValue 
-				AND P_Start2.iYearID <= @YearID-1 AND P_End2.iYearID >= @YearID-1),
+				AND P_Start2.iYearID <= @YearID-1 AND P_End2.iYearID >= @YearID-1
+			ORDER BY RTB2.iToPeriodID DESC, RTB2.idRateTariffBands DESC),
 
 	/*Units per band charged in the previous year.*/
 	--,LastYearUnitUsage = (SELECT SUM(iUnits) FROM _mtblTransactions T 
