@@ -45,10 +45,10 @@ namespace BudgetModule.BLL.Models.AssetVerification
             var errors = new ErrorCollection(validationResults);
 
 
-            // Each action type may be assigned only once per verification.
-            var sql = $"SELECT COUNT(ID) FROM {tableName} WHERE AssetVerificationId = @AssetVerificationId AND AssetActionType = @AssetActionType";
+            // Each action type may be assigned only once per verification; the record itself is not counted.
+            var sql = $"SELECT COUNT(ID) FROM {tableName} WHERE AssetVerificationId = @AssetVerificationId AND AssetActionType = @AssetActionType AND ID <> @ID";
 
-            if (LinkedLordenixCore.Database.RunScalar<int>(sql, new Dictionary<string, object> { ["AssetActionType"] = AssetActionType, ["AssetVerificationId"] = AssetVerificationId }) > 0)
+            if (LinkedLordenixCore.Database.RunScalar<int>(sql, new Dictionary<string, object> { ["AssetActionType"] = AssetActionType, ["AssetVerificationId"] = AssetVerificationId, ["ID"] = ID }) > 0)
             {
                 errors.Add(Severity.Error, "This asset already has this action assigned");
             }
