@@ -79,9 +79,11 @@ namespace BudgetModule.BLL.Models.AssetVerification
             var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Upload\\AssetVerification");
             Directory.CreateDirectory(path);
 
-            // Append mode adds to an existing file of the same name instead of replacing it.
+            var storedFileName = Guid.NewGuid().ToString();
+
+            // Each upload is written to a new file with a generated name.
             using (var output = new FileStream(Path.Combine(path,
-                       Path.GetFileNameWithoutExtension(fileName)), FileMode.Append))
+                       storedFileName), FileMode.CreateNew))
             {
                 while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
                 {
@@ -92,7 +94,7 @@ namespace BudgetModule.BLL.Models.AssetVerification
             var obj = new AssetVerificationAttachment
             {
                 OriginalFileName = Path.GetFileNameWithoutExtension(fileName),
-                FileName = Path.GetFileNameWithoutExtension(fileName),
+                FileName = storedFileName,
                 FileExtension = Path.GetExtension(fileName),
                 UploadedByUserId = authenticatedUserId,
                 AssetVerificationId = assetVerificationId,
