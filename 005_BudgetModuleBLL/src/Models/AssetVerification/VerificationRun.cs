@@ -137,12 +137,10 @@ namespace BudgetModule.BLL.Models.AssetVerification
             if (LinkedLordenixCore.Database.RunScalar<int>(query, new Dictionary<string, dynamic> { { "code", Code }, { "id", ID } }) > 0)
                 errors.Add(ElriDex.Enums.Severity.Error, $"A verification run with this code already exists.");
 
-            // The comparisons are strict, so runs that share an exact start or due date are not
-            // reported as overlapping. A new run that fully encloses an existing one is also not
-            // reported.
+            // Two runs overlap when each one starts before the other is due.
             var dateOverlapQuery = $@"SELECT COUNT(ID) FROM {tableName}
 				WHERE ID <> @ID AND
-				(( @StartDate > StartDate AND @StartDate < DueDate ) OR ( @DueDate > StartDate AND @DueDate < DueDate ))";
+				( @StartDate < DueDate AND @DueDate > StartDate )";
 
             var filter = new Dictionary<string, dynamic>
             {
