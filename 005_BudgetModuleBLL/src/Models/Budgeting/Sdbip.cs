@@ -238,13 +238,13 @@ namespace BudgetModule.BLL.Models.Budgeting
             // Only saved items have goals, so the narrowing checks are skipped for new records.
             if (ID > 0)
             {
-                // MIN and MAX return NULL when there are no goals; the result of RunScalar in that
-                // case decides whether these checks pass.
-                long minSdbipGoals = LinkedLordenixCore.Database.RunScalar<int>("SELECT MIN(YearId) FROM " + new SdbipGoals(LinkedLordenixCore).TableName + " WHERE SdbipId = @SdbipId", new Dictionary<string, object> { { "@SdbipId", ID } });
-                long maxSdbipGoals = LinkedLordenixCore.Database.RunScalar<int>("SELECT MAX(YearId) FROM " + new SdbipGoals(LinkedLordenixCore).TableName + " WHERE SdbipId = @SdbipId", new Dictionary<string, object> { { "@SdbipId", ID } });
+                // MIN and MAX return NULL when there are no goals, so they are read as 0 and a
+                // from year of 0 means no goal limits the period.
+                long minSdbipGoals = LinkedLordenixCore.Database.RunScalar<int>("SELECT COALESCE(MIN(YearId), 0) FROM " + new SdbipGoals(LinkedLordenixCore).TableName + " WHERE SdbipId = @SdbipId", new Dictionary<string, object> { { "@SdbipId", ID } });
+                long maxSdbipGoals = LinkedLordenixCore.Database.RunScalar<int>("SELECT COALESCE(MAX(YearId), 0) FROM " + new SdbipGoals(LinkedLordenixCore).TableName + " WHERE SdbipId = @SdbipId", new Dictionary<string, object> { { "@SdbipId", ID } });
                 // The period may widen, but it may not shrink past a year that already has a goal,
                 // because that would leave goals outside the period.
-                if (minSdbipGoals < PeriodYearFromId)
+                if (minSdbipGoals > 0 && minSdbipGoals < PeriodYearFromId)
                     yield return new ValidationResult("It is not allowed to change the from year to a higher year", new[] { "PeriodYearFromId" });
                 if (maxSdbipGoals > PeriodYearToId)
                     yield return new ValidationResult("It is not allowed to change the to year to an earlier year", new[] { "PeriodYearToId" });
