@@ -37,7 +37,7 @@ namespace BudgetModule.BLL.Services.AssetVerification
 		{
 			return ActionResultHelpers.ReturnValid<IEnumerable<BLL.Models.AssetVerification.AssetVerification>>(ModelCoreProviderHelper
 				.CoreFetcher().Database.FillTable($@"SELECT {new BLL.Models.AssetVerification.AssetVerification().TableName}.*  FROM {new BLL.Models.AssetVerification.AssetVerification().TableName} 
-				LEFT JOIN {new AssetActionLink().TableName} ON {new AssetActionLink().TableName}.AssetId = {new BLL.Models.AssetVerification.AssetVerification().TableName}.ID 
+				LEFT JOIN {new AssetActionLink().TableName} ON {new AssetActionLink().TableName}.AssetVerificationId = {new BLL.Models.AssetVerification.AssetVerification().TableName}.ID 
 				WHERE {new AssetActionLink().TableName}.AssetActionType = @TYPE", new Dictionary<string, object>() { { "@TYPE", type } })
 				.DataTableToList<BLL.Models.AssetVerification.AssetVerification>());
 		}
