@@ -26,9 +26,9 @@ namespace BudgetModule.BLL.Services.AssetVerification
 
 			// Needs a live HTTP request, since HttpContext.Current is used.
 			string logFolder = Path.Combine(HttpContext.Current.ApplicationInstance.Server.MapPath(LogFolderName), "AssetVerification");
-			// hh is a 12-hour clock with no AM/PM, so 09:15 and 21:15 give the same name, and any
-			// two logs in one minute overwrite each other.
-			string fileName = $@"{DateTime.Now.ToString("yyyy-MM-dd hh-mm") } Exceptions.xml";
+			// HH is a 24-hour clock, and the time to the millisecond plus a unique suffix keeps
+			// each log in its own file.
+			string fileName = $@"{DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss-fff") } {Guid.NewGuid().ToString("N")} Exceptions.xml";
 
 			try
 			{
