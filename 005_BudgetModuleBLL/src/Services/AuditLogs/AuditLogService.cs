@@ -18,13 +18,13 @@ namespace BudgetModule.BLL.Services.AuditLogs
 
 		public DataTable GetAuditLogTables()
 		{
-			// Table names have the form "_as_DORDERA<Item>_Audit": dropping the last 6 characters
-			// removes "_Audit" and dropping the first 9 removes "_as_DORDERA", so
-			// "_as_DORDERAAsset_Audit" gives ItemName "Asset" and AdataStoreName "adataAssetAudit".
+			// Table names have the form "_as_DORDERA_<Item>_Audit": dropping the last 6 characters
+			// removes "_Audit" and dropping the first 12 removes "_as_DORDERA_", so
+			// "_as_DORDERA_Asset_Audit" gives ItemName "Asset" and AdataStoreName "adataAssetAudit".
 			return core.Database.FillTable(@"
 SELECT 
-	RIGHT(LEFT(name, LEN(name) - 6), LEN(LEFT(name, LEN(name) - 6)) - 9) as ItemName, 
-	CONCAT('adata', RIGHT(LEFT(name, LEN(name) - 6), LEN(LEFT(name, LEN(name) - 6)) - 9), 'Audit') as AdataStoreName, 
+	RIGHT(LEFT(name, LEN(name) - 6), LEN(LEFT(name, LEN(name) - 6)) - 12) as ItemName, 
+	CONCAT('adata', RIGHT(LEFT(name, LEN(name) - 6), LEN(LEFT(name, LEN(name) - 6)) - 12), 'Audit') as AdataStoreName, 
 	name as TableName 
 FROM sys.tables 
 WHERE name like '_as_DORDERA%_Audit'");
