@@ -252,7 +252,7 @@ Where IudfMapping.SCOAID = @Scoaid";
 			data.Delete();
 
 			// Delete allversions
-			var allversionsobject = new AccountExtensionAllVersions().LoadFromAccountExtension(data);
+			var allversionsobject = new AccountExtensionAllVersionsService(Core).GetAccountExtensionAllVersions(data.SCOAVersion, data.ID);
 			if (allversionsobject != null)
 			{
 				allversionsobject.Delete();
@@ -371,7 +371,11 @@ Where IudfMapping.SCOAID = @Scoaid";
             
 			CreateUpdateAccount(account);
 			
-			Save(account);
+			var saveResult = Save(account);
+			if (!saveResult)
+			{
+				throw new BudgetModuleException("Saving account has failed");
+			}
 
 			// Without a linked SDBIP there are no planning references to write, so the
 			// accounting-system user-defined fields are left as they are.
