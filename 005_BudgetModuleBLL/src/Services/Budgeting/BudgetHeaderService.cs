@@ -163,7 +163,7 @@ namespace BudgetModule.BLL.Services.Budgeting
 														});
 
 			// Load the budget if it exists
-			if (budgets.Rows.Count == 1)
+			if (budgets.Rows.Count > 0)
 			{
 				budget.LoadFromDataRow(budgets.Rows[0], true);
 			}
