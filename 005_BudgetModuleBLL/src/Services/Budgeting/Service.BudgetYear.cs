@@ -153,12 +153,12 @@ WHERE g.YearId = @Year AND y.BudgetTypeId = @BudgetTypeId",
             CheckWhetherBudgetTypeIsNotOuter(model);
             LogBudgetingAction(model, authenticatedUserId, "Mass switch active budgets");
 
-            // Fetch all approved yearly budgetTypes of year and type provided
+            // Fetch all yearly budgetTypes of year and type provided
             DataTable dt = Core.Database.FillTable(@"SELECT 
 y.*
   FROM _as_DORDERA_BudgetYear y
   LEFT JOIN _as_DORDERA_SdbipGoals g ON y.SdbipGoalsId = g.ID
-WHERE g.YearId = @Year AND y.BudgetTypeId = @BudgetTypeId AND COALESCE(WorkflowStatus, 1) = 4",
+WHERE g.YearId = @Year AND y.BudgetTypeId = @BudgetTypeId",
         new Dictionary<string, object>()
         {
             { "@Year", model.YearId },
@@ -166,14 +166,13 @@ WHERE g.YearId = @Year AND y.BudgetTypeId = @BudgetTypeId AND COALESCE(WorkflowS
         });
 
             ErrorCollection errors = new ErrorCollection();
-            // The query already keeps only rows with status 4, so this list holds just those rows;
-            // a null status counts as 1 and is left out.
+            // The query keeps rows of every status, so this list holds all matching budget years.
             var budgetYears = DataAwareObjectHelper.DataTableToList<BudgetYear>(dt);
 
             // Show error if there are not approved yearly budgets
             if (budgetYears.Any(y => y.WorkflowStatus != WorkflowStatus.Approved))
             {
-                // An empty list passes this check, so the push below still runs when no approved
+                // An empty list passes this check, so the push below still runs when no budget
                 // years match.
                 errors.Add(Severity.Error, "Not all budget years have been approved yet");
             }
