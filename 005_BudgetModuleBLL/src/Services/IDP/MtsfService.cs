@@ -21,10 +21,10 @@ namespace BudgetModule.BLL.Services.IDP
 		{
 			ErrorCollection errorCollection = new ErrorCollection();
 
-			// Rows are matched on IudfId against this outcome's ID, across every SDBIP version, so
+			// Rows are matched on MtsfId against this outcome's ID, across every SDBIP version, so
 			// an old version alone still blocks deletion.
 			var sdbips = Core.Database.FillTable($@"SELECT * FROM {new Sdbip(Core).TableName}
-				 WHERE IudfId = {data.ID}");
+				 WHERE MtsfId = {data.ID}");
 
 			if (sdbips.Rows.Count > 0)
 			{
