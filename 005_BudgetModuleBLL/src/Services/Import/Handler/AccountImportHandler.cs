@@ -17,6 +17,7 @@ namespace BudgetModule.BLL.Services.Import.Handler
     public class AccountImportHandler : IImportHandler
     {
         private readonly LordenixCore Core;
+        private int importScoaVersion;
 
         public AccountImportHandler(LordenixCore Core)
         {
@@ -36,6 +37,8 @@ namespace BudgetModule.BLL.Services.Import.Handler
             // PrepareAccountsTable removes the leading rows, because that row no longer exists
             // afterwards.
             var scoaVersion = ScoaHelper.GetInternalVersionFromScoaString(table.Rows[Columns.GENERAL_INFORMATION_ROW_ACCOUNTS][Columns.SCOA_VERSION]?.ToString() ?? "");
+
+            importScoaVersion = scoaVersion;
 
             // prepare the table
             PrepareAccountsTable(table, batchId, scoaVersion);
@@ -64,6 +67,7 @@ namespace BudgetModule.BLL.Services.Import.Handler
             // because the duplicate and already-exists checks read them. Duplicate and exists
             // statuses are set before the processed step, which only promotes rows still at status
             // 1, so a row marked duplicate or existing keeps that status.
+            var scoaTableName = new ScoaDatabaseHelper(Core).GetScoaVersionByInternalVersion(importScoaVersion).ScoaTableName;
             var sql = $@"
 -- =============================================
 -- Set breakdown values
@@ -79,12 +83,12 @@ UPDATE A
 
 	FROM _as_DORDERA_AccountExtensionImport A
 
-		 LEFT JOIN SCOA.DBo.SCOA_V6_3 S0 on A.SegmentModel0Guid = s0.SCOAId
-		 LEFT JOIN SCOA.DBo.SCOA_V6_3 S1 on A.SegmentModel1Guid = s1.SCOAId
-		 LEFT JOIN SCOA.DBo.SCOA_V6_3 S2 on A.SegmentModel2Guid = s2.SCOAId
-		 LEFT JOIN SCOA.DBo.SCOA_V6_3 S3 on A.SegmentModel3Guid = s3.SCOAId
-		 LEFT JOIN SCOA.DBo.SCOA_V6_3 S4 on A.SegmentModel4Guid = s4.SCOAId
-		 LEFT JOIN SCOA.DBo.SCOA_V6_3 S5 on A.SegmentModel5Guid = s5.SCOAId
+		 LEFT JOIN [SCOA].[dbo].[{scoaTableName}] S0 on A.SegmentModel0Guid = s0.SCOAId
+		 LEFT JOIN [SCOA].[dbo].[{scoaTableName}] S1 on A.SegmentModel1Guid = s1.SCOAId
+		 LEFT JOIN [SCOA].[dbo].[{scoaTableName}] S2 on A.SegmentModel2Guid = s2.SCOAId
+		 LEFT JOIN [SCOA].[dbo].[{scoaTableName}] S3 on A.SegmentModel3Guid = s3.SCOAId
+		 LEFT JOIN [SCOA].[dbo].[{scoaTableName}] S4 on A.SegmentModel4Guid = s4.SCOAId
+		 LEFT JOIN [SCOA].[dbo].[{scoaTableName}] S5 on A.SegmentModel5Guid = s5.SCOAId
 
 
 -- =============================================
@@ -94,7 +98,7 @@ UPDATE i
 	SET AccountType = at.ID,
 		SDBIPID = sdbip.ID
 FROM _as_DORDERA_AccountExtensionImport i
-LEFT JOIN scoa.dbo.SCOA_V6_3 s ON SCOAId = i.SegmentModel1Guid
+LEFT JOIN [SCOA].[dbo].[{scoaTableName}] s ON SCOAId = i.SegmentModel1Guid
 LEFT JOIN _as_DORDERA_FullAccountType at ON FullATName = (
 		CASE 
 			WHEN (i.SCOAVersion = 1 AND (s.SCOAFile = 'ITEM AL' OR s.ShortDesc1 = 'Non-exchange Revenue' OR s.ShortDesc1 = 'Exchange Revenue'))
