@@ -188,8 +188,8 @@ AND (
 	{ "@duplicateStatus", (int)ImportStatus.Duplicate }
 });
 
-			// This runs after the duplicate marking and has no status filter, so a duplicate row
-			// whose account and period already has a balance ends up AlreadyExists.
+			// This runs after the duplicate marking and only touches New rows, so a duplicate row
+			// whose account and period already has a balance stays Duplicate.
 			Core.Database.Run(@"
 UPDATE im
 SET Status = @alreadyExistsStatus
@@ -203,8 +203,10 @@ LEFT JOIN _etblAccBlnc blc
 	ON blc.iAccBlncAccountID = ae.AccountId
 	AND blc.iAccBlncPeriodID = p.idPeriod
 WHERE im.ImportBatchId = @importBatchId
+AND im.Status = @newStatus
 AND blc.idAccBlnc IS NOT NULL", new Dictionary<string, object> {
 	{ "@importBatchId", batchId },
+	{ "@newStatus", (int)ImportStatus.New },
 	{ "@alreadyExistsStatus", (int)ImportStatus.AlreadyExists }
 });
 
