@@ -639,11 +639,13 @@ UPDATE bi
 		ON bl.BudgetYearId = buy.ID
 		AND bl.AccountExtensionId = ae.ID
 	WHERE bi.ImportBatchId = @batchId
+	AND bi.Status <> @duplicateStatus
 	AND bl.ID IS NOT NULL",
                 new Dictionary<string, object>()
                 {
                     { "@batchId", batchId },
                     { "@alreadyExistsStatus", (int)BudgetModule.BLL.Enums.ImportStatus.AlreadyExists },
+                    { "@duplicateStatus", (int)BudgetModule.BLL.Enums.ImportStatus.Duplicate },
                 });
         }
     }
