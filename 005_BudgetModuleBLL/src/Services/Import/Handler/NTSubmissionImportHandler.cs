@@ -109,9 +109,6 @@ AND AccountExtensionId IS NOT NULL", new Dictionary<string, object>() { { "@batc
         private void PrepareTable(DataTable table, long batchId, string scoaTable)
         {
             table.Columns.Add("BatchId", typeof(long));
-            // After this removal, Rows[0] is the first real data row, and it is the row the loop
-            // below reads.
-            table.Rows.RemoveAt(0);
 
             table.Columns[0].ColumnName = "DemarcationCode";
             table.Columns[1].ColumnName = "FincialYearID";
@@ -140,6 +137,8 @@ AND AccountExtensionId IS NOT NULL", new Dictionary<string, object>() { { "@batc
                 }
 
             }
+            // The id row has now been read, so it is removed and only real data rows remain.
+            table.Rows.RemoveAt(0);
             foreach (DataRow row in table.Rows)
             {
                 row["BatchId"] = batchId;
@@ -272,7 +271,7 @@ SET Valid = 1
 WHERE MinimalizedMasterSubAccount NOT IN (
 	SELECT DISTINCT MinimalizedMasterSubAccount 
 	FROM _as_DORDERA_NTSubmissionImportProcessed 
-	WHERE rownumber > 1
+	WHERE rownumber > 1 AND BatchId = @batchId AND MinimalizedMasterSubAccount IS NOT NULL
 ) AND BatchId = @batchId", new Dictionary<string, object>() { { "@batchId", batchId } });
         }
 
