@@ -191,7 +191,7 @@ namespace BudgetModule.BLL.Services.PMS
                     LoadRatings(ref overview, overview.Actual.ID);
 
                     // Load batch
-                    overview.ActualBatch = new Batch(Core).MakeBatch(Enums.Enums.BatchType.Actual, overview.PmsPeriod.ID, kpi.ResponsiblePersonId, overview.Department.ID);
+                    overview.ActualBatch = new Batch(Core).MakeBatch(Enums.Enums.BatchType.Actual, overview.PmsPeriod.ID, kpi.ResponsiblePersonId, kpiHeader.DepartmentId);
 
                     // Statuses must be computed after ratings, because LoadStatuses overwrites
                     // Rating with the rating of userId.
