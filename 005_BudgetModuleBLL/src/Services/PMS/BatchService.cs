@@ -52,10 +52,10 @@ namespace BudgetModule.BLL.Services.PMS
 
             var batch = new Batch().LoadById<Batch>(batchId);
 
-            // The flow status here uses the batch's workflow id with category 7.
+            // The flow status here uses the batch's workflow id with the category mapped from the batch type.
             FlowStatus status = new FlowStatus((int)batch.WorkflowId, ModelCoreProviderHelper.CoreFetcher().Database)
             {
-                CategoryID = 7,
+                CategoryID = (int)MapBatchTypeToWorkflowCategory(batch.BatchTypeID),
                 ObjectID = (int)batch.ID
             };
 
