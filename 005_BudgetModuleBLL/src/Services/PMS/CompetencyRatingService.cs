@@ -451,9 +451,13 @@ ELSE
                 var batch = new Batch().Get(BatchType.CompetencyOwnRating, periodId, authUserId);
 
                 confirmed = ValidateRatings(confirmed, ratings);
+                if (!confirmed)
+                {
+                    return confirmed;
+                }
 
-                // Status becomes Finished only when every rating is complete, but WorkflowStatus
-                // is set to Confirmed either way.
+                // Status becomes Finished and WorkflowStatus Confirmed only when every rating is
+                // complete.
                 batch.Status = confirmed ? BatchStatus.Finished : batch.Status;
                 batch.WorkflowStatus = WorkflowStatus.Confirmed;
                 // Loads WorkflowId before the flow status is built from it; a batch created with 0
@@ -484,6 +488,10 @@ ELSE
                 var batch = new Batch().Get(BatchType.CompetencyRating, periodId, managerId);
 
                 confirmed = ValidateRatings(confirmed, ratings);
+                if (!confirmed)
+                {
+                    return confirmed;
+                }
 
                 batch.Status = confirmed ? BatchStatus.Finished : batch.Status;
                 batch.WorkflowStatus = WorkflowStatus.Confirmed;
