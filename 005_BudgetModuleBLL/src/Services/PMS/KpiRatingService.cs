@@ -123,7 +123,7 @@ namespace BudgetModule.BLL.Services.PMS
 
 			IEnumerable<long> panelMemberIds = new KpiPanel( Core ).GetPanelUserIdsByKpiActualId( kpiActualId );
 			var ratings = new KpiRating( Core ).GetList<KpiRating>( new Dictionary<string, object> { { "KpiActualId", kpiActualId } } );
-			// Deferred query, so each FirstOrDefault and Count below re-filters the loaded
+			// Deferred query, so each FirstOrDefault below re-filters the loaded
 			// ratings.
 			var panelRatings = ratings.Where( e => !e.IsOwnRating );
 			foreach( long panelMemberId in panelMemberIds )
@@ -142,12 +142,12 @@ namespace BudgetModule.BLL.Services.PMS
 				}
 			}
 
-			if( isCompleted && panelRatings.Count() != 0 )
+			if( isCompleted && panelMemberIds.Count() != 0 )
 			{
-				// Divides by all non-own ratings, not by panel size, so ratings from users no
-				// longer on the panel lower the mean. For example, two members rating 4 and 2 plus
-				// one former member's rating give 6 / 3 = 2.
-				rating /= panelRatings.Count();
+				// Divides by panel size, so ratings from users no longer on the panel are
+				// ignored. For example, two members rating 4 and 2 plus one former member's
+				// rating give 6 / 2 = 3.
+				rating /= panelMemberIds.Count();
 			}
 
 			return rating;
@@ -172,10 +172,14 @@ namespace BudgetModule.BLL.Services.PMS
 				confirmed = confirmed && ( batch.BatchTypeID == Enums.Enums.BatchType.KpiOwnRating ? actualOverview.OwnRatingGiven : actualOverview.PanelRatingCompleted );
 			}
 
+			// An unconfirmed batch is left as it is and not pushed into the workflow.
+			if( !confirmed )
+			{
+				return confirmed;
+			}
+
 			// Update Process control
 			batch.Status = confirmed ? Enums.Enums.BatchStatus.Finished : batch.Status;
-			// The workflow status is recorded and the batch saved even when not confirmed; only
-			// the status values stay unchanged then.
 			batch.WorkflowStatus = confirmed ? WorkflowStatus.Completed : batch.WorkflowStatus;
 			batch.LoadWorkflow();
 			var status = new FlowStatus( ( int ) batch.WorkflowId, Core.Database )
