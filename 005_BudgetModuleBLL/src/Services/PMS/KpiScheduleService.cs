@@ -21,7 +21,7 @@ namespace BudgetModule.BLL.Services.PMS
 			// Column aliases carry a table prefix, for example Actual_, Period_ or Rating_,
 			// marking the model each value belongs to.
 			string baseQuery =
-								@"SELECT A.ID AS ActualId
+								@"SELECT DISTINCT A.ID AS ActualId
 									,P.ID AS PeriodId
 									,A.KpiId AS 'Actual_KpiId'
 									,A.Target AS 'Actual_Target'
@@ -30,7 +30,7 @@ namespace BudgetModule.BLL.Services.PMS
 									,A.ActualAchieved AS 'Actual_ActualAchieved'
 									,A.ActualCost AS 'Actual_ActualCost'
 									,A.Achieved AS 'Actual_Achieved'
-									,'Actual_Variance' = CASE WHEN KH.ValueType IN (1,2) and A.ActualAchieved != '' THEN CAST(CAST(A.Target AS decimal) - cast(A.ActualAchieved as decimal) as varchar)
+									,'Actual_Variance' = CASE WHEN KH.ValueType IN (1,2) and A.ActualAchieved != '' THEN CAST(COALESCE(TRY_CAST(A.Target AS decimal), 0) - COALESCE(TRY_CAST(A.ActualAchieved as decimal), 0) as varchar)
 										WHEN KH.ValueType = 3 AND A.ActualAchieved != '' THEN cast(DATEDIFF(D, CAST(A.Target as date), CAST(A.ActualAchieved as date)) as varchar)
 										ELSE ''
 										END
@@ -48,7 +48,7 @@ namespace BudgetModule.BLL.Services.PMS
 									,P.PmsPeriodTemplateId AS 'Period_PmsPeriodTemplateId'		
 									,P.Sequence AS 'Period_Sequence'					
 									,P.PeriodEndDate AS 'Period_PeriodEndDate'
-									,'Rating_OwnRating' = ( SELECT R.Rating FROM " + new KpiRating().TableName + @" R WHERE R.KpiActualId = A.ID AND R.isOwnRating = 1 )
+									,'Rating_OwnRating' = ( SELECT AVG(R.Rating) FROM " + new KpiRating().TableName + @" R WHERE R.KpiActualId = A.ID AND R.isOwnRating = 1 )
 									,'Rating_PanelRating' = ( SELECT AVG(R.Rating) FROM " + new KpiRating().TableName + @" R WHERE R.KpiActualId = A.ID AND R.isOwnRating = 0 )
 									,U.Username AS 'Actual_CreatedUser'
 									,A.CreationDate AS 'Actual_CreatedDateTime'
