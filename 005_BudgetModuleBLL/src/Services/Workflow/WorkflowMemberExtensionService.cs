@@ -46,6 +46,12 @@ WHERE wfs.ObjectId = @objectId AND wfs.CategoryId = @category", new Dictionary<s
                 { "@objectId", model.ObjectID },
                 { "@categoryId", model.CategoryID },
             };
+            bool isObjectBeingApprovedByWf = FlowStatus.IsObjectBeingApproved(oldFlowStatus.ObjectID, oldFlowStatus.CategoryID);
+            if (isObjectBeingApprovedByWf)
+            {
+                return false;
+            }
+
             //Delete Incident logs
             Core.Database.Run(@"
 DELETE FROM _rtblIncidentLog
@@ -68,12 +74,6 @@ DELETE FROM _as_WF_FlowStatus
 WHERE CategoryID = @categoryId AND ObjectID = @objectId", paramDictionary);
 
             var newFlowStatus = new FlowStatus(new Evoflow.Workflow((long)(model.WorkflowID), Core.Database), Core.Database);
-
-            bool isObjectBeingApprovedByWf = FlowStatus.IsObjectBeingApproved(newFlowStatus.ObjectID, newFlowStatus.CategoryID);
-            if (isObjectBeingApprovedByWf)
-            {
-                return false;
-            }
 
             newFlowStatus.SaveToDatabase(model.ObjectID, model.CategoryID, (int)FlowManagement.GetUserID(user), (int)FlowManagement.GetUserID(user), Core.Database);
             newFlowStatus.OnStartFlow(new EventArgs());
