@@ -42,7 +42,7 @@ namespace TaskModule.BLL.Services
         {
             var taskToDelete = new ATask().LoadById(id);
 
-            if (taskToDelete?.CheckIfAllowed(authenticatedUserId) ?? true)               
+            if (taskToDelete?.CheckIfAllowed(authenticatedUserId) ?? false)               
             {
                 //delete children
                 var toSearch = new ATask();
@@ -81,7 +81,7 @@ namespace TaskModule.BLL.Services
             var success = false;
             var task = new ATask().LoadById(taskId);
 
-            if (task?.CheckIfAllowed(authenticatedUserId) ?? true)
+            if (task?.CheckIfAllowed(authenticatedUserId) ?? false)
             {
                 //toggle it complete or incomplete
                 task.CompletedDate = completed ? DateTime.Now : default(DateTime);
