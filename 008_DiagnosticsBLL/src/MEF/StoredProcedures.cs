@@ -57,7 +57,7 @@ BEGIN
 		INSERT INTO[dbo].[_as_DIAG_DiagnosticBatch] (CreationDate, LastUpdateDate, Name, EmailAddresses, NextRunDate, Schedule, NotificationType)
 		VALUES(GETDATE(), GETDATE(), @BatchName, @BatchAddresses, GETDATE(), CAST(@ScheduleMinutes as bigint)* 600000000, @NotificationType);
 		-- use batch ID of the row just created
-		SELECT @BatchID = IDENT_CURRENT('dbo._as_DIAG_DiagnosticBatch');
+		SELECT @BatchID = SCOPE_IDENTITY();
 		END
 		ELSE BEGIN
 		-- use found batch ID if the batch existed
