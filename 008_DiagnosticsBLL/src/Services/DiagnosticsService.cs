@@ -288,6 +288,7 @@ namespace Diagnostics.BLL.Services
 
         private void SendMailForDiagnosticBatch(DiagnosticBatch batch, IEnumerable<DiagnosticLog> batchLogs)
         {
+            if (string.IsNullOrWhiteSpace(batch.EmailAddresses)) return;
             var allErrors = batchLogs.SelectMany(b => b.Errors.Select(e => e.Severity));
             var highestErrorSeverity = Lordenix.Severity.Note;
             if (allErrors.Any())
