@@ -33,6 +33,11 @@ namespace Pastel.Evolution
 			InTransaction = false;
 		}
 
+		public static void RollbackTran()
+		{
+			InTransaction = false;
+		}
+
 		internal static void EnsureInitialised()
 		{
 			if (!IsInitialised)

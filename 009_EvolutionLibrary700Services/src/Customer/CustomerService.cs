@@ -58,6 +58,7 @@ namespace EvolutionLibrary._7._00.Services.Customer
             }
             catch (Exception ex)
             {
+                DatabaseContext.RollbackTran();
                 throw new EvolutionLibraryException("Error commiting transaction", ex);
             }
             return transaction;
@@ -107,6 +108,7 @@ namespace EvolutionLibrary._7._00.Services.Customer
             }
             catch (Exception ex)
             {
+                DatabaseContext.RollbackTran();
                 throw new EvolutionLibraryException("Error commiting transactions", ex);
             }
             return transactions;
