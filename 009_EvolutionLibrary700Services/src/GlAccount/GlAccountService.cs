@@ -66,6 +66,7 @@ namespace EvolutionLibrary._7._00.Services.GlAccount
             }
             catch (Exception ex)
             {
+                DatabaseContext.RollbackTran();
                 throw new EvolutionLibraryException("Error commiting transactions", ex);
             }
             return transaction;
