@@ -64,6 +64,7 @@ namespace EvolutionLibrary._7._00.Services.Supplier
             {
                 // Any failure, including from BeginTran or the code lookup, surfaces as
                 // EvolutionLibraryException with the original as inner exception.
+                DatabaseContext.RollbackTran();
                 throw new EvolutionLibraryException("Error commiting transaction", ex);
             }
             return transaction;
@@ -113,6 +114,7 @@ namespace EvolutionLibrary._7._00.Services.Supplier
             }
             catch (Exception ex)
             {
+                DatabaseContext.RollbackTran();
                 throw new EvolutionLibraryException("Error commiting transactions", ex);
             }
             return transactions;
