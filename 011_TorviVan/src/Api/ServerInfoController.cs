@@ -26,6 +26,7 @@ namespace TorviVan.Api
         }
 
         [HttpGet]
+        [Authorize]
         [ResponseType(typeof(ServerInfo))]
         public HttpResponseMessage Get(long id)
         {
@@ -35,6 +36,7 @@ namespace TorviVan.Api
         }
 
         [HttpPost]
+        [Authorize]
         [ResponseType(typeof(ServerInfo))]
         public HttpResponseMessage Post(ServerInfo database)
         {
@@ -49,6 +51,7 @@ namespace TorviVan.Api
         }
 
         [HttpPut]
+        [Authorize]
         [ResponseType(typeof(ServerInfo))]
         public HttpResponseMessage Put(long id, [FromRawBody] ServerInfo database)
         {
@@ -72,6 +75,7 @@ namespace TorviVan.Api
         }
 
         [HttpDelete]
+        [Authorize]
         public HttpResponseMessage Delete(long id)
         {
             if (id <= 0) throw new TorviVanNotFoundException("ServerInfo", id);
