@@ -87,14 +87,14 @@ namespace TorviVan.Attributes
         {
             bool containsPermissionKey = false;
 
-            if (PermissionKey == default(Guid))
+            if (permissionKey == default(Guid))
             {
-                PermissionKey = GetPermissionKeyFromExtendedBaseApiController(actionContext);
+                permissionKey = GetPermissionKeyFromExtendedBaseApiController(actionContext);
             }
 
-            if (PermissionKey != default(Guid))
+            if (permissionKey != default(Guid))
             {
-                if (!(actionContext.RequestContext.Principal is IUserPrincipal userPrincipal) || !((Lordenix.Security.UserManagement.IUser)userPrincipal.User).HasPermission(PermissionKey))
+                if (!(actionContext.RequestContext.Principal is IUserPrincipal userPrincipal) || !((Lordenix.Security.UserManagement.IUser)userPrincipal.User).HasPermission(permissionKey))
                 {
                     return containsPermissionKey;
                 }
