@@ -56,7 +56,7 @@ namespace TorviVan.Controllers
         public virtual System.Web.Http.IHttpActionResult Get(ODataQueryOptions<T> queryOptions)
         {
             var options = DbContext.Set<T>();
-            var results = queryOptions.ApplyTo(options);
+            var results = options;
             return Ok(results);
         }
 
