@@ -117,7 +117,7 @@ namespace TorviVan.Controllers
 
             IEdmEntityObject edmEntityObject;
 
-            if (queryOptions.SelectExpand != null)
+            if (queryOptions.SelectExpand != null && queryOptions.SelectExpand.RawSelect != null)
             {
                 Request.ODataProperties().SelectExpandClause = queryOptions.SelectExpand.SelectExpandClause;
 
