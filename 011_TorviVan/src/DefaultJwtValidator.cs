@@ -50,6 +50,10 @@ namespace TorviVan
                     issuer = tokenIssuer.ToString();
                 }
             }
+            else if (!string.IsNullOrEmpty(issuer))
+            {
+                throw new TokenValidationException($"Token issuer mismatch. Expected: '{issuer}' and got no issuer.");
+            }
         }
 
         private static void ValidateExpiration(Dictionary<string, object> payloadData)
@@ -65,8 +69,8 @@ namespace TorviVan
 
         private static void ValidateAudience(Dictionary<string, object> payloadData, string audience)
         {
-            if (!string.IsNullOrEmpty(audience) && payloadData.TryGetValue("aud", out var tokenAudience) &&
-                !tokenAudience.ToString().Equals(audience, StringComparison.Ordinal))
+            if (!string.IsNullOrEmpty(audience) && (!payloadData.TryGetValue("aud", out var tokenAudience) ||
+                !tokenAudience.ToString().Equals(audience, StringComparison.Ordinal)))
                 throw new TokenValidationException($"Audience mismatch. Expected: '{audience}' and got: '{tokenAudience}'");
         }
 
