@@ -32,7 +32,7 @@ namespace TorviVan.Helpers.MEF
             // with a context.
             var assembly = Assembly.GetAssembly(HttpContext.Current.ApplicationInstance.GetType().BaseType);
             var directoryCatalog = new System.ComponentModel.Composition.Hosting.DirectoryCatalog(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-                "Bin"), assembly.FullName + ".dll");
+                "Bin"), assembly.GetName().Name + ".dll");
             catalog.Catalogs.Add(directoryCatalog);
             foreach (var plugInFolder in pluginFolders)
             {
