@@ -51,8 +51,9 @@ namespace BudgetModule.Controllers.Budgeting
             var dt = Core.Database.FillTable("select cGLSegmentSeparator from entities");
 
             // Only the first character of the stored separator is returned. If the query yields no
-            // row, or the value is null, "/" is used. An empty string would make Substring throw.
-            return JsonResponse(dt.Rows?[0][0]?.ToString().Substring(0, 1) ?? "/");
+            // row, or the value is null or empty, "/" is used.
+            var separator = dt.Rows.Count > 0 ? dt.Rows[0][0]?.ToString() : null;
+            return JsonResponse(string.IsNullOrEmpty(separator) ? "/" : separator.Substring(0, 1));
         }
 
         [HttpPost]
