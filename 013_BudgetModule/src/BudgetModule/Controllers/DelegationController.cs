@@ -141,6 +141,13 @@ namespace BudgetModule.Controllers
         {
             var delegation = new Delegation().LoadById(delegationId);
 
+            if (delegation.DelegateeUserId != AuthenticatedUser.ID
+                && delegation.DelegatorUserId != AuthenticatedUser.ID
+                && !AuthenticatedUser.HasPermission(new System.Guid("e0c9bcd5-37aa-47a4-974d-efd7aa7aaaf7")))
+            {
+                throw new ValidationException("Not authorized to change delegations for somebody else");
+            }
+
             var service = new DelegationService();
             var result = service.ChangeAssignType(delegation, AuthenticatedUser.ID, assignType);
 
@@ -213,8 +220,7 @@ namespace BudgetModule.Controllers
 
         private HttpResponseMessage Save(Delegation delegation)
         {
-            if (delegation.DelegateeUserId != AuthenticatedUser.ID
-                && delegation.DelegatorUserId != AuthenticatedUser.ID
+            if (delegation.DelegatorUserId != AuthenticatedUser.ID
                 && !AuthenticatedUser.HasPermission(new System.Guid("e0c9bcd5-37aa-47a4-974d-efd7aa7aaaf7")))
             {
                 throw new ValidationException("Not authorized to add delegations for somebody else");
