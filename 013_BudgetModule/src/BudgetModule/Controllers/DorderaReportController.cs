@@ -48,10 +48,10 @@ namespace BudgetModule.Controllers
 FROM {new Sdbip().TableName} sdbipUnique
 INNER JOIN
 	(SELECT[Code], [ID], MAX(InternalVersion) AS InternalVersion FROM {new Sdbip().TableName} GROUP BY[ID], [Code]) groupedSDBIP
-	ON sdbipUnique.[ID] = groupedSDBIP.[ID] AND sdbipUnique.[Code] = groupedSDBIP.[Code]
+	ON sdbipUnique.[ID] = groupedSDBIP.[ID] AND sdbipUnique.[Code] = groupedSDBIP.[Code] AND sdbipUnique.InternalVersion = groupedSDBIP.InternalVersion
 LEFT JOIN {new AccountExtension(Core).TableName} acc on sdbipUnique.ID = acc.SdbipId
 LEFT JOIN {new BudgetLine().TableName} line on acc.ID = line.AccountExtensionId
-LEFT JOIN {new BudgetYear().TableName} year on line.BudgetYearId = year.BudgetHeaderId
+LEFT JOIN {new BudgetYear().TableName} year on line.BudgetYearId = year.ID
 LEFT JOIN {new SdbipGoals().TableName} goal on year.SdbipGoalsId = goal.ID
 LEFT JOIN {new BudgetHeader().TableName} head on year.BudgetHeaderId = head.ID
 WHERE goal.YearId IS NOT NULL";
