@@ -520,8 +520,7 @@ ORDER BY PeriodYear.cYearDescription, Period.Name, E.LastName, E.FirstName, KPA.
 	LEFT JOIN " + new KpiHeader(Core).TableName + @" Header ON Header.SdbipId = Sdbip.ID
 	LEFT JOIN " + new Kpi(Core).TableName + @" Kpi ON Kpi.KpiHeaderId = Header.ID
 	LEFT JOIN " + new KpiActual(Core).TableName + @" Actual ON Actual.KpiId = Kpi.ID
-	WHERE Kpi.YearId = @year
-	GROUP BY Kpa.ID, Kpa.Code, Kpa.Name", "Get the percentage of actuals achieved", @"{""@year"": 4}")
+	WHERE Kpi.YearId = @year", "Get the percentage of actuals achieved", @"{""@year"": 4}")
             );
 
             // Every year in the period-year table is listed so that a year with no KPIs still
