@@ -307,7 +307,7 @@ LEFT JOIN
   iModule =1 
   AND DocType =5 
   AND DocState  = 1
- GROUP BY iLedgerAccountID,per.Idperiod) Commitment on Commitment.AccountLink = bal.iAccblncAccountID  AND bal.iAccBlncPeriodID = Commitment.PeriodID   
+ GROUP BY iLedgerAccountID,per.Idperiod) Commitment on Commitment.AccountLink = Acc.Accountlink  AND Per.idPeriod = Commitment.PeriodID   
 
 --Segment Joins
 --Lordenix
