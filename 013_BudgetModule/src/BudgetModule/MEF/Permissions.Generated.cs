@@ -491,6 +491,7 @@ namespace BudgetModule.MEF
             performanceManagementGroup.AddPermissionGroup(new PermissionGroup("PERIOD", ""))
                 .AddPermission(new ElriDex.UserModule.Models.Permission.Permission(PERIOD_TEMPLATE_EDIT, "PERIOD_TEMPLATE_EDIT", "Able to edit the period template", ""))
                 .AddPermission(new ElriDex.UserModule.Models.Permission.Permission(PERIOD_EDIT, "PERIOD_EDIT", "Able to edit the periods of a year", ""))
+                .AddPermission(new ElriDex.UserModule.Models.Permission.Permission(PERIOD_DELETE, "PERIOD_DELETE", "Able to delete the periods of a year", ""))
                 .AddPermission(new ElriDex.UserModule.Models.Permission.Permission(PERIOD_TEMPLATE_DELETE, "PERIOD_TEMPLATE_DELETE", "Able to delete periods from the template", ""))
                 .AddPermission(new ElriDex.UserModule.Models.Permission.Permission(PERIOD_TEMPLATE_DELETE_FORCE, "PERIOD_TEMPLATE_DELETE_FORCE", "Able to delete periods from the template even though they have connections", ""));
 
