@@ -52,7 +52,7 @@ namespace BudgetModule.MEF.UpdateScripts.Version52.Scripts
 				}", true),
                     new Dashboard.DatasourceModel(1, "KpiHeader",
                         @"SELECT p.ID, p.Name,
-	(SELECT COUNT(*)  From " + new KpiActual(core).TableName + @" a where a.PmsPeriodId = p.ID and  COALESCE(a.Achieved,-1) <> 0) as Nmbr
+	(SELECT COUNT(*)  From " + new KpiActual(core).TableName + @" a where a.PmsPeriodId = p.ID and  COALESCE(a.Achieved,0) <> 0) as Nmbr
 FROM " + new PmsPeriod(core).TableName + @" P
 WHERE  p.YearId = @year", "Get the achieved KPIs per period", "{\"@year\": 2}"));
 
