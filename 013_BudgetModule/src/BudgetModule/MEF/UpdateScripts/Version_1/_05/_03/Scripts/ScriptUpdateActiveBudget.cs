@@ -24,7 +24,7 @@ SET BGY.IsActiveBudget =
 					FROM _as_DORDERA_BudgetYear SBGY
 					LEFT JOIN _as_DORDERA_BudgetType SBT ON SBGY.BudgetTypeId = SBT.ID
 					WHERE SBGY.SdbipGoalsId = BGY.SdbipGoalsId AND SBGY.Status = 4
-					GROUP BY SBGY.BudgetHeaderId)
+					GROUP BY SBGY.SdbipGoalsId)
 				THEN 1
 			ELSE 0	
 		END
