@@ -36,9 +36,7 @@ DECLARE MyCursor CURSOR
 	id, NodeGuid, Description
 	FROM " + new SegmentModel().TableName + @"
 	WHERE 
-		NodeGuid in (select NodeGuid from " + new SegmentModel().TableName + @" GROUP BY NodeGuid, Description having count(*) > 1)
-		AND
-		Description IN (select Description from " + new SegmentModel().TableName + @" GROUP BY NodeGuid, Description having count(*) > 1)
+		(select count(*) from " + new SegmentModel().TableName + @" d WHERE d.NodeGuid = " + new SegmentModel().TableName + @".NodeGuid AND d.Description = " + new SegmentModel().TableName + @".Description) > 1
 		ORDER BY  NodeGuid, Description
 
 	OPEN MyCursor
