@@ -78,7 +78,7 @@ IF  COALESCE(@AccountLink,0) = 0  BEGIN
 END
 
 IF  COALESCE(@SDBIPID,0) = 0  BEGIN
-	Print 'SDBIP not found ' +@SDBIPID
+	Print 'SDBIP not found ' + CAST(COALESCE(@SDBIPID,0) as varchar(20))
 	Return
 END
 --Step 1 : Do we have a BudgetHeader
@@ -145,7 +145,7 @@ IF  COALESCE(@BudgetLine,0) = 0  BEGIN
 	END
 
 	
-	IF @TxCategory in ( 'ITY2','ITY1','IBY2','IBY1','ORGB','ADJ2','ADJ1','ADJ','FNB2','FNB1' ,'FNB')  BEGIN
+	IF @TxCategory in ( 'ITY2','ITY1','TABB','IBY2','IBY1','ORGB','ADJ2','ADJ1','ADJ','FNB2','FNB1' ,'FNB')  BEGIN
 
 		UPDATE  B
 			SET 
