@@ -200,6 +200,7 @@ LEFT JOIN _as_DORDERA_SegmentModel S1 on S1.ID = AE.SegmentModel1Id
 LEFT JOIN [SCOA].[dbo].[SCOA_V6_1] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink
 LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 ) NewATLink on NewATLink.AccountID = AE.ID
+WHERE NewATLink.AccountTypeID IS NOT NULL
 END
 --UPDATE APP
 IF @SwitchToVersion = 'SCOA_V6_2' BEGIN
@@ -235,6 +236,7 @@ LEFT JOIN _as_DORDERA_SegmentModel S1 on S1.ID = AE.SegmentModel1Id
 LEFT JOIN [SCOA].[dbo].[SCOA_V6_2] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink
 LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 ) NewATLink on NewATLink.AccountID = AE.ID
+WHERE NewATLink.AccountTypeID IS NOT NULL
 
 END
 
