@@ -154,7 +154,7 @@ Declare @OldORGNid Int
 Declare @OldOADJid Int
 Declare @OldFBid Int
 --Check if we dont have the default types
-IF (Select Top 1 Code from _as_DORDERA_BudgetType) = 'OB'
+IF (Select Top 1 Code from _as_DORDERA_BudgetType Order by ID) = 'OB'
 	Begin
 		--This means we are missing the Draft budget:
 		--Lets add it:
@@ -178,7 +178,7 @@ IF (Select Top 1 Code from _as_DORDERA_BudgetType) = 'OB'
 	END
 
 --So we are missing the Outer years:
-IF (Select Top 1 Code from _as_DORDERA_BudgetType) = 'DR'
+IF (Select Top 1 Code from _as_DORDERA_BudgetType Order by ID) = 'DR'
 	Begin
 		--This means we are missing the Outer budgets:
 		--Lets add it:
@@ -409,7 +409,7 @@ Update S
 	WHERE PeriodYearToId < @MaxYearsAfter
 	
 Update	S	
-		Set PeriodTo = DATEADD(Day,364, p.dYearStartDate)		
+		Set PeriodTo = DATEADD(Day,-1, DATEADD(Year,1, p.dYearStartDate))		
 	from _as_DORDERA_sdbip S
 	LEFT JOIN _etblPeriodYear P on P.idyear = PeriodYearToId
 
