@@ -11,8 +11,8 @@ namespace BudgetModule.MEF.UpdateScripts.Version_1._09._10.Scripts
     /// QUOTENAME and dropped one at a time through dynamic SQL. The two ALTERs that follow each
     /// loop have no existence guard, so a second run depends on the loop having dropped them first.
     /// The later guards check constraint names across the whole database, not per table. Because
-    /// NameScoaUnique and CodeScoaUnique were just added to the base tables, the guards that share
-    /// those names find them already present.
+    /// NameScoaUnique and CodeScoaUnique were just added to the base tables, the all-versions tables
+    /// use their own names for those rules, as a constraint name must be unique within the schema.
     /// </summary>
     [ExcludeFromCodeCoverage]
     public class ScriptDropAddConstraints : IUpdateScripts
@@ -114,11 +114,11 @@ ALTER TABLE dbo._as_DORDERA_AccountsAllVersions
 ADD CONSTRAINT AccountLinkScoaUnique UNIQUE ( AccountLink, SCOAVersion )
 END
 
-IF NOT EXISTS (SELECT *  FROM INFORMATION_SCHEMA.TABLE_CONSTRAINTS WHERE CONSTRAINT_NAME ='NameScoaUnique' )
+IF NOT EXISTS (SELECT *  FROM INFORMATION_SCHEMA.TABLE_CONSTRAINTS WHERE CONSTRAINT_NAME ='NameScoaUniqueAllVersions' )
 BEGIN
 -- add AccountExtensionaallVersions constraints
 ALTER TABLE dbo._as_DORDERA_AccountExtensionAllVersions
-ADD CONSTRAINT NameScoaUnique UNIQUE ( Name, SCOAVersion )
+ADD CONSTRAINT NameScoaUniqueAllVersions UNIQUE ( Name, SCOAVersion )
 END
 
 IF NOT EXISTS (SELECT *  FROM INFORMATION_SCHEMA.TABLE_CONSTRAINTS WHERE CONSTRAINT_NAME ='AccountExtensionScoaUnique' )
@@ -139,11 +139,11 @@ ALTER TABLE dbo._as_DORDERA_AccountExtensionAllVersions
 ADD CONSTRAINT SegmentModelGuidsScoaUnique UNIQUE ( SegmentModel0Guid, SegmentModel1Guid, SegmentModel2Guid, SegmentModel3Guid, SegmentModel4Guid, SegmentModel5Guid, SegmentModel6Code, SCOAVersion )
 END
 
-IF NOT EXISTS (SELECT *  FROM INFORMATION_SCHEMA.TABLE_CONSTRAINTS WHERE CONSTRAINT_NAME ='CodeScoaUnique' )
+IF NOT EXISTS (SELECT *  FROM INFORMATION_SCHEMA.TABLE_CONSTRAINTS WHERE CONSTRAINT_NAME ='CodeScoaUniqueAllVersions' )
 BEGIN
 -- add Segment model all versions constraints
 ALTER TABLE dbo._as_DORDERA_SegmentModelAllVersions
-ADD CONSTRAINT CodeScoaUnique UNIQUE ( Code, SCOAVersion )
+ADD CONSTRAINT CodeScoaUniqueAllVersions UNIQUE ( Code, SCOAVersion )
 END
 
 IF NOT EXISTS (SELECT *  FROM INFORMATION_SCHEMA.TABLE_CONSTRAINTS WHERE CONSTRAINT_NAME ='NodeGuidInternalBreakDownScoaUnique' )
