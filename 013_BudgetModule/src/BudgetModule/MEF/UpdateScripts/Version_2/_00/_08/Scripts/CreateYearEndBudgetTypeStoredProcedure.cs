@@ -442,7 +442,7 @@ Update S
 	WHERE PeriodYearToId < @MaxYearsAfter
 	
 Update	S	
-		Set PeriodTo = DATEADD(Day,364, p.dYearStartDate)		
+		Set PeriodTo = DATEADD(Day,-1, DATEADD(Year,1, p.dYearStartDate))		
 	from _as_DORDERA_sdbip S
 	LEFT JOIN _etblPeriodYear P on P.idyear = PeriodYearToId
 
