@@ -590,14 +590,14 @@ INSERT INTO [dbo].[_etblGLSegment]
 			A.ucGLLongItemCode = SCOA1.accountnumber, --A.ucGLLongProjectCode
 			A.ucGLLongItemCodeDescription = LEFT(SCOA1.SCOAAccount,250),	--A.ucGLLongProjectCodeDescription
 
-			A.ucGLFunctionGuidCode =  SCOA2.ScoaID,	--A.ucGLProjectGuidCode =
-			A.ucGLLongFunctionCode = SCOA2.accountnumber, --A.ucGLLongProjectCode
-			A.ucGLLongFunctionCodeDescription = LEFT(SCOA2.SCOAAccount,250),	--A.ucGLLongProjectCodeDescription
+			A.ucGLFunctionGuidCode =  SCOA3.ScoaID,	--A.ucGLProjectGuidCode =
+			A.ucGLLongFunctionCode = SCOA3.accountnumber, --A.ucGLLongProjectCode
+			A.ucGLLongFunctionCodeDescription = LEFT(SCOA3.SCOAAccount,250),	--A.ucGLLongProjectCodeDescription
 
 
-			A.ucGLFundGuidCode = SCOA3.ScoaID,	--A.ucGLProjectGuidCode =
-			A.ucGLLongFundCode = SCOA3.accountnumber, --A.ucGLLongProjectCode
-			A.ucGLLongFundCodeDescription =  LEFT(SCOA3.SCOAAccount,250),	--A.ucGLLongProjectCodeDescription
+			A.ucGLFundGuidCode = SCOA2.ScoaID,	--A.ucGLProjectGuidCode =
+			A.ucGLLongFundCode = SCOA2.accountnumber, --A.ucGLLongProjectCode
+			A.ucGLLongFundCodeDescription =  LEFT(SCOA2.SCOAAccount,250),	--A.ucGLLongProjectCodeDescription
 
 			A.ucGLRegionGuidCode = SCOA4.ScoaID,	--A.ucGLProjectGuidCode =
 			A.ucGLLongRegionalCode = SCOA4.accountnumber, --A.ucGLLongProjectCode
@@ -608,7 +608,7 @@ INSERT INTO [dbo].[_etblGLSegment]
 			A.ucGLLongcostingCodeDescription =  LEFT(SCOA5.SCOAAccount,250),	--A.ucGLLongProjectCodeDescription
 			a.uiSCOAVersion = AE.SCOAVersion
 	FROM Accounts A
-	LEFT JOIN _as_DORDERA_AccountExtension AE on AE.AccountId = A.Accountlink
+	INNER JOIN _as_DORDERA_AccountExtension AE on AE.AccountId = A.Accountlink
 	LEFT JOIN _as_DORDERA_SegmentModel SM0 on SM0.ID = AE.SegmentModel0Id
 	LEFT JOIN _as_DORDERA_SegmentModel SM1 on SM1.ID = AE.SegmentModel1Id
 	LEFT JOIN _as_DORDERA_SegmentModel SM2 on SM2.ID = AE.SegmentModel2Id
