@@ -59,7 +59,7 @@ IF (SELECT Count(*) from #ValidationResultsSync where Status = 'Failed') <>0
 DECLARE @OldBudgetYearId int
 Select @OldBudgetYearId = (select Value from  _as_DORDERA_MunicipalSettings where Name = 'CurrentBudgetYear' )
 
-IF @OldBudgetYearId <> (Select idYear from  _etblPeriodYear where Year(dYearStartDate) = @YearStart) BEGIN
+IF NOT EXISTS (Select idYear from  _etblPeriodYear where Year(dYearStartDate) = @YearStart AND idYear = @OldBudgetYearId) BEGIN
 	INSERT INTO #ValidationResultsSync (Category,Status,Errors,Message) Values
 													('Year selection','Failed',1,'The wrong new budgetyear is selected. Please only select the next year!')
 	SELECT * from #ValidationResultsSync where Status in ('Failed')
