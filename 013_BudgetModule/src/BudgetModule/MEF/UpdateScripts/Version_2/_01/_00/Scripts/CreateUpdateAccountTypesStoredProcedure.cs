@@ -195,7 +195,7 @@ IF @SwitchSystem = 'DORDERA'
 			LEFT JOIN [SCOA].[dbo].[SCOA_V6_1] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink
 			LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 			) NewATLink on NewATLink.AccountID = AE.ID
-			WHERE AE.scoaversion =1
+			WHERE AE.scoaversion =1 AND NewATLink.AccountTypeID IS NOT NULL
 		END--6.1 DORDERA
 		
 		IF @SwitchToVersion = 'SCOA_V6_2' BEGIN
@@ -231,7 +231,7 @@ IF @SwitchSystem = 'DORDERA'
 		LEFT JOIN [SCOA].[dbo].[SCOA_V6_2] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink
 		LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 		) NewATLink on NewATLink.AccountID = AE.ID
-		WHERE AE.scoaversion =2
+		WHERE AE.scoaversion =2 AND NewATLink.AccountTypeID IS NOT NULL
 		END --6.2 -dordera
 	END --DORDERA
 
@@ -242,7 +242,7 @@ IF @SwitchSystem = 'Sage'
 	--6.1
 		IF @SwitchToVersion = 'SCOA_V6_1' BEGIN
 			UPDATE AE 
-					SET AE.iAccountType = NewATLink.AccountTypeID
+					SET AE.iAccountType = COALESCE(NewATLink.AccountTypeID, AE.iAccountType)
 				FROM Accounts AE
 				LEFT JOIN (
 			SELECT AT.ID  as AccountTypeID,
@@ -276,7 +276,7 @@ IF @SwitchSystem = 'Sage'
 		
 		IF @SwitchToVersion = 'SCOA_V6_2' BEGIN--6.2
 		UPDATE AE 
-				SET AE.iAccountType = NewATLink.AccountTypeID
+				SET AE.iAccountType = COALESCE(NewATLink.AccountTypeID, AE.iAccountType)
 
 			FROM Accounts AE
 			LEFT JOIN (

@@ -230,7 +230,7 @@ IF @SwitchSystem = 'DORDERA'
 			LEFT JOIN [SCOA].[dbo].[SCOA_V6_1] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink
 			LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 			) NewATLink on NewATLink.AccountID = AE.ID
-			WHERE AE.scoaversion =1
+			WHERE AE.scoaversion =1 AND NewATLink.AccountTypeID IS NOT NULL
 		END--6.1 DORDERA
 		
 		IF @SwitchToVersion = 'SCOA_V6_2' BEGIN
@@ -266,7 +266,7 @@ IF @SwitchSystem = 'DORDERA'
 		LEFT JOIN [SCOA].[dbo].[SCOA_V6_2] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink
 		LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 		) NewATLink on NewATLink.AccountID = AE.ID
-		WHERE AE.scoaversion =2
+		WHERE AE.scoaversion =2 AND NewATLink.AccountTypeID IS NOT NULL
 		END --6.2 -dordera
 	END --DORDERA
 
@@ -306,7 +306,7 @@ IF @SwitchSystem = 'Sage'
 			LEFT JOIN [SCOA].[dbo].[SCOA_V6_1] SCOA on SCOA.SCOAId = cast( COALESCE(S1.ucGLSGUID,'00000000-0000-0000-0000-000000000000') as uniqueidentifier)) NewATLink
 			LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 			) NewATLink on NewATLink.AccountID = AE.AccountLink
-			WHERE AE.uiSCOAVersion = 1
+			WHERE AE.uiSCOAVersion = 1 AND NewATLink.AccountTypeID IS NOT NULL
 		END--6.1 -Sage
 		
 		IF @SwitchToVersion = 'SCOA_V6_2' BEGIN--6.2
@@ -341,7 +341,7 @@ IF @SwitchSystem = 'Sage'
 		LEFT JOIN [SCOA].[dbo].[SCOA_V6_2] SCOA on SCOA.SCOAId = cast( COALESCE(S1.ucGLSGUID,'00000000-0000-0000-0000-000000000000') as uniqueidentifier)) NewATLink
 		LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 		) NewATLink on NewATLink.AccountID = AE.accountlink
-		WHERE AE.uiSCOAVersion = 2
+		WHERE AE.uiSCOAVersion = 2 AND NewATLink.AccountTypeID IS NOT NULL
 		END --6.2 -  Sage
 
 		----UPDATE SAGE

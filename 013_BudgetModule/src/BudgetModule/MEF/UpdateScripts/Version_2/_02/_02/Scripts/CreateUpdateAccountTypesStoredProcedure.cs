@@ -262,7 +262,7 @@ IF @SwitchSystem = 'DORDERA'
 		LEFT JOIN [SCOA].[dbo].[SCOA_V6_2] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink
 		LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 		) NewATLink on NewATLink.AccountID = AE.ID
-		WHERE AE.scoaversion =2
+		WHERE AE.scoaversion =2 AND NewATLink.AccountTypeID IS NOT NULL
 		END --6.2 -dordera
 	END --DORDERA
 
@@ -337,7 +337,7 @@ IF @SwitchSystem = 'Sage'
 		LEFT JOIN [SCOA].[dbo].[SCOA_V6_2] SCOA on SCOA.SCOAId = cast( COALESCE(S1.ucGLSGUID,'00000000-0000-0000-0000-000000000000') as uniqueidentifier)) NewATLink
 		LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 		) NewATLink on NewATLink.AccountID = AE.accountlink
-		WHERE AE.uiSCOAVersion = 2
+		WHERE AE.uiSCOAVersion = 2 AND NewATLink.AccountTypeID IS NOT NULL
 		END --6.2 -  Sage
 
 		----UPDATE SAGE
