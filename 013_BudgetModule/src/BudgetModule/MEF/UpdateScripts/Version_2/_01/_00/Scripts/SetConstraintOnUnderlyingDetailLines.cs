@@ -60,11 +60,11 @@ BEGIN
 			--cursor select query:
 			SELECT
 			id, BudgetLineId, Description
-			FROM _as_DORDERA_BudgetLineUnderlyingDetailLine
+			FROM _as_DORDERA_BudgetLineUnderlyingDetailLine o
 			WHERE
-				BudgetLineId in (select BudgetLineId from _as_DORDERA_BudgetLineUnderlyingDetailLine GROUP BY BudgetLineId, Description having count(*) > 1)
-				AND
-				Description IN(select Description from _as_DORDERA_BudgetLineUnderlyingDetailLine GROUP BY BudgetLineId, Description having count(*) > 1)
+				(select count(*) from _as_DORDERA_BudgetLineUnderlyingDetailLine d2
+				WHERE d2.BudgetLineId = o.BudgetLineId
+				AND d2.Description = o.Description) > 1
 				ORDER BY  BudgetLineId, Description
 
 			OPEN MyCursor
