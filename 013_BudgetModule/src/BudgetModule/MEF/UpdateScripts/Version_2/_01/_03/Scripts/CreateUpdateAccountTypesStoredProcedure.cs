@@ -190,7 +190,7 @@ END
 	--If we are here we have the 95 added, we just need to add the numbers:
 	
 	UPDATE AT SET AT.cAccountTypeDescription = FT.Clipped50WithNumbers from _etblGLAccountTypes AT 
-		LEFT JOIN [_as_DORDERA_FullAccountType] FT on FT.ID = AT.idGLAccountType
+		INNER JOIN [_as_DORDERA_FullAccountType] FT on FT.ID = AT.idGLAccountType
 END
 
 
