@@ -186,7 +186,7 @@ END
 	--If we are here we have the 95 added, we just need to add the numbers:
 	
 	UPDATE AT SET AT.cAccountTypeDescription = FT.Clipped50WithNumbers from _etblGLAccountTypes AT 
-		LEFT JOIN [_as_DORDERA_FullAccountType] FT on FT.ID = AT.idGLAccountType
+		INNER JOIN [_as_DORDERA_FullAccountType] FT on FT.ID = AT.idGLAccountType
 END
 
 
@@ -226,7 +226,7 @@ IF @SwitchSystem = 'DORDERA'
 			LEFT JOIN [SCOA].[dbo].[SCOA_V6_1] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink
 			LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 			) NewATLink on NewATLink.AccountID = AE.ID
-			WHERE AE.scoaversion =1
+			WHERE AE.scoaversion =1 AND NewATLink.AccountTypeID IS NOT NULL
 		END--6.1 DORDERA
 		
 		IF @SwitchToVersion = 'SCOA_V6_2' BEGIN
@@ -302,7 +302,7 @@ IF @SwitchSystem = 'Sage'
 			LEFT JOIN [SCOA].[dbo].[SCOA_V6_1] SCOA on SCOA.SCOAId = cast( COALESCE(S1.ucGLSGUID,'00000000-0000-0000-0000-000000000000') as uniqueidentifier)) NewATLink
 			LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 			) NewATLink on NewATLink.AccountID = AE.AccountLink
-			WHERE AE.uiSCOAVersion = 1
+			WHERE AE.uiSCOAVersion = 1 AND NewATLink.AccountTypeID IS NOT NULL
 		END--6.1 -Sage
 		
 		IF @SwitchToVersion = 'SCOA_V6_2' BEGIN--6.2
