@@ -36,7 +36,7 @@ BEGIN
 			  ,[TrCodeID]
 			  ,(Debit - Credit) AS Amount,
 				(SELECT TOP 1 AccountLink AccountLink FROM PostGL GL
-					WHERE GL.cAuditNumber = AR.cAuditNumber AND(AR.Debit = 0 AND AR.Credit = 0) OR(AR.Credit = 0 AND GL.Debit = 0)) 
+					WHERE GL.cAuditNumber = AR.cAuditNumber AND((AR.Debit = 0 AND AR.Credit = 0) OR(AR.Credit = 0 AND GL.Debit = 0))) 
 				AS ContraAccountID
 			  ,[Debit]
 			  ,[Credit]
