@@ -20,7 +20,7 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._1._1._17.Scripts {
             // Each ALTER widens one column. Shrinking a column instead would fail, or would
             // truncate, if existing data were longer.
             get { return @"Alter Table _as_DORDERA_accountsAllversions_audit Alter COLUMN description varchar(500)
-" + "\u00A0" + @"
+" + "" + @"
 Alter Table _as_DORDERA_accountsAllversions Alter COLUMN description varchar(500)
 
 Alter Table _etblGLSegment Alter COLUMN cdescription varchar(850)"; }
