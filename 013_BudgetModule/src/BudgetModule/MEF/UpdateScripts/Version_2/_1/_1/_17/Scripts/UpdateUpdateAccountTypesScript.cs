@@ -167,7 +167,7 @@ UPDATE [_as_DORDERA_FullAccountType] set Clipped50WithNumbers = Left([FullATName
 IF(Select COUNT(*) from _etblGLAccountTypes  where cAccountTypeDescription  in('Surplus / Deficit [Expenditure]','5600 - Surplus / Deficit [Expenditure]')) = 0 BEGIN
 	DELETE FROM _etblGLAccountTypes where idGLAccountType = 94
 	INSERT INTO _etblGLAccountTypes (idGLAccountType,cAccountTypeDescription,bIsBalanceSheet,bIsDebit,iReportingGroup,iReportingGroupSort,bDualPrinting)
-		Values(94,'5600 - Surplus / Deficit [Expenditure]',0,1,2,27,0)
+		Values(94,'Surplus / Deficit [Expenditure]',0,1,2,27,0)
 END
 
 IF(Select COUNT(*) from _etblGLAccountTypes  where idGLAccountType=94 AND  cAccountTypeDescription  = 'Surplus / Deficit [Expenditure]') = 1 BEGIN
@@ -182,9 +182,9 @@ END
  IF(Select COUNT(*) from _etblGLAccountTypes  where idGLAccountType=96 AND  cAccountTypeDescription  = LEFT('3100 - Property Rates by Usage [Revenue - Non-exchange Revenue]',50)) = 0 BEGIN
 	
 	INSERT INTO _etblGLAccountTypes (idGLAccountType,cAccountTypeDescription,bIsBalanceSheet,bIsDebit,iReportingGroup,iReportingGroupSort,bDualPrinting)
-		Values(96,'3100 - Property Rates by Usage [Revenue - Non-exchange Revenue]',0,0,1,16,0)
+		Values(96,LEFT('3100 - Property Rates by Usage [Revenue - Non-exchange Revenue]',50),0,0,1,16,0)
 	INSERT INTO _etblGLAccountTypes (idGLAccountType,cAccountTypeDescription,bIsBalanceSheet,bIsDebit,iReportingGroup,iReportingGroupSort,bDualPrinting)
-		Values(97,'3200 - Service Charges [Revenue - Non-exchange Revenue]',0,0,1,17,0)
+		Values(97,LEFT('3200 - Service Charges [Revenue - Non-exchange Revenue]',50),0,0,1,17,0)
 END
 
  --CHECK IF THE NUMBERS ARE ADDED TO THE AT's:
@@ -193,7 +193,7 @@ END
 	--If we are here we have the 95 added, we just need to add the numbers:
 	
 	UPDATE AT SET AT.cAccountTypeDescription = FT.Clipped50WithNumbers from _etblGLAccountTypes AT 
-		LEFT JOIN [_as_DORDERA_FullAccountType] FT on FT.ID = AT.idGLAccountType
+		INNER JOIN [_as_DORDERA_FullAccountType] FT on FT.ID = AT.idGLAccountType
 END
 
 
@@ -233,7 +233,7 @@ IF @SwitchSystem = 'DORDERA'
 			LEFT JOIN [SCOA].[dbo].[SCOA_V6_1] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink
 			LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 			) NewATLink on NewATLink.AccountID = AE.ID
-			WHERE AE.scoaversion =1
+			WHERE AE.scoaversion =1 AND NewATLink.AccountTypeID IS NOT NULL
 		END--6.1 DORDERA
 		
 		IF @SwitchToVersion = 'SCOA_V6_2' BEGIN
@@ -269,7 +269,7 @@ IF @SwitchSystem = 'DORDERA'
 		LEFT JOIN [SCOA].[dbo].[SCOA_V6_2] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink
 		LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 		) NewATLink on NewATLink.AccountID = AE.ID
-		WHERE AE.scoaversion =2
+		WHERE AE.scoaversion =2 AND NewATLink.AccountTypeID IS NOT NULL
 		END --6.2 -dordera
 
 		IF @SwitchToVersion = 'SCOA_V6_3' BEGIN
@@ -305,7 +305,7 @@ IF @SwitchSystem = 'DORDERA'
 		LEFT JOIN [SCOA].[dbo].[SCOA_V6_3] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink
 		LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 		) NewATLink on NewATLink.AccountID = AE.ID
-		WHERE AE.scoaversion =3
+		WHERE AE.scoaversion =3 AND NewATLink.AccountTypeID IS NOT NULL
 		END --6.3 -dordera
 	END --DORDERA
 
@@ -346,7 +346,7 @@ IF @SwitchSystem = 'Sage'
 			LEFT JOIN [SCOA].[dbo].[SCOA_V6_1] SCOA on SCOA.SCOAId = cast( COALESCE(S1.ucGLSGUID,'00000000-0000-0000-0000-000000000000') as uniqueidentifier)) NewATLink
 			LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 			) NewATLink on NewATLink.AccountID = AE.AccountLink
-			WHERE AE.uiSCOAVersion = 1
+			WHERE AE.uiSCOAVersion = 1 AND NewATLink.AccountTypeID IS NOT NULL
 		END--6.1 -Sage
 		
 		IF @SwitchToVersion = 'SCOA_V6_2' BEGIN--6.2
@@ -381,7 +381,7 @@ IF @SwitchSystem = 'Sage'
 		LEFT JOIN [SCOA].[dbo].[SCOA_V6_2] SCOA on SCOA.SCOAId = cast( COALESCE(S1.ucGLSGUID,'00000000-0000-0000-0000-000000000000') as uniqueidentifier)) NewATLink
 		LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 		) NewATLink on NewATLink.AccountID = AE.accountlink
-		WHERE AE.uiSCOAVersion = 2
+		WHERE AE.uiSCOAVersion = 2 AND NewATLink.AccountTypeID IS NOT NULL
 		END --6.2 -  Sage
 
 		IF @SwitchToVersion = 'SCOA_V6_3' BEGIN--6.3
@@ -417,7 +417,7 @@ IF @SwitchSystem = 'Sage'
 		LEFT JOIN [SCOA].[dbo].[SCOA_V6_3] SCOA on SCOA.SCOAId = cast( COALESCE(S1.ucGLSGUID,'00000000-0000-0000-0000-000000000000') as uniqueidentifier)) NewATLink
 		LEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat
 		) NewATLink on NewATLink.AccountID = AE.accountlink
-		WHERE AE.uiSCOAVersion = 3
+		WHERE AE.uiSCOAVersion = 3 AND NewATLink.AccountTypeID IS NOT NULL
 		END --6.3 -  Sage
 
 		----UPDATE SAGE
