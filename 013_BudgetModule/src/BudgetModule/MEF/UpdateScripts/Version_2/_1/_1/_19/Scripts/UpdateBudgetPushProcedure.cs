@@ -244,6 +244,7 @@ UPDATE EBE
 	where B.iBudgetPeriodID >=@FromPeriodBP 		
 	AND   B.iBudgetPeriodID <=@ToPeriodBP 	
 	AND   B.iBudgetProjectID =0
+	AND   EBE.BudgetTypeId = @BudgetType
 	--Where the SDBIP is given
 	AND A.SdbipId in (SELECT x.i.value('.','varchar(10)') from @XMLList@SDBIPIDs.nodes('i') x(i))
 
@@ -419,7 +420,7 @@ UPDATE BuY
 SET IsActiveBudget = 
 	CASE 
 		WHEN YearId = ( SELECT idYear FROM _etblPeriodYear WHERE YEAR(dYearStartDate) = @StartYear )
-			AND BudgetTypeId = ( SELECT ID FROM _as_DORDERA_BudgetType WHERE Name = @DataType )
+			AND BudgetTypeId = @BudgetType
 		THEN 1
 		ELSE 0
 	END

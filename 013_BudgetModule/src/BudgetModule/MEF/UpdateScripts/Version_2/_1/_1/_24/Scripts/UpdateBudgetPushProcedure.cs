@@ -261,6 +261,7 @@ UPDATE EBE
 	where B.iBudgetPeriodID >=@FromPeriodBP 		
 	AND   B.iBudgetPeriodID <=@ToPeriodBP 	
 	AND   B.iBudgetProjectID =0
+	AND   EBE.BudgetTypeId = @BudgetType
 	--Where the SDBIP is given
 	AND A.SdbipId in (SELECT x.i.value('.','varchar(10)') from @XMLList@SDBIPIDs.nodes('i') x(i))
 
@@ -448,7 +449,11 @@ WHERE SdbipGoalsId IN (
 )
 
 --Set all the amounts as positive as Sage is retared:
-UPDATE _etblbudgets set fbudget = ABS(fBudget) where iBudgetPeriodID >= @FromPeriodBP AND iBudgetPeriodID <= @ToPeriodBP
+UPDATE b set fbudget = ABS(b.fBudget)
+FROM _etblbudgets b
+LEFT JOIN _as_DORDERA_AccountExtension A on A.AccountId = b.iBudgetAccountID
+where b.iBudgetPeriodID >= @FromPeriodBP AND b.iBudgetPeriodID <= @ToPeriodBP AND b.iBudgetProjectID = 0
+AND A.SdbipId in (SELECT x.i.value('.','varchar(10)') from @XMLList@SDBIPIDs.nodes('i') x(i))
 
 END";
 			}
