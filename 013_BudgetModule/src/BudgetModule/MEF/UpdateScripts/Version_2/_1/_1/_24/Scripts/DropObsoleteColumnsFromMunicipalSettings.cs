@@ -29,9 +29,8 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._1._1._24.Scripts
 			{
 				// Constraints are dropped before the columns because a column that is part of a
 				// key or unique constraint cannot be dropped. The loop removes each handled name
-				// from #Temp, so it ends once the table is empty. The CAST to varchar without a
-				// length keeps only the first 30 characters, so a longer constraint name would be
-				// cut short.
+				// from #Temp, so it ends once the table is empty. The CAST to varchar(128) keeps
+				// the full constraint name.
 				return 
 @"
 -- DECLARE #Temp table and variables
@@ -53,7 +52,7 @@ WHILE EXISTS ( SELECT * FROM #Temp )
 BEGIN
 	SELECT TOP 1 @Name = Name FROM #Temp
 
-	SELECT @SQL = 'ALTER TABLE dbo._as_DORDERA_MunicipalSettings DROP CONSTRAINT ' + CAST(@Name AS varchar)
+	SELECT @SQL = 'ALTER TABLE dbo._as_DORDERA_MunicipalSettings DROP CONSTRAINT ' + CAST(@Name AS varchar(128))
 
 	EXECUTE (@SQL)
 
