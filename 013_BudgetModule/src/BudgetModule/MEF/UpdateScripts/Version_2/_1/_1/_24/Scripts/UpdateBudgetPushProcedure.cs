@@ -437,7 +437,7 @@ UPDATE BuY
 SET IsActiveBudget = 
 	CASE 
 		WHEN YearId = ( SELECT idYear FROM _etblPeriodYear WHERE YEAR(dYearStartDate) = @StartYear )
-			AND BudgetTypeId = ( SELECT ID FROM _as_DORDERA_BudgetType WHERE Name = @DataType )
+			AND BudgetTypeId = @BudgetType
 		THEN 1
 		ELSE 0
 	END
