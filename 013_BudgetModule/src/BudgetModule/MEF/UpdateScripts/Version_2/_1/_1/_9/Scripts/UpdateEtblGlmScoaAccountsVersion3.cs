@@ -231,7 +231,7 @@ END
 UPDATE S SET S.imSCOAAccountID = A.idGLmSCOAAccount from  _etblGLSegment S
     LEFT JOIN _as_DORDERA_SegmentModel SM on s.idSegment = SM.SegmentId AND S.uiSCOAVersion =SM.SCOAVersion
     LEFT JOIN    _etblGLmSCOAAccounts A on A.SCOAId = SM.NodeGuid AND    A.NextSubAccountNumber = SM.SCOAVersion
-    AND S.iSegmentNo <> 6
+    WHERE S.iSegmentNo <> 6 AND A.idGLmSCOAAccount IS NOT NULL
 ";
 
         public Dictionary<string, object> Parameters => new Dictionary<string, object> { };
