@@ -347,6 +347,7 @@ BEGIN TRY
 							--We need the ID from the Etblglsegments:
 							LEFT JOIN _as_DORDERA_SegmentModel SM on SM.ID = unpvt.SegmentsInUse
 							LEFT JOIN _etblGLSegment S on S.idSegment = SM.SegmentId
+							WHERE S.idSegment IS NOT NULL
 					END
 
 						--We need to make sure we dont delete the segments that are already on this version (Not mapped)
