@@ -27,7 +27,7 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._1._3._0.Scripts
             $@"DECLARE @CurrentYear INT = ( SELECT CAST(Value AS INT) FROM _as_DORDERA_MunicipalSettings WHERE Name = 'CurrentBudgetYear' )
 
 UPDATE S
-SET TotalBudget = A.TotalBudget
+SET TotalBudget = COALESCE(A.TotalBudget, 0)
 FROM _as_DORDERA_Sdbip S
 LEFT JOIN (
 	SELECT SdbipId, COALESCE(SUM(EstimatedCost), 0) AS TotalBudget FROM _as_DORDERA_SdbipGoals
