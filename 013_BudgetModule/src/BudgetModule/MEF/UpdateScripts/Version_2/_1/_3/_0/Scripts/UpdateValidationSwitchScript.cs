@@ -664,9 +664,9 @@ Create Table #ValidationResults
 													LEFT JOIN _as_DORDERA_accountExtension AE on AE.accountID = A.accountlink 
 													where 
 														
-														(A.IaccountType is null or AE.accounttype is null)
+														((A.IaccountType is null or AE.accounttype is null)
 														OR
-														(A.IaccountType <> AE.accounttype)
+														(A.IaccountType <> AE.accounttype))
 														AND AE.Accountid is not null 
 														AND AE.ScoaVersion = uiSCOAVersion
 												),0)	
@@ -1290,10 +1290,10 @@ where Ae.ID is null
 			SELECT @SegmentinternalbreakdownAllVersions = COALESCE((SELECT Count(*) FROM (SELECT * from _as_DORDERA_SegmentModel where segmentnumber <> 6)	S
 											LEFT JOIN [SCOA].[dbo].[ActiveSCOAVersion] Scoa	on S.NodeGuid = Scoa.SCOAId
 											WHERE S.SCOAVersion = @internalVersionNumber
-											AND 
+											AND (
 											   (COALESCE(Scoa.BreakDownAllowed,'') = 'Required' and S.InternalBreakDownNumber = 0)
 											OR (COALESCE(Scoa.BreakDownAllowed,'') = 'No' AND (CHARINDEX ('-',S.Code,1) <>0  OR S.InternalBreakDownNumber <> 0))
-											OR (S.InternalBreakDownNumber <> RIGHT(S.Code, Len(S.Code) - CASE WHEN CHARINDEX ('-',S.Code,1) = 0 THEN Len(S.Code) ELSE CHARINDEX ('-',S.Code,1) END))  ),0)	
+											OR (S.InternalBreakDownNumber <> RIGHT(S.Code, Len(S.Code) - CASE WHEN CHARINDEX ('-',S.Code,1) = 0 THEN Len(S.Code) ELSE CHARINDEX ('-',S.Code,1) END)))  ),0)	
 		
 			IF COALESCE(@SegmentinternalbreakdownAllVersions,0) = 0 
 					BEGIN
@@ -1881,15 +1881,17 @@ where Ae.ID is null
 
 		DECLARE @UniqueAllVersionDORDERASegment INT
 		SELECT  @UniqueAllVersionDORDERASegment=
-		COALESCE((SELECT COUNT(*) 
+		COALESCE((SELECT SUM(NR) from (
+			SELECT COUNT(*) as NR
 			from _as_DORDERA_SegmentModelAllversions
 			GROUP BY Code,SCOAVersion
-			HAVING Count(*) >1),0)+
+			HAVING Count(*) >1)A),0)+
 		
-		COALESCE((SELECT COUNT(*) 
+		COALESCE((SELECT SUM(NR) from (
+			SELECT COUNT(*) as NR
 			from _as_DORDERA_SegmentModelAllversions
 			GROUP BY NodeGUID, InternalBreakDownNumber, SCOAVersion
-			HAVING Count(*) >1),0)
+			HAVING Count(*) >1)A),0)
 		
 		IF  COALESCE(@UniqueAllVersionDORDERASegment,0) = 0 
 		BEGIN
