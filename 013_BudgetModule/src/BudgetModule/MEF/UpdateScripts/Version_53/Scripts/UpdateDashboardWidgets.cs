@@ -183,7 +183,7 @@ AND h.KpiClassificationId = CASE WHEN @class = 0 OR @class IS NULL
 	ELSE @class
 	END'
         ,'Get all KPI with actuals/budgets for a KPA'
-        ,'{ ""@year"": 2, ""@kpa"": 1 }')
+        ,'{ ""@year"": 2, ""@kpa"": 1, ""@class"": 0 }')
 END
 
 GO
@@ -309,6 +309,11 @@ LEFT JOIN _as_DORDERA_Sdbip Sdbip ON Header.SdbipId = Sdbip.ID
 WHERE NOT EXISTS (
 SELECT 1    FROM _as_DORDERA_KpiActual Actual
 WHERE Kpi.ID = Actual.KpiId    AND Actual.Achieved = 0)
+AND Kpi.YearId = @year
+AND Header.KpiClassificationId = CASE WHEN @class = 0 OR @class IS NULL
+	THEN Header.KpiClassificationId
+	ELSE @class
+	END
 GROUP BY Sdbip.ResponsibleDepartmentId  ) AchievedKpi ON AchievedKpi.ResponsibleDepartmentId = Kpa.DepartmentId
 WHERE Kpi.YearId = @year
 AND Header.KpiClassificationId = CASE WHEN @class = 0 OR @class IS NULL
@@ -365,6 +370,11 @@ FROM _as_DORDERA_Kpi Kpi
 LEFT JOIN _as_DORDERA_KpiHeader  Header ON Header.ID = Kpi.KpiHeaderId
 LEFT JOIN  _as_DORDERA_Sdbip Sdbip ON Header.SdbipId = Sdbip.ID
 WHERE NOT EXISTS (SELECT 1    FROM _as_DORDERA_KpiActual  Actual WHERE Kpi.ID = Actual.KpiId    AND Actual.Achieved = 0)
+AND Kpi.YearId = @year
+AND Header.KpiClassificationId = CASE WHEN @class = 0 OR @class IS NULL
+	THEN Header.KpiClassificationId
+	ELSE @class
+	END
 GROUP BY Sdbip.ResponsibleDepartmentId  ) AchievedKpi ON AchievedKpi.ResponsibleDepartmentId = Department.ID
 WHERE Kpi.YearId = @year
 AND Header.KpiClassificationId = CASE WHEN @class = 0 OR @class IS NULL
@@ -529,10 +539,11 @@ AND Actual.Achieved = 0)
 GROUP BY Kpi.YearId  ) 
 Achieved ON Total.YearId = Achieved.YearId
 WHERE Y.idYear = @year
-AND headerId = CASE WHEN @class = 0 OR @class IS NULL
-	THEN headerId
+AND headerId IN (SELECT hc.ID FROM _as_DORDERA_KpiHeader hc
+	WHERE hc.KpiClassificationId = CASE WHEN @class = 0 OR @class IS NULL
+	THEN hc.KpiClassificationId
 	ELSE @class
-	END ',
+	END) ',
 ParametersSerialized = '{""@year"": 4, ""@class"": 0 }'
 WHERE WidgetId = '46BA27D7-AD2E-46E8-8A04-8A27A99F35A2'
 
@@ -582,7 +593,7 @@ AND h.KpiClassificationId = CASE WHEN @class = 0 OR @class IS NULL
 	THEN h.KpiClassificationId
 	ELSE @class
 	END  and
-COALESCE(a.Achieved, -1) <> 0) as Nmbr
+COALESCE(a.Achieved, 0) <> 0) as Nmbr
 FROM _as_DORDERA_PmsPeriod P WHERE  p.YearId = @year',
 ParametersSerialized = '{""@year"": 4, ""@class"": 0}'
 WHERE WidgetId = '957B6B06-25DB-4565-81F5-4EACC18F6471'
