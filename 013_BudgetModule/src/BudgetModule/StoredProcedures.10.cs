@@ -655,9 +655,9 @@ Create Table #ValidationResults
 														LEFT JOIN _as_DORDERA_accountExtension AE on AE.accountID = A.accountlink 
 														where 
 															
-															(A.IaccountType is null or AE.accounttype is null)
+															((A.IaccountType is null or AE.accounttype is null)
 																OR
-															(A.IaccountType <> AE.accounttype)
+															(A.IaccountType <> AE.accounttype))
 																AND AE.Accountid is not null 
 																AND AE.ScoaVersion = uiSCOAVersion
 												),0)	
@@ -1278,7 +1278,7 @@ where Ae.ID is null
 			--16
 			--Check if the breakdown number is correct for the DORDERA segments
 			DECLARE @SegmentinternalbreakdownAllVersions int
-			SELECT @SegmentinternalbreakdownAllVersions = COALESCE((SELECT Count(*) FROM (SELECT * from _as_DORDERA_SegmentModel where segmentnumber <> 6)	S
+			SELECT @SegmentinternalbreakdownAllVersions = COALESCE((SELECT Count(*) FROM (SELECT * from _as_DORDERA_SegmentModel where segmentnumber <> 6 AND SCOAVersion = @internalVersionNumber)	S
 											LEFT JOIN [SCOA].[dbo].[ActiveSCOAVersion] Scoa	on S.NodeGuid = Scoa.SCOAId
 											WHERE S.SCOAVersion = @internalVersionNumber
 											AND 
@@ -1872,15 +1872,15 @@ where Ae.ID is null
 
 		DECLARE @UniqueAllVersionDORDERASegment INT
 		SELECT  @UniqueAllVersionDORDERASegment=
-		COALESCE((SELECT COUNT(*) 
+		COALESCE((SELECT SUM(NR) from (SELECT COUNT(*) as NR
 			from _as_DORDERA_SegmentModelAllversions
 			GROUP BY Code,SCOAVersion
-			HAVING Count(*) >1),0)+
+			HAVING Count(*) >1)A),0)+
 		
-		COALESCE((SELECT COUNT(*) 
+		COALESCE((SELECT SUM(NR) from (SELECT COUNT(*) as NR
 			from _as_DORDERA_SegmentModelAllversions
 			GROUP BY NodeGUID, InternalBreakDownNumber, SCOAVersion
-			HAVING Count(*) >1),0)
+			HAVING Count(*) >1)A),0)
 		
 		IF  COALESCE(@UniqueAllVersionDORDERASegment,0) = 0 
 		BEGIN
