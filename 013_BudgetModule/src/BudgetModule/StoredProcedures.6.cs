@@ -123,7 +123,7 @@ IF  COALESCE(@BudgetLine,0) = 0  BEGIN
 	END
 
 	
-	IF @TxCategory in ( 'ITY2','ITY1','IBY2','IBY1','ORGB','ADJ2','ADJ1','ADJ','FNB2','FNB1' ,'FNB')  BEGIN
+	IF @TxCategory in ( 'ITY2','ITY1','TABB','IBY2','IBY1','ORGB','ADJ2','ADJ1','ADJ','FNB2','FNB1' ,'FNB')  BEGIN
 
 		UPDATE  B
 			SET 
