@@ -252,7 +252,7 @@ namespace BudgetModule
                             "IF(Select COUNT(*) from _etblGLAccountTypes  where cAccountTypeDescription  in('Surplus / Deficit [Expenditure]','5600 - Surplus / Deficit [Expenditure]')) = 0 BEGIN\r\n" +
                             "\tDELETE FROM _etblGLAccountTypes where idGLAccountType = 94\r\n" +
                             "\tINSERT INTO _etblGLAccountTypes (idGLAccountType,cAccountTypeDescription,bIsBalanceSheet,bIsDebit,iReportingGroup,iReportingGroupSort,bDualPrinting)\r\n" +
-                            "\t\tValues(94,'5600 - Surplus / Deficit [Expenditure]',0,1,2,27,0)\r\n" +
+                            "\t\tValues(94,'Surplus / Deficit [Expenditure]',0,1,2,27,0)\r\n" +
                             "END\r\n" +
                             "\r\n" +
                             "IF(Select COUNT(*) from _etblGLAccountTypes  where idGLAccountType=94 AND  cAccountTypeDescription  = 'Surplus / Deficit [Expenditure]') = 1 BEGIN\r\n" +
@@ -267,9 +267,9 @@ namespace BudgetModule
                             " IF(Select COUNT(*) from _etblGLAccountTypes  where idGLAccountType=96 AND  cAccountTypeDescription  = LEFT('3100 - Property Rates by Usage [Revenue - Non-exchange Revenue]',50)) = 0 BEGIN\r\n" +
                             "\t\r\n" +
                             "\tINSERT INTO _etblGLAccountTypes (idGLAccountType,cAccountTypeDescription,bIsBalanceSheet,bIsDebit,iReportingGroup,iReportingGroupSort,bDualPrinting)\r\n" +
-                            "\t\tValues(96,'3100 - Property Rates by Usage [Revenue - Non-exchange Revenue]',0,0,1,16,0)\r\n" +
+                            "\t\tValues(96,LEFT('3100 - Property Rates by Usage [Revenue - Non-exchange Revenue]',50),0,0,1,16,0)\r\n" +
                             "\tINSERT INTO _etblGLAccountTypes (idGLAccountType,cAccountTypeDescription,bIsBalanceSheet,bIsDebit,iReportingGroup,iReportingGroupSort,bDualPrinting)\r\n" +
-                            "\t\tValues(97,'3200 - Service Charges [Revenue - Non-exchange Revenue]',0,0,1,17,0)\r\n" +
+                            "\t\tValues(97,LEFT('3200 - Service Charges [Revenue - Non-exchange Revenue]',50),0,0,1,17,0)\r\n" +
                             "END\r\n" +
                             "\r\n" +
                             " --CHECK IF THE NUMBERS ARE ADDED TO THE AT's:\r\n" +
@@ -278,7 +278,7 @@ namespace BudgetModule
                             "\t--If we are here we have the 95 added, we just need to add the numbers:\r\n" +
                             "\t\r\n" +
                             "\tUPDATE AT SET AT.cAccountTypeDescription = FT.Clipped50WithNumbers from _etblGLAccountTypes AT \r\n" +
-                            "\t\tLEFT JOIN [_as_DORDERA_FullAccountType] FT on FT.ID = AT.idGLAccountType\r\n" +
+                            "\t\tINNER JOIN [_as_DORDERA_FullAccountType] FT on FT.ID = AT.idGLAccountType\r\n" +
                             "END\r\n" +
                             "\r\n" +
                             "\r\n" +
@@ -318,7 +318,7 @@ namespace BudgetModule
                             "\t\t\tLEFT JOIN [SCOA].[dbo].[SCOA_V6_1] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink\r\n" +
                             "\t\t\tLEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat\r\n" +
                             "\t\t\t) NewATLink on NewATLink.AccountID = AE.ID\r\n" +
-                            "\t\t\tWHERE AE.scoaversion =1\r\n" +
+                            "\t\t\tWHERE AE.scoaversion =1 AND NewATLink.AccountTypeID IS NOT NULL\r\n" +
                             "\t\tEND--6.1 DORDERA\r\n" +
                             "\t\t\r\n" +
                             "\t\tIF @SwitchToVersion = 'SCOA_V6_2' BEGIN\r\n" +
@@ -354,7 +354,7 @@ namespace BudgetModule
                             "\t\tLEFT JOIN [SCOA].[dbo].[SCOA_V6_2] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink\r\n" +
                             "\t\tLEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat\r\n" +
                             "\t\t) NewATLink on NewATLink.AccountID = AE.ID\r\n" +
-                            "\t\tWHERE AE.scoaversion =2\r\n" +
+                            "\t\tWHERE AE.scoaversion =2 AND NewATLink.AccountTypeID IS NOT NULL\r\n" +
                             "\t\tEND --6.2 -dordera\r\n" +
                             "\r\n" +
                             "\t\tIF @SwitchToVersion = 'SCOA_V6_3' BEGIN\r\n" +
@@ -390,7 +390,7 @@ namespace BudgetModule
                             "\t\tLEFT JOIN [SCOA].[dbo].[SCOA_V6_3] SCOA on SCOA.SCOAId = S1.NodeGuid) NewATLink\r\n" +
                             "\t\tLEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat\r\n" +
                             "\t\t) NewATLink on NewATLink.AccountID = AE.ID\r\n" +
-                            "\t\tWHERE AE.scoaversion =3\r\n" +
+                            "\t\tWHERE AE.scoaversion =3 AND NewATLink.AccountTypeID IS NOT NULL\r\n" +
                             "\t\tEND --6.3 -dordera\r\n" +
                             "\tEND --DORDERA\r\n" +
                             "\r\n" +
@@ -433,7 +433,7 @@ namespace BudgetModule
                             "\t\t\tLEFT JOIN [SCOA].[dbo].[SCOA_V6_1] SCOA on SCOA.SCOAId = cast( COALESCE(S1.ucGLSGUID,'00000000-0000-0000-0000-000000000000') as uniqueidentifier)) NewATLink\r\n" +
                             "\t\t\tLEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat\r\n" +
                             "\t\t\t) NewATLink on NewATLink.AccountID = AE.AccountLink\r\n" +
-                            "\t\t\tWHERE AE.uiSCOAVersion = 1\r\n" +
+                            "\t\t\tWHERE AE.uiSCOAVersion = 1 AND NewATLink.AccountTypeID IS NOT NULL\r\n" +
                             "\t\tEND--6.1 -Sage\r\n" +
                             "\t\t\r\n" +
                             "\t\tIF @SwitchToVersion = 'SCOA_V6_2' BEGIN--6.2\r\n" +
@@ -468,7 +468,7 @@ namespace BudgetModule
                             "\t\tLEFT JOIN [SCOA].[dbo].[SCOA_V6_2] SCOA on SCOA.SCOAId = cast( COALESCE(S1.ucGLSGUID,'00000000-0000-0000-0000-000000000000') as uniqueidentifier)) NewATLink\r\n" +
                             "\t\tLEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat\r\n" +
                             "\t\t) NewATLink on NewATLink.AccountID = AE.accountlink\r\n" +
-                            "\t\tWHERE AE.uiSCOAVersion = 2\r\n" +
+                            "\t\tWHERE AE.uiSCOAVersion = 2 AND NewATLink.AccountTypeID IS NOT NULL\r\n" +
                             "\t\tEND --6.2 -  Sage\r\n" +
                             "\r\n" +
                             "\t\tIF @SwitchToVersion = 'SCOA_V6_3' BEGIN--6.3\r\n" +
@@ -504,7 +504,7 @@ namespace BudgetModule
                             "\t\tLEFT JOIN [SCOA].[dbo].[SCOA_V6_3] SCOA on SCOA.SCOAId = cast( COALESCE(S1.ucGLSGUID,'00000000-0000-0000-0000-000000000000') as uniqueidentifier)) NewATLink\r\n" +
                             "\t\tLEFT JOIN _as_DORDERA_FullAccountType AT on AT.FullATName = NewATLink.AFSCat\r\n" +
                             "\t\t) NewATLink on NewATLink.AccountID = AE.accountlink\r\n" +
-                            "\t\tWHERE AE.uiSCOAVersion = 3\r\n" +
+                            "\t\tWHERE AE.uiSCOAVersion = 3 AND NewATLink.AccountTypeID IS NOT NULL\r\n" +
                             "\t\tEND --6.3 -  Sage\r\n" +
                             "\r\n" +
                             "\t\t----UPDATE SAGE\r\n" +
