@@ -49,20 +49,20 @@ namespace BudgetModule
             AddUDF("ucGLLongCostingCode", "Costing long code", "Accounts", UdfDataType.String, 1, 250, 0, "varchar(250)", "SCOA");
             AddUDF("ucGLLongCostingCodeDescription", "Costing long code description", "Accounts", UdfDataType.String, 1, 250, 0, "varchar(250)", "SCOA");
 
-            // Column type and field size disagree here (varchar(20) column, size 50 in the
-            // dictionary), so the UI may accept longer text than the column stores.
-            AddUDF("ucGLSOldShortCode", "Old short code", "_etblGLSegment", UdfDataType.String, 1, 50, 0, "varchar(20)", "SCOA");
+            // Column type and field size agree here (varchar(20) column, size 20 in the
+            // dictionary), so the UI accepts no longer text than the column stores.
+            AddUDF("ucGLSOldShortCode", "Old short code", "_etblGLSegment", UdfDataType.String, 1, 20, 0, "varchar(20)", "SCOA");
             AddUDF("ucGLSMDesc", "Segment model description", "_etblGLSegment", UdfDataType.String, 1, 155, 0, "varchar(155)", "SCOA");
             AddUDF("ucGLSGUID", "GUID", "_etblGLSegment", UdfDataType.String, 1, 50, 0, "varchar(50)", "SCOA");
-            AddUDF("ucGLSParentGUID", "GUID", "_etblGLSegment", UdfDataType.String, 1, 50, 0, "varchar(50)", "SCOA");
-            AddUDF("ucGLSSCOAFile", "GUID", "_etblGLSegment", UdfDataType.String, 1, 50, 0, "varchar(50)", "SCOA");
-            AddUDF("ucGLSSCOAAccount", "GUID", "_etblGLSegment", UdfDataType.String, 1, 250, 0, "varchar(250)", "SCOA");
-            AddUDF("ucGLSSCOALevel", "GUID", "_etblGLSegment", UdfDataType.String, 1, 50, 0, "varchar(50)", "SCOA");
-            AddUDF("ucGLSShortDescription", "GUID", "_etblGLSegment", UdfDataType.String, 1, 50, 0, "varchar(50)", "SCOA");
-            AddUDF("ucGLSVATStatus", "GUID", "_etblGLSegment", UdfDataType.String, 1, 50, 0, "varchar(50)", "SCOA");
+            AddUDF("ucGLSParentGUID", "Parent GUID", "_etblGLSegment", UdfDataType.String, 1, 50, 0, "varchar(50)", "SCOA");
+            AddUDF("ucGLSSCOAFile", "SCOA file", "_etblGLSegment", UdfDataType.String, 1, 50, 0, "varchar(50)", "SCOA");
+            AddUDF("ucGLSSCOAAccount", "SCOA account", "_etblGLSegment", UdfDataType.String, 1, 250, 0, "varchar(250)", "SCOA");
+            AddUDF("ucGLSSCOALevel", "SCOA level", "_etblGLSegment", UdfDataType.String, 1, 50, 0, "varchar(50)", "SCOA");
+            AddUDF("ucGLSShortDescription", "Short description", "_etblGLSegment", UdfDataType.String, 1, 50, 0, "varchar(50)", "SCOA");
+            AddUDF("ucGLSVATStatus", "VAT status", "_etblGLSegment", UdfDataType.String, 1, 50, 0, "varchar(50)", "SCOA");
             AddUDF("ucGLSBreakDownAllowed", "BreakDown Allowed", "_etblGLSegment", UdfDataType.String, 8, 50, 0, "varchar(50)", "SCOA");
-            AddUDF("ucGLSPrinciple", "GUID", "_etblGLSegment", UdfDataType.String, 1, 255, 0, "varchar(255)", "SCOA");
-            AddUDF("ucGLSbPostingLevel", "GUID", "_etblGLSegment", UdfDataType.String, 1, 10, 0, "varchar(10)", "SCOA");
+            AddUDF("ucGLSPrinciple", "Principle", "_etblGLSegment", UdfDataType.String, 1, 255, 0, "varchar(255)", "SCOA");
+            AddUDF("ucGLSbPostingLevel", "Posting level", "_etblGLSegment", UdfDataType.String, 1, 10, 0, "varchar(10)", "SCOA");
             // Field size 10 is recorded against a varchar(50) column; the dictionary size limits
             // input, not the column.
             AddUDF("ucGLSAccountNumber", "SCOA Account Number", "_etblGLSegment", UdfDataType.String, 9, 10, 0, "varchar(50)", "SCOA");
