@@ -256,7 +256,7 @@ BEGIN
 	IF (@enabled = 1
 		AND LEFT(@item, 2) = 'IE'
 		AND LEFT(@item, 5) <> 'IE018'
-		AND LEFT(@function, 5) = 'FD003'
+		AND LEFT(@fund, 5) = 'FD003'
 	)
 	BEGIN	
 		SET @result = CONCAT(@result, @description, '; ')
