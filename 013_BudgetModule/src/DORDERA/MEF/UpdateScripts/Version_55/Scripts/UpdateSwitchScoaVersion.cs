@@ -591,14 +591,14 @@ BEGIN TRY
 								  (iGLSegment0ID, iGLSegment1ID, iGLSegment2ID, iGLSegment3ID, iGLSegment4ID,iGLSegment5ID,iGLSegment6ID)
 							)AS unpvt
 					UNION ALL
-					SELECT segmentID from _as_DORDERA_segmentModel) S)
+					SELECT segmentID from _as_DORDERA_segmentModel WHERE segmentID IS NOT NULL) S)
 			
 			--Important here is that we have no segment issues and no account issues:
 			DELETE FROM #ValidationResultsSync
 
 			INSERT INTO #ValidationResultsSync EXEC _as_sp_ValidationSwitchScript
 
-			IF (SELECT Count(*) from #ValidationResultsSync where Status = 'Failed') > 1
+			IF (SELECT Count(*) from #ValidationResultsSync where Status = 'Failed') <> 0
 				begin
 					--We end here
 					SELECT
