@@ -413,8 +413,8 @@ SELECT
 		
 
 	UPDATE AE
-	SET AE.IudfMappingCode = M.MTSFCode, 
-		AE.IudfMappingDescription = M.MTSFDescription
+	SET AE.MtsfMappingCode = M.MTSFCode, 
+		AE.MtsfMappingDescription = M.MTSFDescription
 
 	FROM _as_DORDERA_AccountExtension AE
 	LEFT JOIN _as_DORDERA_SegmentModel S0 on S0.ID = AE.SegmentModel0Id
