@@ -74,10 +74,8 @@ BEGIN
 
 	WHILE @@FETCH_STATUS = 0
 	BEGIN
-		-- Get the password from the guest user
-		SELECT TOP 1 @password = COALESCE(cPassword, '') 
-		FROM _rtblAgents 
-		WHERE cAgentName = 'Guest';
+		-- Clear the password so each user gets its own generated one
+		SET @password = '';
 
 		IF (@password = '' OR @password IS NULL)
 		BEGIN
