@@ -133,7 +133,7 @@ CREATE Procedure [dbo]._AS_AddUpdateAgent
 @cAccessAPGroupChkLstInd as char(1),
 @bIncludeAPNoGroups as bit,
 @bApplyAPGroupsToEnqRep as bit,
-@vbBiometric as varchar,
+@vbBiometric as varchar(max),
 @bApplyAccessRepsToReports as bit,
 @bApplyAccessProjectsToReports as bit,
 @idPOSMenuSetup as int,
@@ -1048,6 +1048,19 @@ Select @idAgents = (Coalesce((Select idAgents from _rtblAgents where cAgentName 
                 WHERE
                     idAgents = @idAgents		
 			
+		SELECT @Version = LEFT(cValue, CHARINDEX('.', cValue) - 1) 
+			FROM _etblSystem 
+			WHERE cIdentity = 'Ver_App'
+
+		-- If version 7 update the bQuoteAir column
+		IF (@Version = 7)
+		BEGIN
+			EXECUTE sp_executesql N'UPDATE [dbo]._rtblAgents SET bQuoteAir = @bQuoteAir WHERE idAgents = @idAgents',
+				N'@bQuoteAir bit, @idAgents int',
+				@bQuoteAir = @bQuoteAir,
+				@idAgents = @idAgents
+		END
+
 		--END UPDATE
 		RETURN 0
 	END
