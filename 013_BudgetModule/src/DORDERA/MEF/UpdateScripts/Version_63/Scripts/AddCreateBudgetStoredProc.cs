@@ -71,7 +71,7 @@ DECLARE @BudgetTypeID as int
 SELECT @BudgetTypeID = @BTTypeID
 Select @SDBIPID =  (SELECT  SDBIPID from _as_DORDERA_AccountExtension where ID = @AccountExtensionID )
 IF  COALESCE(@SDBIPID,0) = 0  BEGIN
- Print 'SDBIP not found ' +@SDBIPID
+ Print 'SDBIP not found ' + CONVERT(varchar(12), @SDBIPID)
  Return
 END
 --Step 1 : Do we have a BudgetHeader
