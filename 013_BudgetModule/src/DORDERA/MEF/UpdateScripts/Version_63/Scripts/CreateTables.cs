@@ -27,7 +27,7 @@ namespace DORDERA.MEF.UpdateScripts.Version_63.Scripts
                 // NTSubmissionImport holds the raw rows keyed by segment GUIDs.
                 // NTSubmissionImportMapped holds the rows after they are resolved to an
                 // AccountExtensionID, and the importer reads from it. In
-                // NTSubmissionImportProcessed, Amount is an integer, so any fraction is lost
+                // NTSubmissionImportProcessed, Amount is a float, so any fraction is kept
                 // there.
                 string Query = @"
 IF EXISTS ( SELECT  * FROM  sys.objects WHERE   object_id = OBJECT_ID(N'[_as_DORDERA_NTSubmissionImportMapped]') AND type IN ( N'U' ) ) 
@@ -100,7 +100,7 @@ CREATE TABLE _as_DORDERA_NTSubmissionImportProcessed
         FinancialYear INTEGER,
 		LineType VARCHAR(64),
 		RowNumber INTEGER,
-		Amount INTEGER,
+		Amount float,
 		BatchId INTEGER,
 		Valid BIT
     )
