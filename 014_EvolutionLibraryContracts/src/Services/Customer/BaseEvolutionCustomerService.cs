@@ -154,8 +154,8 @@ namespace EvolutionLibrary.Contracts.Services.Customer
         }
 
         /// <summary>
-        /// Update does not check for a duplicate account code, and it sends model.DCLink rather
-        /// than the id argument to the procedure.
+        /// Update does not check for a duplicate account code, and it sends the id argument
+        /// to the procedure as the customer's DCLink.
         /// </summary>
         public EvolutionCustomer Update(long id, EvolutionCustomer model)
         {
@@ -196,7 +196,7 @@ namespace EvolutionLibrary.Contracts.Services.Customer
 					",
                     new Dictionary<string, object>
                     {
-                        {"@CustomerDCLink", model.DCLink},
+                        {"@CustomerDCLink", id},
                         {"@AccountDescription", model.CAccDescription},
                         {"@AccountLimit", model.Credit_Limit},
                         {"@Addressee", model.Addressee},
