@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Security.Principal;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web.Http;
+using System.Web.Http.Controllers;
 using ElriDex;
 using ElriDex.UserModule.Models;
 using ElriDex.UserModule.Services;
@@ -18,6 +20,7 @@ using Program.Tests.Evoflow;
 using TorviVan;
 using TorviVan.Attributes;
 using TorviVan.Authentication;
+using TorviVan.Controllers;
 using Xunit;
 
 namespace Program.Tests.TorviVan
@@ -26,6 +29,16 @@ namespace Program.Tests.TorviVan
     {
         [Authorization(ValidateLicensing = false)]
         public IHttpActionResult Get() => Ok("passed");
+    }
+
+    public class TorviVanKeyedProbeController : ApiController
+    {
+        public static readonly Guid GetKey = Guid.NewGuid(), PostKey = Guid.NewGuid();
+
+        public string GetAuthenticationKey(BaseApiCall call) => (call == BaseApiCall.Get ? GetKey : PostKey).ToString();
+
+        [AcceptVerbs("GET", "POST")]
+        public IHttpActionResult Save() => Ok();
     }
 
     /// <summary>
@@ -73,6 +86,61 @@ namespace Program.Tests.TorviVan
 
                 Assert.Equal(expected, response.StatusCode);
             }
+        }
+
+        /// <summary>
+        /// A stored server info record holds the database credentials: without a token it is not answered.
+        /// </summary>
+        [Fact]
+        public async Task ServerInfoIsRefusedWithoutAToken()
+        {
+            var fake = FakeDatabase.Install();
+            WebApiCore.LordenixCore = fake.Core;
+            fake.Tables = (query, values) => FakeDatabase.Table(new[] { "ID", "Name", "ConnectionString" },
+                new object[] { 1L, "Test", "Data Source=127.0.0.1;Initial Catalog=Test;Password=secret" });
+
+            var config = new HttpConfiguration();
+            config.Filters.Add(new JwtAuthenticationFilter { ClientSecret = Secret });
+            config.Routes.MapHttpRoute("probe", "api/{controller}/{id}");
+            using (var client = new HttpClient(new HttpServer(config)))
+            {
+                var response = await client.GetAsync("http://localhost/api/ServerInfo/1");
+
+                Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
+            }
+        }
+
+        /// <summary>
+        /// An [Authorization] without a key checks each request against the key its controller names
+        /// for that request's verb, not the one resolved for an earlier request.
+        /// </summary>
+        [Fact]
+        public void KeyResolvedForOneRequestIsNotKeptForTheNext()
+        {
+            var attribute = new AuthorizationAttribute();
+            var user = new Mock<IUser>();
+            user.Setup(u => u.HasPermission(TorviVanKeyedProbeController.GetKey)).Returns(true);
+
+            Assert.Null(Authorize(attribute, HttpMethod.Get, user.Object));
+            Assert.Equal(HttpStatusCode.Forbidden, Authorize(attribute, HttpMethod.Post, user.Object)?.StatusCode);
+        }
+
+        private static HttpResponseMessage Authorize(AuthorizationAttribute attribute, HttpMethod method, IUser user)
+        {
+            var principal = new Mock<IUserPrincipal>();
+            principal.SetupGet(p => p.Identity).Returns(new GenericIdentity("tester"));
+            principal.SetupGet(p => p.User).Returns(user);
+            var controller = new HttpControllerDescriptor(new HttpConfiguration(), "TorviVanKeyedProbe", typeof(TorviVanKeyedProbeController));
+            var context = new HttpActionContext(new HttpControllerContext
+            {
+                Controller = new TorviVanKeyedProbeController(),
+                ControllerDescriptor = controller,
+                Request = new HttpRequestMessage(method, "http://localhost/api/TorviVanKeyedProbe"),
+                RequestContext = new HttpRequestContext { Principal = principal.Object }
+            }, new ReflectedHttpActionDescriptor(controller, typeof(TorviVanKeyedProbeController).GetMethod("Save")));
+
+            attribute.OnAuthorization(context);
+            return context.Response;
         }
     }
 }
