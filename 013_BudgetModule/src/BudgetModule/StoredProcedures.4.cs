@@ -293,6 +293,7 @@ BEGIN TRY
 							--We need the ID from the Etblglsegments:
 							LEFT JOIN _as_DORDERA_SegmentModel SM on SM.ID = unpvt.SegmentsInUse
 							LEFT JOIN _etblGLSegment S on S.idSegment = SM.SegmentId
+							WHERE S.idSegment IS NOT NULL
 					END
 
 						--We need to make sure we dont delete the segments that are already on this version (Not mapped)
@@ -543,7 +544,7 @@ BEGIN TRY
 								  (iGLSegment0ID, iGLSegment1ID, iGLSegment2ID, iGLSegment3ID, iGLSegment4ID,iGLSegment5ID,iGLSegment6ID)
 							)AS unpvt
 					UNION ALL
-					SELECT segmentID from _as_DORDERA_segmentModel) S)
+					SELECT segmentID from _as_DORDERA_segmentModel WHERE segmentID IS NOT NULL) S)
 			
 			--Important here is that we have no segment issues and no account issues:
 			DELETE FROM #ValidationResultsSync

@@ -267,7 +267,7 @@ UPDATE S
 	  , S.ShortDesc4                     = A.ShortDesc4
 	  , S.ShortDescription               = A.ShortDescription
 	  FROM _as_DORDERA_SegmentmodelAllVersions S
-	  LEFT JOIN SCOA.[dbo].[ActiveSCOAVersion] A on A.ScoaID = S.NodeGuid
+	  INNER JOIN SCOA.[dbo].[ActiveSCOAVersion] A on A.ScoaID = S.NodeGuid
 		where scoaversion = @ToVersion
 
 

@@ -281,6 +281,7 @@ UPDATE EBE
 	where B.iBudgetPeriodID >=@FromPeriodBP 		
 	AND   B.iBudgetPeriodID <=@ToPeriodBP 	
 	AND   B.iBudgetProjectID =0
+	AND   EBE.BudgetTypeId = @BudgetType
 	--Where the SDBIP is given
 	AND A.SdbipId in (SELECT x.i.value('.','varchar(10)') from @XMLList@SDBIPIDs.nodes('i') x(i))
 
@@ -468,7 +469,7 @@ UPDATE BuY
 SET IsActiveBudget = 
 	CASE 
 		WHEN YearId = ( SELECT idYear FROM _etblPeriodYear WHERE YEAR(dYearStartDate) = @StartYear )
-			AND BudgetTypeId = ( SELECT ID FROM _as_DORDERA_BudgetType WHERE Name = @DataType )
+			AND BudgetTypeId = @BudgetType
 		THEN 1
 		ELSE 0
 	END
@@ -482,7 +483,11 @@ WHERE SdbipGoalsId IN (
 --Set all the amounts as positive as Sage is expecting this
 IF (@BudgetPushStyle = 0)
 BEGIN
-	UPDATE _etblbudgets set fbudget = ABS(fBudget) where iBudgetPeriodID >= @FromPeriodBP AND iBudgetPeriodID <= @ToPeriodBP
+	UPDATE b set fbudget = ABS(b.fBudget)
+	FROM _etblbudgets b
+	LEFT JOIN _as_DORDERA_AccountExtension A on A.AccountId = b.iBudgetAccountID
+	where b.iBudgetPeriodID >= @FromPeriodBP AND b.iBudgetPeriodID <= @ToPeriodBP AND b.iBudgetProjectID = 0
+	AND A.SdbipId in (SELECT x.i.value('.','varchar(10)') from @XMLList@SDBIPIDs.nodes('i') x(i))
 END
 
 END";

@@ -149,7 +149,7 @@ SELECT @SwitchToVersionTable = (SELECT ScoaTableName from SCOA.dbo._as_SCOA_Scoa
 	UPDATE S SET S.imSCOAAccountID = A.idGLmSCOAAccount from  _etblGLSegment S
 		LEFT JOIN _as_DORDERA_SegmentModel SM on s.idSegment = SM.SegmentId AND S.uiSCOAVersion =SM.SCOAVersion
 		LEFT JOIN	_etblGLmSCOAAccounts A on A.SCOAId = SM.NodeGuid AND	A.NextSubAccountNumber = SM.SCOAVersion
-		AND S.iSegmentNo <> 6
+		WHERE S.iSegmentNo <> 6
 
 END";
 			}
