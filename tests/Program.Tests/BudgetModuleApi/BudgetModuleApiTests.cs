@@ -59,6 +59,12 @@ namespace Program.Tests.BudgetModuleApi
             return response.Content.ReadAsStringAsync().Result;
         }
 
+        private static void ComposeWithTorviVan()
+        {
+            if (!CompositionHelper.AdditionalProjects.Contains("TorviVan.dll"))
+                CompositionHelper.AdditionalProjects.Add("TorviVan.dll");
+        }
+
         [Fact]
         public void Start_ModuleIsExportedAndHandsOverEveryUpdateVersionOnce()
         {
@@ -124,6 +130,45 @@ namespace Program.Tests.BudgetModuleApi
             var row = db.Rows(table).Single();
             Assert.Equal((long)WorkflowStatus.Pending, Convert.ToInt64(row["WorkflowStatus"]));
             Assert.Equal(9L, Convert.ToInt64(row["WorkflowId"]));
+        }
+
+        [Fact]
+        public void Budgeting_AccountSeparatorDefaultsToSlashWhenNoEntityRowIsStored()
+        {
+            var body = Body(new MscoaSettingsController().GetAccountCharSeparator());
+
+            Assert.Contains("/", body);
+        }
+
+        [Fact]
+        public void Delegation_AssignTypeOfSomeoneElsesDelegationIsNotChanged()
+        {
+            ComposeWithTorviVan();
+            var table = new Delegation(db.Core).TableName;
+            var id = db.Add(table, new { DelegatorUserId = 1L, DelegateeUserId = 2L, Active = true, AssignType = (long)Enums.DelegationAssignType.All });
+
+            Assert.Throws<global::ElriDex.Models.Exceptions.ValidationException>(() => new DelegationController().ChangeAssignType(id, (long)Enums.DelegationAssignType.KpiRating));
+
+            Assert.Equal((long)Enums.DelegationAssignType.All, Convert.ToInt64(db.Rows(table).Single()["AssignType"]));
+        }
+
+        [Fact]
+        public void Delegation_AUserCannotTakeOverAnotherUsersRightsAsDelegatee()
+        {
+            ComposeWithTorviVan();
+            var delegation = new Delegation(db.Core) { DelegatorUserId = 1, DelegateeUserId = 7, Active = true, AssignType = Enums.DelegationAssignType.All };
+
+            Assert.Throws<global::ElriDex.Models.Exceptions.ValidationException>(() => new DelegationController().Post(delegation));
+
+            Assert.Empty(db.Rows(new Delegation(db.Core).TableName));
+        }
+
+        [Fact]
+        public void Pms_ThePeriodDeleteRightCanBeGranted()
+        {
+            var key = System.Guid.Parse(new PmsPeriodController().DeleteAuthorizationKey);
+
+            Assert.True(new global::BudgetModule.MEF.Permissions().PermissionKeyExists(key));
         }
 
         [Fact]
