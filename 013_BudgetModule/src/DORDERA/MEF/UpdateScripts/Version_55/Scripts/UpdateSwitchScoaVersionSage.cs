@@ -78,14 +78,14 @@ SELECT @SwitchToVersionTable = (SELECT ScoaTableName from SCOA.dbo._as_SCOA_Scoa
 			A.ucGLLongItemCode = SCOA1.accountnumber, --A.ucGLLongProjectCode
 			A.ucGLLongItemCodeDescription = LEFT(SCOA1.SCOAAccount,250),	--A.ucGLLongProjectCodeDescription
 
-			A.ucGLFunctionGuidCode =  CAST(COALESCE(SCOA2.ScoaID,'00000000-0000-0000-0000-000000000000') as VARCHAR(36)),	--A.ucGLProjectGuidCode =
-			A.ucGLLongFunctionCode = SCOA2.accountnumber, --A.ucGLLongProjectCode
-			A.ucGLLongFunctionCodeDescription = LEFT(SCOA2.SCOAAccount,250),	--A.ucGLLongProjectCodeDescription
+			A.ucGLFunctionGuidCode =  CAST(COALESCE(SCOA3.ScoaID,'00000000-0000-0000-0000-000000000000') as VARCHAR(36)),	--A.ucGLProjectGuidCode =
+			A.ucGLLongFunctionCode = SCOA3.accountnumber, --A.ucGLLongProjectCode
+			A.ucGLLongFunctionCodeDescription = LEFT(SCOA3.SCOAAccount,250),	--A.ucGLLongProjectCodeDescription
 
 
-			A.ucGLFundGuidCode = CAST(COALESCE(SCOA3.ScoaID,'00000000-0000-0000-0000-000000000000') as VARCHAR(36)),	--A.ucGLProjectGuidCode =
-			A.ucGLLongFundCode = SCOA3.accountnumber, --A.ucGLLongProjectCode
-			A.ucGLLongFundCodeDescription =  LEFT(SCOA3.SCOAAccount,250),	--A.ucGLLongProjectCodeDescription
+			A.ucGLFundGuidCode = CAST(COALESCE(SCOA2.ScoaID,'00000000-0000-0000-0000-000000000000') as VARCHAR(36)),	--A.ucGLProjectGuidCode =
+			A.ucGLLongFundCode = SCOA2.accountnumber, --A.ucGLLongProjectCode
+			A.ucGLLongFundCodeDescription =  LEFT(SCOA2.SCOAAccount,250),	--A.ucGLLongProjectCodeDescription
 
 			A.ucGLRegionGuidCode = CAST(COALESCE(SCOA4.ScoaID,'00000000-0000-0000-0000-000000000000') as VARCHAR(36)),	--A.ucGLProjectGuidCode =
 			A.ucGLLongRegionalCode = SCOA4.accountnumber, --A.ucGLLongProjectCode
