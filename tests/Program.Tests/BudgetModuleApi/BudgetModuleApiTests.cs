@@ -92,6 +92,14 @@ namespace Program.Tests.BudgetModuleApi
         }
 
         [Fact]
+        public void Start_UpdateVersionSendsNoNonBreakingSpaceToTheServer()
+        {
+            new global::BudgetModule.MEF.UpdateScripts.Version_2._1._1._17.UpdateVersion21117().RunUpdateScripts();
+
+            Assert.DoesNotContain(db.RawQueries, q => q.Key.Contains("\u00A0"));
+        }
+
+        [Fact]
         public void StoredProcedures_HandsEveryRoutineWithItsCreationText()
         {
             Dictionary<string, string> routines = null;
