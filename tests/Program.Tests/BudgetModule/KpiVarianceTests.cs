@@ -40,5 +40,27 @@ namespace Program.Tests.BudgetModule
             var e = Assert.Throws<ValidationException>(() => ActualService.CheckIfVarianceRequiresReasons(new KpiActual(fake.Core) { ActualAchieved = "n/a" }, new KpiActual(fake.Core) { Target = "100" }, header, out _, out _));
             Assert.Contains("can't be parsed", e.ErrorCollection.Errors.Single().Message);
         }
+
+        [Fact]
+        public void PanelRatingIsTheMeanOfTheCurrentPanelMembers()
+        {
+            var fake = FakeDatabase.Install();
+            var ratingTable = new KpiRating(fake.Core).TableName;
+            fake.Scalars = (query, values) =>
+                query.Contains("SELECT KpiId") ? 7L
+                : query.Contains("SELECT DepartmentId") ? 3L
+                : (object)null;
+            // members 1 and 2 rate 4 and 2; user 9, no longer on the panel, rated 3 earlier
+            fake.Tables = (query, values) =>
+                query.Contains("SELECT PanelUserId") ? FakeDatabase.Table(new[] { "PanelUserId" }, new object[] { 1L }, new object[] { 2L })
+                : query.Contains(ratingTable) ? FakeDatabase.Table(new[] { "ID", "KpiActualId", "RatedByUserId", "Rating", "IsOwnRating" },
+                    new object[] { 1L, 5L, 1L, 4f, false }, new object[] { 2L, 5L, 2L, 2f, false }, new object[] { 3L, 5L, 9L, 3f, false })
+                : null;
+
+            var rating = new KpiRatingService(fake.Core).GetPanelRating(5, out var completed);
+
+            Assert.True(completed);
+            Assert.Equal(3f, rating);
+        }
     }
 }

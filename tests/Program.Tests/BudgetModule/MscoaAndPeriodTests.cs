@@ -1,3 +1,6 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
 using BudgetModule.BLL.Helpers;
 using BudgetModule.BLL.Models.Budgeting;
 using Program.Tests.Evoflow;
@@ -66,6 +69,17 @@ namespace Program.Tests.BudgetModule
         public void PeriodStartMonthStepsBackWithWrapAround(int endMonth, PeriodType type, int startMonth)
         {
             Assert.Equal(startMonth, PeriodTypeHelper.GetStartMonth(endMonth, type));
+        }
+
+        [Fact]
+        public void SavedSdbipWithoutGoalsMayChangeItsPeriod()
+        {
+            var fake = FakeDatabase.Install();
+            // no goal rows: MIN and MAX give NULL, which only COALESCE turns into a number
+            fake.Scalars = (query, values) => query.Contains("COALESCE(") ? 0 : (object)DBNull.Value;
+            var sdbip = new Sdbip(fake.Core) { ID = 5, PeriodYearFromId = 3, PeriodYearToId = 5 };
+
+            Assert.Empty(sdbip.Validate(new ValidationContext(sdbip)).ToList());
         }
     }
 }

@@ -37,5 +37,20 @@ namespace Program.Tests.BudgetModuleApi
             Assert.Equal("[]", upToDate);
             Assert.Equal("[{\"problem\":\"Missing column\"}]", outdated);
         }
+
+        [Fact]
+        public void CheckDatabaseIsUpToDate_AFailedValidationRunIsNotReusedByTheNextCall()
+        {
+            var fake = FakeDatabase.Install();
+            var runs = 0;
+            fake.Tables = (q, v) =>
+                q == "select * from _as_USM_UpdateManagerSettings" ? FakeDatabase.Table(new[] { "Name", "Value" }, new object[] { "DatabaseVersion", "24" }) :
+                q == "EXEC _as_DORDERA_ValidateDatabase6_2" && ++runs == 1 ? throw new InvalidOperationException("Connection lost") :
+                q == "EXEC _as_DORDERA_ValidateDatabase6_2" ? FakeDatabase.Table(new[] { "Problem" }, new object[] { "Missing column" }) : null;
+            var helper = new global::BudgetModule.BLL.Helpers.DatabaseValidationHelper(fake.Core);
+
+            Assert.ThrowsAny<Exception>(() => helper.CheckDatabaseIsUpToDate(25));
+            Assert.Equal("Missing column", helper.CheckDatabaseIsUpToDate(25).Rows[0]["Problem"]);
+        }
     }
 }
