@@ -56,7 +56,7 @@ IF (SELECT Count(*) from #ValidationResultsSync where Status = 'Failed') <>0
 DECLARE @OldBudgetYearId int
 Select @OldBudgetYearId = (select Value from  _as_DORDERA_MunicipalSettings where Name = 'CurrentBudgetYear' )
 
-IF @OldBudgetYearId <> (Select idYear from  _etblPeriodYear where Year(dYearStartDate) = @YearStart) BEGIN
+IF NOT EXISTS (Select idYear from  _etblPeriodYear where Year(dYearStartDate) = @YearStart AND idYear = @OldBudgetYearId) BEGIN
 	INSERT INTO #ValidationResultsSync (Category,Status,Errors,Message) Values
 											('Year selection','Failed',1,'The wrong new budgetyear is selected. Please only select the next year!')
 	SELECT * from #ValidationResultsSync where Status in ('Failed')
@@ -196,7 +196,7 @@ Declare @OldORGNid Int
 Declare @OldOADJid Int
 Declare @OldFBid Int
 --Check if we dont have the default types
-IF (Select Top 1 Code from _as_DORDERA_BudgetType) = 'OB'
+IF (Select Top 1 Code from _as_DORDERA_BudgetType Order by ID) = 'OB'
 	Begin
 		--This means we are missing the Draft budget:
 		--Lets add it:
@@ -220,7 +220,7 @@ IF (Select Top 1 Code from _as_DORDERA_BudgetType) = 'OB'
 	END
 
 --So we are missing the Outer years:
-IF (Select Top 1 Code from _as_DORDERA_BudgetType) = 'DR'
+IF (Select Top 1 Code from _as_DORDERA_BudgetType Order by ID) = 'DR'
 	Begin
 		--This means we are missing the Outer budgets:
 		--Lets add it:
@@ -475,7 +475,7 @@ Update S
 	WHERE PeriodYearToId < @MaxYearsAfter
 	
 Update	S	
-		Set PeriodTo = DATEADD(Day,364, p.dYearStartDate)		
+		Set PeriodTo = DATEADD(Day,-1, DATEADD(Year,1, p.dYearStartDate))		
 	from _as_DORDERA_sdbip S
 	LEFT JOIN _etblPeriodYear P on P.idyear = PeriodYearToId
 
