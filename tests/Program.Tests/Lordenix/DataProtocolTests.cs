@@ -1,3 +1,4 @@
+using System.Linq;
 using Lordenix.Data.Databases;
 using Lordenix.Data.Databases.LordenixDataProtocol;
 using Lordenix.Data.Databases.MSSQL;
@@ -35,6 +36,32 @@ namespace Program.Tests.Lordenix
             Assert.EndsWith("ORDER BY  [Name] DESC OFFSET 10 ROWS FETCH NEXT 5 ROWS ONLY;", query.Query);
             Assert.Equal("%ab%", query.Values["@Param0"]);
             Assert.Equal("open", query.Values["@ConditionStatus"]);
+        }
+
+        [Fact]
+        public void PagingWithoutSortStillOrdersTheRows()
+        {
+            var database = new SQLDatabaseObjectParallel(null, "test");
+            var options = NewOptions(database);
+            options.Take = 5;
+
+            ConstructedQuery query = database.CreateSelectQuery(options);
+
+            Assert.EndsWith("ORDER BY (SELECT NULL) OFFSET 0 ROWS FETCH NEXT 5 ROWS ONLY;", query.Query);
+        }
+
+        [Fact]
+        public void SecondFilterOnABracketedColumnGetsAPlainParameterName()
+        {
+            var database = new SQLDatabaseObjectParallel(null, "test");
+            var options = NewOptions(database);
+            options.Filter.AddCondition(new FilterOption("[Name]", Operators.Equal, "a"));
+            options.Filter.AddCondition(new FilterOption("[Name]", Operators.Equal, "b", Conjunction.OR));
+
+            ConstructedQuery query = database.CreateSelectQuery(options);
+
+            Assert.Contains("[Name] = @Condition0Name", query.Query);
+            Assert.Equal("b", query.Values["@Condition0Name"]);
         }
 
         [Theory]
@@ -89,6 +116,31 @@ namespace Program.Tests.Lordenix
 
             Assert.Equal("DELETE FROM [dbo].[Or]]ders] WHERE [ID] IN (@ConditionID0, @ConditionID1) AND [Name] = @ConditionName;;", query.Query);
             Assert.Equal(new object[] { 1L, 2L, "x" }, query.Values.Values);
+        }
+
+        [Fact]
+        public void ByteArrayValueStaysOneBinaryParameter()
+        {
+            var database = new SQLDatabaseObjectParallel(null, "test");
+            var data = new byte[] { 1, 2, 3 };
+
+            ConstructedQuery query = database.CreateDeletionQuery("dbo", "Files", new System.Collections.Generic.Dictionary<string, object> { { "Data", data } });
+            var command = new System.Data.SqlClient.SqlCommand(query.Query);
+            database.AddParameterToCommand(command, new System.Collections.Generic.KeyValuePair<string, object>("@ConditionData", data));
+
+            Assert.Equal("DELETE FROM [dbo].[Files] WHERE [Data] = @ConditionData;;", query.Query);
+            Assert.Same(data, Assert.Single(command.Parameters.Cast<System.Data.SqlClient.SqlParameter>()).Value);
+            Assert.Equal(query.Query, command.CommandText);
+        }
+
+        [Fact]
+        public void TrustServerCertificateSurvivesAConnectionStringRoundTrip()
+        {
+            var connection = SqlDatabaseConnection.GetFromConnectionString("Server=db;Database=app;TrustServerCertificate=true;");
+
+            var reread = SqlDatabaseConnection.GetFromConnectionString(connection.GetConnectionString());
+
+            Assert.True(reread.TrustServerCertificate);
         }
     }
 }
