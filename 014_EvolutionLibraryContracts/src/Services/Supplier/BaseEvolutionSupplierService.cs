@@ -191,12 +191,11 @@ CommitTran:
 			// update that keeps its own account is not treated as a duplicate.
 			string duplicateCheckQuery = $"SELECT COUNT(DCLink) FROM vendor WHERE Account = @Account AND DCLink <> @ID";
 
-			// This check runs even when Account is empty, and it uses model.DCLink rather than the
-			// id argument.
+			// This check runs even when Account is empty.
 			int existingSuppliersWithSameAccountCount = EvolutionCoreProvider.CoreFetcher().Database.RunScalar<int>(duplicateCheckQuery, new Dictionary<string, object>
 			{
 				{"@Account", model.Account },
-				{"@ID", model.DCLink }
+				{"@ID", id }
 			});
 
 			if (existingSuppliersWithSameAccountCount > 0)
