@@ -46,6 +46,20 @@ namespace Program.Tests.Diagnostics
         }
 
         [Fact]
+        public void DueBatchWithoutMailAddressesIsNotLoggedAsFailed()
+        {
+            var fake = FakeDatabase.Install();
+            fake.Tables = (query, values) => query.TrimStart().StartsWith("SELECT") && query.Contains("_DiagnosticBatch]")
+                ? FakeDatabase.Table(new[] { "ID", "Name", "EmailAddresses", "NextRunDate", "Schedule", "NotificationType" },
+                    new object[] { 1L, "Nightly", "", DateTime.Now.AddMinutes(-1), 0L, 0 })
+                : null;
+
+            new DiagnosticsService(fake.Core).HandleDueDiagnosticBatches();
+
+            Assert.DoesNotContain(fake.Executed, e => e.Key.TrimStart().StartsWith("INSERT") && e.Key.Contains("_DiagnosticLog]"));
+        }
+
+        [Fact]
         public void LogErrorsAreReadFromTheLogErrorTable()
         {
             var fake = FakeDatabase.Install();

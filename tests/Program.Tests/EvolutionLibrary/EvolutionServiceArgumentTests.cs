@@ -1,7 +1,15 @@
 using System;
+using System.Collections.Generic;
+using Lordenix;
+using Lordenix.Data.Databases;
+using Moq;
 using Xunit;
 using EvolutionLibrary._7._00.Services.Customer;
 using EvolutionLibrary._7._00.Services.GlAccount;
+using EvolutionLibrary._7._00.Services.Supplier;
+using EvolutionLibrary.Contracts.Helpers;
+using EvolutionLibrary.Contracts.Models.Customer;
+using EvolutionLibrary.Contracts.Models.Supplier;
 using EvolutionLibrary.Contracts.Exceptions;
 using EvolutionLibrary.Contracts.Models.GlAccount;
 using EvolutionLibrary.Contracts.Structs.Customer;
@@ -57,6 +65,39 @@ namespace Program.Tests.EvolutionLibrary
                 error = error.InnerException;
             }
             Assert.Equal(rejectedParam, Assert.IsType<EvolutionLibraryArgumentOutOfRangeException>(error).ParamName);
+        }
+
+        /// <summary>
+        /// An update by id writes to that id, whatever DCLink the model carries.
+        /// </summary>
+        [Fact]
+        public void UpdateCustomer_WritesToTheGivenId()
+        {
+            Dictionary<string, object> sent = null;
+            var database = new Mock<IDatabaseObject>();
+            database.Setup(d => d.Run(It.IsAny<string>(), It.IsAny<Dictionary<string, object>>()))
+                .Callback((string query, Dictionary<string, object> values) => sent = values);
+            EvolutionCoreProvider.CoreFetcher = () => new LordenixCore("test") { Database = database.Object };
+
+            new CustomerService().Update(5, new EvolutionCustomer { Account = "C001", Name = "Town Hall" });
+
+            Assert.Equal(5L, Convert.ToInt64(sent["@CustomerDCLink"]));
+        }
+
+        /// <summary>
+        /// A supplier updated by id with its own account code is not its own duplicate.
+        /// </summary>
+        [Fact]
+        public void UpdateSupplier_KeepingItsAccount_IsNotADuplicate()
+        {
+            var database = new Mock<IDatabaseObject>();
+            database.Setup(d => d.RunScalar<int>(It.Is<string>(q => q.Contains("COUNT(DCLink)")), It.IsAny<Dictionary<string, object>>()))
+                .Returns((string query, Dictionary<string, object> values) => Convert.ToInt64(values["@ID"]) == 5 ? 0 : 1);
+            EvolutionCoreProvider.CoreFetcher = () => new LordenixCore("test") { Database = database.Object };
+
+            var error = Record.Exception(() => new SupplierService().Update(5, new EvolutionSupplier { Account = "S001", Name = "Water Works" }));
+
+            Assert.IsNotType<EvolutionLibraryValidationException>(error);
         }
 
         [Fact]

@@ -61,6 +61,16 @@ namespace Program.Tests.Tasks
         }
 
         [Fact]
+        public void AMissingTask_IsNeitherDeletedNorCompleted()
+        {
+            db.Add("_as_TM_Task", new { Name = "Other", AssignedToId = 7L, isGroup = false, ParentTaskId = 0L });
+
+            Assert.Null(new ATaskService().Delete(999, 7).Data);
+            Assert.False(new ATaskService().CompleteTask(999, true, 7).Data);
+            Assert.Single(db.Rows("_as_TM_Task"));
+        }
+
+        [Fact]
         public void ATaskTypeWithTasks_IsNotDeleted()
         {
             var used = db.Add("_as_TM_TaskType", new { Name = "Used" });
