@@ -131,8 +131,7 @@ namespace Program.Tests.BudgetModuleApi
             // The budget year's audit copy runs plain queries that the in-memory database does not keep.
             db.Mock.Setup(d => d.Run(It.Is<global::Lordenix.Data.Databases.ConstructedQuery>(q => q.GetType().Name != "TableQuery")));
             HttpContext.Current = null;
-            if (!CompositionHelper.AdditionalProjects.Contains("TorviVan.dll"))
-                CompositionHelper.AdditionalProjects.Add("TorviVan.dll");
+            ComposeWithTorviVan();
             new WorkflowHelper(db.Core).HandleStartFlow(new global::Evoflow.FlowStatus(db.Core) { CategoryID = 2, ObjectID = (int)id, WorkflowId = 9 });
 
             var row = db.Rows(table).Single();
