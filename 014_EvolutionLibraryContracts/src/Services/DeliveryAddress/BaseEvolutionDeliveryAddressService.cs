@@ -146,8 +146,8 @@ namespace EvolutionLibrary.Contracts.Services.DeliveryAddress
         }
 
         /// <summary>
-        /// Validation uses model.IdDelAddress, but the save passes the id argument, so both need to
-        /// refer to the same address for the duplicate check to match the row being saved.
+        /// The duplicate check and the save both use the id argument, so the check leaves out the row
+        /// being saved.
         /// </summary>
         public EvolutionDeliveryAddress Update(long id, EvolutionDeliveryAddress model)
         {
@@ -157,6 +157,7 @@ namespace EvolutionLibrary.Contracts.Services.DeliveryAddress
                 errors.Add("Code has not been filled in.");
             }
 
+            model.IdDelAddress = (int)id;
             if (IsDeliveryAddressCodeInUse(model))
             {
                 errors.Add("The delivery address code is already in use.");
