@@ -1543,6 +1543,9 @@ BEGIN TRAN
 						OUTPUT INSERTED.IDDelAddressCode INTO @tDac
 						VALUES (@deliveryAddressCode, @deliveryAddressCode)
 					END
+					ELSE BEGIN
+						INSERT INTO @tDac SELECT TOP(1) dac.IDDelAddressCode FROM [_etblDelAddressCode] dac WHERE dac.cDelAddressCode = @deliveryAddressCode
+					END
 
 					-- Create delivery address
 					INSERT INTO [_etblDelAddress]
