@@ -29,9 +29,13 @@ namespace EvolutionLibrary.Contracts.Services.Project
 				});
 
 				// Check if the project is a master project
-				if (result.Rows.Count == 1 && result.Rows[0].FieldOrDefault<int>("ProjectLevel") == 1)
+				if (result.Rows.Count == 1 && result.Rows[0].FieldOrDefault<int>("ProjectLevel") == 1
+					&& EvolutionCoreProvider.CoreFetcher().Database.FillTable("SELECT 1 FROM Project WHERE SubProjectOfLink = @ID", new Dictionary<string, object>
+					{
+						{"@ID", id }
+					}).Rows.Count > 0)
 				{
-					// Level 1 marks a master project, and this check refuses to delete it.
+					// Level 1 marks a master project, and this check refuses to delete it when it has subprojects.
 					throw new EvolutionLibraryValidationException("A master project with subprojects cannot be deleted.");
 				}
 
