@@ -52,8 +52,7 @@ namespace Evoflow
         }
 
         /// <summary>
-        /// Returns -1 on missing input. Otherwise returns the newest workflow id, which is only the
-        /// caller's row if no other insert happens in between.
+        /// Returns -1 on missing input. Otherwise returns the id of the inserted workflow.
         /// </summary>
         public static int CreateWorkflow(string name, string description, IDatabaseObject db = null)
         {
@@ -65,13 +64,11 @@ namespace Evoflow
             var parmList = new Dictionary<string, object>();
             parmList.Add("@name", name);
             parmList.Add("@description", description);
-            // The insert always goes to FlowManager.Database, but the id is read from targetDb;
-            // the two must be the same database for the returned id to match.
-            FlowManager.Database.Run(@"INSERT INTO _btblCMWorkflow 
+            // The insert and the id read both use targetDb.
+            return targetDb.RunScalar<int>(@"INSERT INTO _btblCMWorkflow 
             (cName,cDescription,bPOWorkflow,_btblCMWorkflow_iBranchID)
-            VALUES (@name, @description, 1, 0)", parmList);
-
-            return targetDb.RunScalar<int>("select top 1 idWorkflow from _btblCMWorkflow order by idWorkflow desc");
+            VALUES (@name, @description, 1, 0);
+            SELECT CAST(SCOPE_IDENTITY() AS int)", parmList);
         }
 
         /// <summary>
@@ -101,16 +98,14 @@ namespace Evoflow
             if (insertValues.Length > 0)
                 insertValues = insertValues.Substring(0, insertValues.Length - 1);
 
-            string insertSql = @"INSERT INTO _btblCMWorkflowStatus 
+            string insertSql = @"DECLARE @inserted TABLE (idWorkflowStatus int);
+            INSERT INTO _btblCMWorkflowStatus 
             (cStatusCode,cDescription,_btblCMWorkflowStatus_iBranchID)
+            OUTPUT INSERTED.idWorkflowStatus INTO @inserted
             VALUES ";
-            targetDb.Run(insertSql + insertValues, parmList);
 
-            // Reads back the last numOfSteps statuses in ascending id order, assuming they are the
-            // rows just inserted. This read always uses FlowManager.Database.
-            var dt = FlowManager.Database.FillTable(string.Format(@"select * from 
-            (select top {0} * from _btblCMWorkflowStatus order by idWorkflowStatus desc) 
-            as inside order by idWorkflowStatus asc", numOfSteps));
+            // Reads back the ids of the rows this insert added, in ascending id order. This read uses targetDb.
+            var dt = targetDb.FillTable(insertSql + insertValues + "; SELECT idWorkflowStatus FROM @inserted ORDER BY idWorkflowStatus", parmList);
 
             for (int i = 0; i < numOfSteps; i++)
             {
