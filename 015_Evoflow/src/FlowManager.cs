@@ -217,20 +217,23 @@ namespace Evoflow
             {
                 bool exists = DataLookup.DoesTableExist(viewName, targetDb);
                 message += (exists ? "EXISTS " : "CREATED") + " : " + viewName + "\r\n";
-                // If any one view is missing, all three views are created. The ALTER statements
-                // that follow require every view to exist.
+                // Each missing view is created on its own. The ALTER statements that follow
+                // require every view to exist.
                 if (!exists)
                 {
+                    if (viewName == "AgentView")
                     targetDb.Run(@" CREATE VIEW [dbo].[AgentView]
 									AS
 									SELECT idAgents, cAgentName
 									FROM dbo._rtblAgents
 									GO");
+                    if (viewName == "AgentGroupView")
                     targetDb.Run(@" CREATE VIEW[dbo].[AgentGroupView]
 									AS
 									SELECT idAgentGroups, cGroupName
 									FROM dbo._rtblAgentGroups
 									GO");
+                    if (viewName == "AgentGroupMemberView")
                     targetDb.Run(@" CREATE VIEW[dbo].[AgentGroupMemberView]
 									AS
 									SELECT iGroupID, iAgentID 
@@ -324,6 +327,8 @@ namespace Evoflow
         /// </summary>
         private static string ScriptProcesser(string assembly, string src)
         {
+            foreach (var registered in workflowOnValidator.Values)
+                registered.RemoveAll(c => c.Assembly == assembly);
             if (!src.Contains("namespace CustomFlowRules"))
             {
                 System.Console.ForegroundColor = System.ConsoleColor.Red;
@@ -424,8 +429,8 @@ namespace Evoflow
 
             scriptEngine.CustomProcessor = ScriptProcesser;
 
-            // The watcher keeps recompiling scripts from this folder. Validators found again are
-            // added to workflowOnValidator, which is never cleared.
+            // The watcher keeps recompiling scripts from this folder. Validators of a recompiled
+            // assembly replace its earlier entries in workflowOnValidator.
             var scriptWatch = new ScriptWatch(scriptEngine, scriptPath, true);
             scriptWatch.FileWatch();
         }
