@@ -26,7 +26,7 @@ namespace Evoflow
 		public int CategoryID { get; set; }
 		public long StatusId { get; set; }
 
-		public List<IFlowCondition> Conditions;
+		public List<IFlowCondition> Conditions = new List<IFlowCondition>();
 
 		private Workflow workflow;
 		//Current Workflow Step
@@ -143,7 +143,7 @@ namespace Evoflow
 
 		public bool CanReject(IUser user)
 		{
-			if (IsWorkflowStarted((int)WorkflowId, ObjectID, CategoryID) && !user.IsSuperAdmin)
+			if (IsWorkflowStarted((int)WorkflowId, ObjectID, CategoryID))
 			{
                 if (user.IsSuperAdmin)
                 {
@@ -152,7 +152,8 @@ namespace Evoflow
                 }
                 else
                 {
-                    return true;
+                    int userID = (int)FlowManagement.GetUserID(user);
+                    return GetNextUser(userID, ModelCoreProviderHelper.CoreFetcher().Database, false).Contains(userID);
                 }
             }
 
