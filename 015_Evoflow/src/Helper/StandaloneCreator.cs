@@ -512,7 +512,7 @@ namespace Evoflow.Helper
 									  set dLastModified = GetDate(),
 										  iIncidentStatusID = @StatusID,
 										  iCurrentAgentID = @tliNewAgentID,
-										  cChangeLog = cast(_rtblIncidents.cChangeLog as varchar(MAX)) + convert(varchar(20), GetDate()) + char(9) + 'Responsible Agent: ' + @AgentName + char(10) + char(13)
+										  cChangeLog = IsNull(cast(_rtblIncidents.cChangeLog as varchar(MAX)), '') + convert(varchar(20), GetDate()) + char(9) + 'Responsible Agent: ' + @AgentName + char(10) + char(13)
 									where
 									  idIncidents = @tliIncidentID
 									set @SPError = @@ERROR
@@ -697,6 +697,7 @@ namespace Evoflow.Helper
 									  FETCH NEXT FROM agents_cursor INTO @iNewAgentID
 									END
 									CLOSE agents_cursor
+									DEALLOCATE agents_cursor
 								  end
 								  else begin
 									set @SenderID = ISNULL((select top 1 iNewAgentID from _rtblIncidentLog where iIncidentID = @triID order by dActionDate desc), 0)
