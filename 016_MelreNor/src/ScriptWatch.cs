@@ -74,7 +74,7 @@ namespace MelreNor
 
             fileWatcher.Changed += OnChanged;
             fileWatcher.Created += OnChanged;
-            // Deleted events also reach OnChanged, where the missing file cannot be read.
+            // Deleted events also reach OnChanged, which drops the file from the cache.
             fileWatcher.Deleted += OnChanged;
             fileWatcher.EnableRaisingEvents = true;
         }
@@ -83,6 +83,12 @@ namespace MelreNor
         /// </summary>
         private void OnChanged(object sender, FileSystemEventArgs e)
         {
+
+            if (e.ChangeType == WatcherChangeTypes.Deleted)
+            {
+                fileInfoCache.Remove(e.Name);
+                return;
+            }
 
             FileInfo fileInfo = new FileInfo(e.FullPath);
             bool newfile      = false;
@@ -98,10 +104,9 @@ namespace MelreNor
 
             double difference   = (fileInfo.LastWriteTime - cachedinfo.LastWriteTime).TotalMilliseconds;
 
-            // An event for a known file is skipped if its length did not change or it was written
-            // less than 500 ms after the last compile; this filters duplicate events, but also
-            // skips edits that keep the file size.
-            if( ( !newfile  && ( cachedinfo.Length == fileInfo.Length  || difference < 500)) )
+            // An event for a known file is skipped if it was not written after the last compile;
+            // this filters duplicate events.
+            if( ( !newfile  && difference <= 0) )
                 return;
 
             int loops=0;
@@ -121,6 +126,8 @@ namespace MelreNor
                 }
             }
 
+            fileInfoCache[e.Name] = new FileInfo(e.FullPath);
+            fileInfoCache[e.Name].Refresh();
             using(StreamReader reader           = new StreamReader(e.FullPath))
             {      
                 // Uses the text before the first dot as assembly name, matching CompileFolder so a
@@ -128,7 +135,6 @@ namespace MelreNor
                 string name       = e.Name.Split('.')[0]; /*remove extension*/
                 string srcCode    = reader.ReadToEnd();
                 scriptEngine.Compile(name, srcCode);
-                fileInfoCache[e.Name] = new FileInfo(e.FullPath);
             }
             
         }
