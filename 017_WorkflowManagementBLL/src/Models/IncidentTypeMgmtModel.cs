@@ -130,14 +130,15 @@ namespace WorkflowManagement.BLL.Models
             (cDescription, iIncidentTypeGroupID, iWorkflowID, bAllowOverrideIncidentType, bPOIncidentType,
                 cDefaultOutline,bActive, iEscGroupID, bAllowOverride, bRequireContract )
             VALUES (@cDescription, @iIncidentTypeGroupID, @iWorkflowID, @bAllowOverrideIncidentType, @bPOIncidentType,
-                @cDefaultOutline, @bActive, 0, 1, 0)";
+                @cDefaultOutline, @bActive, 0, 1, 0);
+            SELECT CAST(SCOPE_IDENTITY() AS int)";
 
-                ModelCoreProviderHelper.CoreFetcher().Database.Run(sql, query);
+                int newIncidentTypeId = ModelCoreProviderHelper.CoreFetcher().Database.RunScalar<int>(sql, query);
 
                 //get last insert incidenttypeid
 
 
-                int last_insert_incidenttype_id = ModelCoreProviderHelper.CoreFetcher().Database.RunScalar<int>("select top 1 idIncidentType from _rtblIncidentType order by idIncidentType desc");
+                int last_insert_incidenttype_id = newIncidentTypeId;
 
 
                 var query2 = new Dictionary<string, object>
