@@ -70,14 +70,11 @@ namespace WorkflowManagement.BLL.Models
 
                 string sql = @"INSERT INTO _btblCMWorkflowStatus 
             (cStatusCode,cDescription)
-            VALUES (@cStatusCode, @cdescription)";
-
-                ModelCoreProviderHelper.CoreFetcher().Database.Run(sql, query);
+            VALUES (@cStatusCode, @cdescription);
+            SELECT CAST(SCOPE_IDENTITY() AS int)";
 
                 //get last insert step id
-                sql = @"select top 1 idWorkflowStatus from _btblCMWorkflowStatus 
-                                                                                   order by idWorkflowStatus desc";
-                int last_insert_incidenttype_id = ModelCoreProviderHelper.CoreFetcher().Database.RunScalar<int>(sql);
+                int last_insert_incidenttype_id = ModelCoreProviderHelper.CoreFetcher().Database.RunScalar<int>(sql, query);
                 return last_insert_incidenttype_id;
             }
         }
