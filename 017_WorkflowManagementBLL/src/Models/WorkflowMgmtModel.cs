@@ -70,11 +70,9 @@ namespace WorkflowManagement.BLL.Models
             (cName,cDescription,bPOWorkflow,_btblCMWorkflow_iBranchID)
             VALUES (@cname, @cdescription, 1, 0)";
 
-                ModelCoreProviderHelper.CoreFetcher().Database.Run(sql, query);
-
                 //get last insert wrkflow id
-                sql = "select top 1 idWorkflow from _btblCMWorkflow order by idWorkflow desc";
-                int last_insert_wrkflow_id = ModelCoreProviderHelper.CoreFetcher().Database.RunScalar<int>(sql);
+                sql += "; SELECT CAST(SCOPE_IDENTITY() AS int)";
+                int last_insert_wrkflow_id = ModelCoreProviderHelper.CoreFetcher().Database.RunScalar<int>(sql, query);
                 return last_insert_wrkflow_id;
             }
         }
