@@ -29,9 +29,13 @@ namespace ReportModuleApi.Api { [RoutePrefix("api/datasource")] [EnableCors("*",
 
         [HttpPost] [Authorization] public HttpResponseMessage Post(Datasource datasource) { if (datasource == null) { throw new ArgumentNullException("datasource"); }
 
+            if (datasource.ID > 0) { var exists = new Datasource().LoadById(datasource.ID); if (exists != null) { reportService.CheckHasPermittedCategory(exists); } }
+
             reportService.CheckHasPermittedCategory(datasource); datasource.Save(); return JsonResponse(datasource, System.Net.HttpStatusCode.OK); }
 
         [HttpPut] [Authorization] public HttpResponseMessage Put(long id, [FromBody]Datasource datasource) { if (datasource == null) { throw new ArgumentNullException("datasource"); }
+
+            if (datasource.ID > 0) { var exists = new Datasource().LoadById(datasource.ID); if (exists != null) { reportService.CheckHasPermittedCategory(exists); } }
 
             reportService.CheckHasPermittedCategory(datasource); datasource.Save(); return JsonResponse(datasource, System.Net.HttpStatusCode.OK); }
 
