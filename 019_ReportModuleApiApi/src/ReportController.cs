@@ -83,6 +83,16 @@ namespace ReportModuleApi.Api
                 throw new ArgumentNullException("report");
             }
 
+            if (report.ID > 0)
+            {
+                var existing = new ReportModel().LoadById<ReportModel>(report.ID);
+
+                if (existing != null)
+                {
+                    this.reportService.CheckHasPermittedCategory(existing);
+                }
+            }
+
             this.reportService.CheckHasPermittedCategory(report);
 
             report.Save();
@@ -96,6 +106,16 @@ namespace ReportModuleApi.Api
             if(report == null)
             {
                 throw new ArgumentNullException("report");
+            }
+
+            if (report.ID > 0)
+            {
+                var existing = new ReportModel().LoadById<ReportModel>(report.ID);
+
+                if (existing != null)
+                {
+                    this.reportService.CheckHasPermittedCategory(existing);
+                }
             }
 
             this.reportService.CheckHasPermittedCategory(report);
@@ -416,7 +436,7 @@ namespace ReportModuleApi.Api
                         }
                         catch
                         {
-
+                            reportRecord.ExcelTemplates.Add(null);
                         }
                     }
                 }
@@ -521,6 +541,36 @@ namespace ReportModuleApi.Api
 
             foreach (var datasourceRecord in reportExport.DatasourceRecords)
             {
+                this.reportService.CheckHasPermittedCategory(datasourceRecord.ImportObject);
+
+                if (datasourceRecord.ReplacedName != null)
+                {
+                    Datasource existingDatasource = new Datasource().GetList<Datasource>(new Dictionary<string, dynamic> { { "Name", datasourceRecord.ReplacedName } }).FirstOrDefault();
+
+                    if (existingDatasource != null)
+                    {
+                        this.reportService.CheckHasPermittedCategory(existingDatasource);
+                    }
+                }
+            }
+
+            foreach (var reportRecord in reportExport.ReportRecords)
+            {
+                this.reportService.CheckHasPermittedCategory(reportRecord.ImportObject);
+
+                if (reportRecord.ReplacedName != null)
+                {
+                    ReportModel existingReport = new ReportModel().GetList<ReportModel>(new Dictionary<string, dynamic> { { "Name", reportRecord.ReplacedName } }).FirstOrDefault();
+
+                    if (existingReport != null)
+                    {
+                        this.reportService.CheckHasPermittedCategory(existingReport);
+                    }
+                }
+            }
+
+            foreach (var datasourceRecord in reportExport.DatasourceRecords)
+            {
                 ImportDatasource(datasourceRecord, reportExport.ReportRecords);
             }
 
@@ -542,7 +592,7 @@ namespace ReportModuleApi.Api
             {
                 Datasource existingDatasource = new Datasource().GetList<Datasource>(new Dictionary<string, dynamic> { { "Name", datasourceRecord.ReplacedName } }).FirstOrDefault();
 
-                datasource.ID = existingDatasource.ID;
+                datasource.ID = existingDatasource != null ? existingDatasource.ID : -1;
             }
             else
             {
@@ -637,7 +687,7 @@ namespace ReportModuleApi.Api
             {
                 ReportModel existingReport = new ReportModel().GetList<ReportModel>(new Dictionary<string, dynamic> { { "Name", reportRecord.ReplacedName } }).FirstOrDefault();
 
-                report.ID = existingReport.ID;
+                report.ID = existingReport != null ? existingReport.ID : -1;
             }
             else
             {
