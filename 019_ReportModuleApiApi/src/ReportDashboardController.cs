@@ -37,7 +37,7 @@ namespace ReportModuleApi.Api { [RoutePrefix("api/reportdashboard")] [EnableCors
         [Authorization] [HttpGet] [Route("GetDataSources")] public HttpResponseMessage GetDataSources() { var dashboardData = DashboardConfigurator.Default.DataSourceStorage; var items = dashboardData.GetDataSourcesID().Select(id => { var sqlDS = new SqlDataSource(); sqlDS.LoadFromXml(dashboardData.GetDataSource(id).Root); return (new { KEY = id, Value = sqlDS.Name }); }).ToList<object>(); return JsonResponse(items, System.Net.HttpStatusCode.OK);
         }
 
-        [Authorization] [HttpGet] [Route("SetHomeDashboard")] public HttpResponseMessage SetHomeDashboard(string dashboardtag, long category = -1) { if (category != -1) { reportService.CheckCategoryPermitted(category); } var settings = new ReportSettings(); settings.Load(); var homeDashboardDic = settings.HomeDashboard != null ? JsonConvert.DeserializeObject<Dictionary<long, string>>(settings.HomeDashboard) : new Dictionary<long, string>(); string catDash; if (homeDashboardDic.TryGetValue(category, out catDash)) { homeDashboardDic[category] = dashboardtag; } else { homeDashboardDic.Add(category, dashboardtag); }
+        [Authorization] [HttpGet] [Route("SetHomeDashboard")] public HttpResponseMessage SetHomeDashboard(string dashboardtag, long category = -1) { if (category != -1) { reportService.CheckCategoryPermitted(category); } else { category = 0; } var settings = new ReportSettings(); settings.Load(); var homeDashboardDic = settings.HomeDashboard != null ? JsonConvert.DeserializeObject<Dictionary<long, string>>(settings.HomeDashboard) : new Dictionary<long, string>(); string catDash; if (homeDashboardDic.TryGetValue(category, out catDash)) { homeDashboardDic[category] = dashboardtag; } else { homeDashboardDic.Add(category, dashboardtag); }
 
             settings.HomeDashboard = JsonConvert.SerializeObject(homeDashboardDic); settings.Save(); return JsonResponse("Home dashboard successfully set.", System.Net.HttpStatusCode.OK);
         }
@@ -60,7 +60,7 @@ namespace ReportModuleApi.Api { [RoutePrefix("api/reportdashboard")] [EnableCors
             long? category = null,
             bool includeReports = true) {
             IEnumerable<ReportDashboard> dashboards; if (category == null) { dashboards = reportService.FilterByPermittedCategories(new ReportDashboard().GetList<ReportDashboard>()); }
-            else { dashboards = new ReportDashboard().GetList<ReportDashboard>(new Dictionary<string, object> { { "Category", category.Value } }); }
+            else { reportService.CheckCategoryPermitted(category.Value); dashboards = new ReportDashboard().GetList<ReportDashboard>(new Dictionary<string, object> { { "ReportingCategory", category.Value } }); }
 
             var homelist = dashboards.Select(r => new { KEY = r.Name, Value = r, ReportType = "Dashboard", Name = r.Name }).Cast<object>(); if (includeReports) { IEnumerable<ReportModel> reports; if (category == null) { reports = reportService.FilterByPermittedCategories(new ReportModel().GetList<ReportModel>(new Dictionary<string, object> { { "Unfinished", false } })); }
                 else { reports = new ReportModel().GetList<ReportModel>(new Dictionary<string, object> { { "Unfinished", false }, { "ReportingCategory", category.Value } }); }
