@@ -100,6 +100,15 @@ namespace ReportModuleApi.Api
 
             reportService.CheckHasPermittedCategory(datasource);
 
+            var storedFilter = new ReportFilter().GetList<ReportFilter>(new Dictionary<string, object>() {
+                { "ID", reportFilter.ID }
+            }).FirstOrDefault();
+
+            if (storedFilter != null)
+            {
+              reportService.CheckHasPermittedCategory(new Datasource().LoadById<Datasource>(storedFilter.Datasource));
+            }
+
             // Delete lookup if axists and not needed
             try
             {
@@ -120,7 +129,6 @@ namespace ReportModuleApi.Api
             {
               if (reportFilter.Lookup > 0 && reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.Lookup && reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.MultiLookup)
               {
-                new ReportLookup().LoadById<ReportLookup>(reportFilter.Lookup).Delete();
                 reportFilter.Lookup = 0;
               }
             } catch {}
@@ -147,6 +155,15 @@ namespace ReportModuleApi.Api
 
               reportService.CheckHasPermittedCategory(datasource);
 
+              var storedFilter = new ReportFilter().GetList<ReportFilter>(new Dictionary<string, object>() {
+                  { "ID", filter.ID }
+              }).FirstOrDefault();
+
+              if (storedFilter != null)
+              {
+                reportService.CheckHasPermittedCategory(new Datasource().LoadById<Datasource>(storedFilter.Datasource));
+              }
+
               filter.Save(false);
             }
 
@@ -158,6 +175,10 @@ namespace ReportModuleApi.Api
         [Route("CreateDbLoginFilter")]
         public HttpResponseMessage CreateDbLoginFilter(long datasourceId)
         {
+          var datasource = new Datasource().LoadById<Datasource>(datasourceId);
+
+          reportService.CheckHasPermittedCategory(datasource);
+
           // Check if already exists
           var existing = new ReportFilter().GetList<ReportFilter>(new Dictionary<string, object>() {
               { "FieldName", "##DbLogin##" },
