@@ -48,7 +48,8 @@ namespace ReportModuleApi.Api
         [HttpGet, Route("Get")]
         public HttpResponseMessage Get()
         {
-            var result = new ReportLayout().GetList<ReportLayout>();
+            var permittedReports = reportService.FilterByPermittedCategories(new ReportModel().GetList<ReportModel>()).ToList();
+            var result = new ReportLayout().GetList<ReportLayout>().Where(l => permittedReports.Any(r => r.ID == l.Report)).ToList();
             return JsonResponse(result);
         }
 
@@ -119,6 +120,12 @@ namespace ReportModuleApi.Api
             {
                 throw new ArgumentNullException("reportLayout");
             }
+            if (reportLayout.ID > 0)
+            {
+                var existingLayout = new ReportLayout().GetList<ReportLayout>(new Dictionary<string, object> { { "ID", reportLayout.ID } }).FirstOrDefault();
+                if (existingLayout != null)
+                    reportService.CheckHasPermittedCategory(new ReportModel().LoadById<ReportModel>(existingLayout.Report));
+            }
             ReportModel report = new ReportModel().LoadById<ReportModel>(reportLayout.Report);
             reportService.CheckHasPermittedCategory(report);
             reportLayout.Save(false);
@@ -186,6 +193,7 @@ namespace ReportModuleApi.Api
             if (reportLayoutId > 0)
             {
                 ReportLayout reportLayout = new ReportLayout().LoadById<ReportLayout>(reportLayoutId);
+                this.reportService.CheckHasPermittedCategory(new ReportModel().LoadById<ReportModel>(reportLayout.Report), Core);
                 layoutData = reportLayout.LayoutData;
                 layoutName = layoutName ?? reportLayout.LayoutName;
             }
