@@ -96,6 +96,15 @@ namespace ReportModuleApi.Api
                 throw new ArgumentNullException("reportTask");
             }
 
+            var existing = new ReportTask().GetList<ReportTask>(new Dictionary<string, object>() {
+                { "ID", reportTask.ID }
+            }).FirstOrDefault();
+
+            if (existing != null)
+            {
+                reportService.CheckHasPermittedCategory(new ReportModel().LoadById<ReportModel>(existing.Report));
+            }
+
             var report = new ReportModel().LoadById<ReportModel>(reportTask.Report);
 
             reportService.CheckHasPermittedCategory(report);
