@@ -97,7 +97,7 @@ namespace TaskModule.API
         [HttpPost]
         [Authorization(Permissions.TASK_OWN)]
         [Route("AddTask")]
-        public HttpResponseMessage AddTask([FromBody] long taskTypeId, [FromBody] string name, [FromBody] string description, [FromBody] long parentTaskId = 0)
+        public HttpResponseMessage AddTask(long taskTypeId, string name, string description, long parentTaskId = 0)
         {
             ActionResult<bool> result = service.AddTask(taskTypeId, name, description, AuthenticatedUser.ID, parentTaskId);
 
