@@ -118,7 +118,11 @@ namespace Evoflow.Api.Api
 			// FullyAuthorizedEvent is accessed through the type, so the handler is attached before
 			// OnStartFlow runs and is in place if the event is raised during the start.
 			FlowStatus.FullyAuthorizedEvent += FlowStatus_FullyAuthorizedEvent;
-			fs.OnStartFlow(new EventArgs());
+			try {
+				fs.OnStartFlow(new EventArgs());
+			} finally {
+				FlowStatus.FullyAuthorizedEvent -= FlowStatus_FullyAuthorizedEvent;
+			}
 			return JsonResponse(fs, HttpStatusCode.OK);
 		}
 
