@@ -25,7 +25,7 @@ namespace EvolutionLibrary.Contracts.Services.Supplier
 			// null.
 			var result = EvolutionCoreProvider.CoreFetcher().Database.FillTable(@"
 				SELECT people.iPeopleID ,vendor.* FROM Vendor vendor
-				left join _rtblPeopleLinks people on iDebtorID = DCLink");
+				left join _rtblPeopleLinks people on iDebtorID = DCLink and people.cModule = 'AP'");
 
 			return result.MapTo<EvolutionSupplier>();
 		}
