@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using Evoflow;
+using Lordenix.Security.UserManagement;
+using Moq;
 using Xunit;
 
 namespace Program.Tests.Evoflow
@@ -55,6 +57,44 @@ namespace Program.Tests.Evoflow
             Assert.Equal("", error);
             Assert.Equal(moves ? 1 : 0, status.CurrentStep);
             Assert.Equal(moves ? 41 : 0, status.IncidentId);
+        }
+
+        [Theory]
+        [InlineData(7, false, true)]  // the step's agent
+        [InlineData(8, false, false)] // not an approver of the step
+        [InlineData(8, true, true)]   // a super admin
+        public void CanRejectOnlyForAnApproverOrASuperAdmin(int userId, bool superAdmin, bool canReject)
+        {
+            var fake = FakeDatabase.Install();
+            fake.Scalars = (query, values) =>
+                query.Contains("COUNT(*)") ? 2
+                : query.Contains("iWorkflowStatusID from _btblCMWorkFlowMembers") ? 5
+                : (object)null;
+            fake.Tables = (query, values) =>
+                query.Contains("from _btblCMWorkflow where") ? FakeDatabase.Table(new[] { "idWorkflow", "cName", "cDescription" }, new object[] { 12, "Budget", "" })
+                : query.Contains("from _btblCMWorkflowStatus") ? FakeDatabase.Table(new[] { "idWorkflowStatus", "cStatusCode", "cDescription" }, new object[] { 5, "MGR", "Manager" })
+                : query.Contains("SELECT cAgentType, iAgentID") ? FakeDatabase.Table(new[] { "cAgentType", "iAgentID" }, new object[] { "A", 7 })
+                : null;
+            var user = new Mock<IUser>();
+            user.SetupGet(u => u.ID).Returns(userId);
+            user.SetupGet(u => u.IsSuperAdmin).Returns(superAdmin);
+            var status = new FlowStatus(fake.Core) { WorkflowId = 12, ObjectID = 3, CategoryID = 2, RequesterId = 99 };
+
+            Assert.Equal(canReject, status.CanReject(user.Object));
+        }
+
+        [Fact]
+        public void InitializeDatabaseCreatesOnlyTheMissingView()
+        {
+            var fake = FakeDatabase.Install();
+            fake.Scalars = (query, values) =>
+                values.ContainsKey("@tableName") ? ((string)values["@tableName"] == "AgentGroupView" ? 0 : 1) : (object)null;
+
+            FlowManager.InitializeDatabase(false, fake.Core);
+
+            var created = fake.Executed.FindAll(e => e.Key.Contains("CREATE VIEW"));
+            Assert.Single(created);
+            Assert.Contains("AgentGroupView", created[0].Key);
         }
 
         [Theory]

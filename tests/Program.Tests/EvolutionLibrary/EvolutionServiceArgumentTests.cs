@@ -4,11 +4,15 @@ using Lordenix;
 using Lordenix.Data.Databases;
 using Moq;
 using Xunit;
+using System.Data;
 using EvolutionLibrary._7._00.Services.Customer;
+using EvolutionLibrary._7._00.Services.DeliveryAddress;
 using EvolutionLibrary._7._00.Services.GlAccount;
+using EvolutionLibrary._7._00.Services.Project;
 using EvolutionLibrary._7._00.Services.Supplier;
 using EvolutionLibrary.Contracts.Helpers;
 using EvolutionLibrary.Contracts.Models.Customer;
+using EvolutionLibrary.Contracts.Models.DeliveryAddress;
 using EvolutionLibrary.Contracts.Models.Supplier;
 using EvolutionLibrary.Contracts.Exceptions;
 using EvolutionLibrary.Contracts.Models.GlAccount;
@@ -98,6 +102,50 @@ namespace Program.Tests.EvolutionLibrary
             var error = Record.Exception(() => new SupplierService().Update(5, new EvolutionSupplier { Account = "S001", Name = "Water Works" }));
 
             Assert.IsNotType<EvolutionLibraryValidationException>(error);
+        }
+
+        /// <summary>
+        /// A delivery address updated by id with its own code is not its own duplicate.
+        /// </summary>
+        [Fact]
+        public void UpdateDeliveryAddress_KeepingItsCode_IsNotADuplicate()
+        {
+            var database = new Mock<IDatabaseObject>();
+            database.Setup(d => d.RunScalar<int>(It.Is<string>(q => q.Contains("_etblDelAddressCode")), It.IsAny<Dictionary<string, object>>()))
+                .Returns((string query, Dictionary<string, object> values) => Convert.ToInt64(values["@deliveryAddressId"]) == 5 ? 0 : 1);
+            EvolutionCoreProvider.CoreFetcher = () => new LordenixCore("test") { Database = database.Object };
+
+            new DeliveryAddressService().Update(5, new EvolutionDeliveryAddress { DeliveryAddressCode = "MAIN" });
+
+            database.Verify(d => d.RunScalar(It.Is<string>(q => q.Contains("_AS_AddUpdateDeliveryAddress")), It.IsAny<Dictionary<string, object>>()));
+        }
+
+        /// <summary>
+        /// A top-level project is refused only while it has subprojects.
+        /// </summary>
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public void DeleteProject_TopLevelIsRefusedOnlyWithSubprojects(bool hasSubprojects, bool deleted)
+        {
+            var level = new DataTable();
+            level.Columns.Add("ProjectLevel", typeof(int));
+            level.Rows.Add(1);
+            var children = new DataTable();
+            children.Columns.Add("Child", typeof(int));
+            if (hasSubprojects)
+            {
+                children.Rows.Add(1);
+            }
+            var database = new Mock<IDatabaseObject>();
+            database.Setup(d => d.FillTable(It.Is<string>(q => q.Contains("ProjectLevel")), It.IsAny<Dictionary<string, object>>())).Returns(level);
+            database.Setup(d => d.FillTable(It.Is<string>(q => q.Contains("SubProjectOfLink")), It.IsAny<Dictionary<string, object>>())).Returns(children);
+            EvolutionCoreProvider.CoreFetcher = () => new LordenixCore("test") { Database = database.Object };
+
+            var error = Record.Exception(() => new ProjectService().Delete(7));
+
+            Assert.Equal(deleted, error == null);
+            database.Verify(d => d.Run(It.Is<string>(q => q.Contains("_bspDeleteProject")), It.IsAny<Dictionary<string, object>>()), deleted ? Times.Once() : Times.Never());
         }
 
         [Fact]

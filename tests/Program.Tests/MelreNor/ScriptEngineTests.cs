@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using MelreNor;
 using Xunit;
 
@@ -29,6 +30,26 @@ namespace Program.Tests.MelreNor
 
             Assert.Contains("CS0029", error.ToString());
             Assert.Null(engine.Invoke("broken", "C", "M"));
+        }
+
+        [Fact]
+        public void DeletingACompiledScriptIsNotAnError()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            var engine = new ScriptEngine();
+            var watch = new ScriptWatch(engine, folder, false);
+            var onChanged = typeof(ScriptWatch).GetMethod("OnChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+            var file = Path.Combine(folder, "calc.asascr");
+            File.WriteAllText(file, "namespace S { public class Calc { public int One() { return 1; } } }");
+            try
+            {
+                onChanged.Invoke(watch, new object[] { null, new FileSystemEventArgs(WatcherChangeTypes.Changed, folder, "calc.asascr") });
+                Assert.Equal(1, engine.Invoke("calc", "S.Calc", "One"));
+
+                File.Delete(file);
+                onChanged.Invoke(watch, new object[] { null, new FileSystemEventArgs(WatcherChangeTypes.Deleted, folder, "calc.asascr") });
+            }
+            finally { Directory.Delete(folder, true); }
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using Lordenix.Helpers;
+using ReportContracts.Enums;
 using ReportContracts.Models;
 using ReportModuleApi.Api;
 using Xunit;
@@ -83,6 +84,39 @@ namespace Program.Tests.Reports
 
             Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
             Assert.Single(db.Rows("_as_RPM_Datasource"));
+        }
+
+        [Fact]
+        public void ImportReports_WithAReplacedNameMatchingNoReport_AddsTheReport()
+        {
+            var export = new ReportExport();
+            export.ReportRecords.Add(new ImportRecord<ReportModel>(new ReportModel(db.Core) { Name = "Budget", ReportingCategory = 1L }) { ReplacedName = "Gone" });
+
+            new ReportController().ImportReports(export);
+
+            Assert.Equal("Budget", db.Rows("_as_RPM_ReportModel").Single()["Name"]);
+        }
+
+        [Fact]
+        public void HomeDashboard_SetWithoutCategory_IsReadBackWithoutCategory()
+        {
+            var controller = new ReportDashboardController();
+
+            controller.SetHomeDashboard("Overview");
+
+            Assert.Contains("Overview", Body(controller.GetHomeDashboard()));
+        }
+
+        [Fact]
+        public void FilterUpdate_KeepsALookupTheFilterDoesNotUse()
+        {
+            var datasourceId = db.Add("_as_RPM_Datasource", new { Name = "Ledger", ReportingCategory = 1L });
+            var lookupId = db.Add("_as_RPM_ReportLookup", new { Query = "SELECT 1" });
+
+            new ReportFilterController().Update(new ReportFilter(db.Core) { Datasource = datasourceId, FieldName = "##Year##", Lookup = lookupId, Type = ReportParameterTypes.Text });
+
+            Assert.Single(db.Rows("_as_RPM_ReportLookup"));
+            Assert.Equal(0L, Convert.ToInt64(db.Rows("_as_RPM_ReportFilters").Single()["Lookup"]));
         }
     }
 }

@@ -2,6 +2,8 @@ using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
 using System.Web;
+using System.Web.Http;
+using System.Web.Http.Controllers;
 using ElriDex.Enums;
 using ElriDex.MEF;
 using Lordenix.Helpers;
@@ -45,6 +47,15 @@ namespace Program.Tests.TaskApi
 
             Assert.Equal(first, second);
             Assert.Equal("Inspection", db.Rows("_as_TM_TaskType").Single()["Name"]);
+        }
+
+        [Fact]
+        public void AddTask_BindsEveryParameterOfTheRequest()
+        {
+            var config = new HttpConfiguration();
+            var action = new ReflectedHttpActionDescriptor(new HttpControllerDescriptor(config, "ATask", typeof(ATaskController)), typeof(ATaskController).GetMethod("AddTask"));
+
+            Assert.All(config.Services.GetActionValueBinder().GetBinding(action).ParameterBindings, binding => Assert.True(binding.IsValid, binding.ErrorMessage));
         }
 
         [Fact]

@@ -54,5 +54,14 @@ namespace Program.Tests.Workflow
             Assert.Equal(2, renumber.Value["@iSequenceNo"]);
             Assert.Contains(fake.Executed, e => e.Key.Contains("DELETE from  _btblCMWorkflowMembers") && (int)e.Value["@idWorkflowMembers"] == 11);
         }
+
+        [Fact]
+        public void DeleteWfStepOfAMissingStepDeletesNothing()
+        {
+            var fake = FakeDatabase.Install();
+
+            Assert.False(WorkflowStepModel.DeleteWfStep(11));
+            Assert.DoesNotContain(fake.Executed, e => e.Key.Contains("DELETE"));
+        }
     }
 }
