@@ -28,11 +28,8 @@ namespace Program.Tests.Evoflow
             Assert.Equal(expected, condition.Validate(null));
         }
 
-        [Theory]
-        [InlineData(7, 500, true)]   // the step's agent, within the limit: on to step 2 of 2
-        [InlineData(7, 1500, false)] // a flow condition fails: the step stays
-        [InlineData(8, 500, false)]  // not an approver of the step
-        public void NextStepMovesOnOnlyForAnApproverWhenTheConditionsHold(int userId, int amount, bool moves)
+        /// <summary>A two-step workflow 12 whose current step 5 has agent 7; the incident post answers 41.</summary>
+        private static FakeDatabase InstallTwoStepFlow()
         {
             var fake = FakeDatabase.Install();
             fake.Scalars = (query, values) =>
@@ -45,6 +42,16 @@ namespace Program.Tests.Evoflow
                 : query.Contains("from _btblCMWorkflowStatus") ? FakeDatabase.Table(new[] { "idWorkflowStatus", "cStatusCode", "cDescription" }, new object[] { 5, "MGR", "Manager" })
                 : query.Contains("SELECT cAgentType, iAgentID") ? FakeDatabase.Table(new[] { "cAgentType", "iAgentID" }, new object[] { "A", 7 })
                 : null;
+            return fake;
+        }
+
+        [Theory]
+        [InlineData(7, 500, true)]   // the step's agent, within the limit: on to step 2 of 2
+        [InlineData(7, 1500, false)] // a flow condition fails: the step stays
+        [InlineData(8, 500, false)]  // not an approver of the step
+        public void NextStepMovesOnOnlyForAnApproverWhenTheConditionsHold(int userId, int amount, bool moves)
+        {
+            var fake = InstallTwoStepFlow();
             var limit = 1000;
             var status = new FlowStatus(fake.Core) { WorkflowId = 12, ObjectID = 3, CategoryID = 2, RequesterId = 99 };
             status.Conditions = new List<IFlowCondition>
@@ -65,16 +72,7 @@ namespace Program.Tests.Evoflow
         [InlineData(8, true, true)]   // a super admin
         public void CanRejectOnlyForAnApproverOrASuperAdmin(int userId, bool superAdmin, bool canReject)
         {
-            var fake = FakeDatabase.Install();
-            fake.Scalars = (query, values) =>
-                query.Contains("COUNT(*)") ? 2
-                : query.Contains("iWorkflowStatusID from _btblCMWorkFlowMembers") ? 5
-                : (object)null;
-            fake.Tables = (query, values) =>
-                query.Contains("from _btblCMWorkflow where") ? FakeDatabase.Table(new[] { "idWorkflow", "cName", "cDescription" }, new object[] { 12, "Budget", "" })
-                : query.Contains("from _btblCMWorkflowStatus") ? FakeDatabase.Table(new[] { "idWorkflowStatus", "cStatusCode", "cDescription" }, new object[] { 5, "MGR", "Manager" })
-                : query.Contains("SELECT cAgentType, iAgentID") ? FakeDatabase.Table(new[] { "cAgentType", "iAgentID" }, new object[] { "A", 7 })
-                : null;
+            var fake = InstallTwoStepFlow();
             var user = new Mock<IUser>();
             user.SetupGet(u => u.ID).Returns(userId);
             user.SetupGet(u => u.IsSuperAdmin).Returns(superAdmin);
