@@ -101,16 +101,7 @@ namespace Lordenix.Data.Files.Documents
 
 			try
 			{
-				bool exists;
-				if (networkCredentials != null)
-				{
-					using (new NetworkConnection(FullPath, networkCredentials))
-						exists = File.Exists(destFile);
-				}
-				else
-					exists = File.Exists(destFile);
-
-				if (exists)
+				if (FileExists(destFile))
 				{
 					// A name clash inserts a timestamp before the last dot, so "a.pdf" becomes
 					// "a20240101120000.pdf"; a name without a dot gets LastIndexOf -1 and Insert
@@ -161,16 +152,7 @@ namespace Lordenix.Data.Files.Documents
 
 			try
 			{
-				bool exists;
-				if (networkCredentials != null)
-				{
-					using (new NetworkConnection(FullPath, networkCredentials))
-						exists = File.Exists(destFile);
-				}
-				else
-					exists = File.Exists(destFile);
-
-				if (exists)
+				if (FileExists(destFile))
 				{
 					// A name clash becomes "name timestamp.ext"; Replace acts on every match of
 					// the extension text, not just the final one.
@@ -199,6 +181,18 @@ namespace Lordenix.Data.Files.Documents
 			{
 				Core.Dialogs.ShowError(Translation.GetTranslationByKey("DocumentManager.SaveFile.Error", "Fout tijdens het opslaan van document: "), ex);
 			}
+		}
+
+		/// <summary>
+		/// Checks for a file under FullPath, connected to the share when credentials are set.
+		/// </summary>
+		private bool FileExists(string file)
+		{
+			if (networkCredentials == null)
+				return File.Exists(file);
+
+			using (new NetworkConnection(FullPath, networkCredentials))
+				return File.Exists(file);
 		}
 
 		private void SaveDirectory(string dir)
