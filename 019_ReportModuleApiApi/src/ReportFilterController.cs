@@ -112,15 +112,11 @@ namespace ReportModuleApi.Api
             // Delete lookup if axists and not needed
             try
             {
-              var existingReportFilter = new ReportFilter().GetList<ReportFilter>(new Dictionary<string, object>() {
-                  { "ID", reportFilter.ID }
-              }).FirstOrDefault();
-
-              if (existingReportFilter.Lookup > 0)
+              if (storedFilter.Lookup > 0)
               {
-                if (existingReportFilter.Lookup != reportFilter.Lookup || (reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.Lookup && reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.MultiLookup))
+                if (storedFilter.Lookup != reportFilter.Lookup || (reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.Lookup && reportFilter.Type != ReportContracts.Enums.ReportParameterTypes.MultiLookup))
                 {
-                  new ReportLookup().LoadById<ReportLookup>(existingReportFilter.Lookup).Delete();
+                  new ReportLookup().LoadById<ReportLookup>(storedFilter.Lookup).Delete();
                 }
               }
             } catch {}
