@@ -12,19 +12,19 @@ export MONO_IOMAP=all
 out() { echo "$1/bin/Release"; }
 
 rm -rf "$SITE"; mkdir -p "$SITE/bin"
-cp 013_BudgetModule/site/Global.asax "$SITE/"
+cp BudgetModule/site/Global.asax "$SITE/"
 sed -e "s/@SQL_PORT@/$SQL_PORT/g" -e "s/@LICENCE_PORT@/$LICENCE_PORT/g" -e "s/@SECRET@/$SECRET/g" \
-  013_BudgetModule/site/Web.config > "$SITE/Web.config"
-cp "$(out 013_BudgetModule)"/*.dll "$SITE/bin/"
+  BudgetModule/site/Web.config > "$SITE/Web.config"
+cp "$(out BudgetModule)"/*.dll "$SITE/bin/"
 module() { local name=$1 dir=$2; shift 2; mkdir -p "$SITE/confusedModules/$name"
   for f in "$@"; do cp "$(out "$dir")/$f" "$SITE/confusedModules/$name/"; cp -n "$(out "$dir")/$f" "$SITE/bin/"; done; }
-module Diagnostics 008_DiagnosticsBLL Diagnostics.BLL.dll
-module TaskModule 020_TaskModuleAPI TaskModule.API.dll TaskModule.BLL.dll
-module ReportModule 019_ReportModuleApiApi ReportModuleApi.Api.dll ReportContracts.dll DevExpress.Stub.dll DocumentFormat.OpenXml.dll
-module ReportModule 021_ReportModuleApiMEF ReportModuleApi.MEF.dll
-module DimensionBackEnd 001_DimensionBackEnd DimensionBackEnd.dll
-module WorkflowManagement 017_WorkflowManagementBLL WorkflowManagement.BLL.dll
-module EvolutionLibrary 010_EvolutionLibrary720Factories EvolutionLibrary.Contracts.dll EvolutionLibrary.700.Services.dll EvolutionLibrary.720.Factories.dll Pastel.Evolution.dll
+module Diagnostics DiagnosticsBLL Diagnostics.BLL.dll
+module TaskModule TaskModuleAPI TaskModule.API.dll TaskModule.BLL.dll
+module ReportModule ReportModuleApiApi ReportModuleApi.Api.dll ReportContracts.dll DevExpress.Stub.dll DocumentFormat.OpenXml.dll
+module ReportModule ReportModuleApiMEF ReportModuleApi.MEF.dll
+module DimensionBackEnd DimensionBackEnd DimensionBackEnd.dll
+module WorkflowManagement WorkflowManagementBLL WorkflowManagement.BLL.dll
+module EvolutionLibrary EvolutionLibrary720Factories EvolutionLibrary.Contracts.dll EvolutionLibrary.700.Services.dll EvolutionLibrary.720.Factories.dll Pastel.Evolution.dll
 ln -s bin "$SITE/Bin"
 
 pids=()
