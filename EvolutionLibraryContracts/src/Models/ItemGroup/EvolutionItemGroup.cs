@@ -4,8 +4,7 @@ using EvolutionLibrary.Contracts.Models.BaseClasses;
 namespace EvolutionLibrary.Contracts.Models.ItemGroup
 {
 	/// <summary>
-	/// Maps to GrpTbl keyed on IdgrpTbl. The class adds no members of its own, so only the base
-	/// model fields are mapped.
+	/// Maps to GrpTbl keyed on IdgrpTbl; its columns stand in EvolutionItemGroup.GrpTblColumns.cs.
 	/// </summary>
 	[EvoDBTableAttribute("GrpTbl", KeyFieldName = "IdgrpTbl", ParentTableName = null, SequenceFieldName = null)]
 	public partial class EvolutionItemGroup : BaseEvolutionModel
