@@ -40,7 +40,7 @@ namespace BudgetModule.Controllers.Budgeting
 			// Posted with a body rather than as a query so the caller can send the whole key set
 			// in one request.
 			var result = GetController().GetForKeys(keysModel);
-			return JsonResponse((object)result, HttpStatusCode.OK);
+			return JsonResponse(result, HttpStatusCode.OK);
 		}
 
 		[HttpGet]
