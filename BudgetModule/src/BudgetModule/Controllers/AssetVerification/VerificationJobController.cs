@@ -65,8 +65,8 @@ namespace BudgetModule.Controllers.AssetVerification
         [Authorization("f1db4645-12fe-494a-b87a-1ae5a9bc7e27")]
         public HttpResponseMessage AssignToUser(long userId, [FromBody]long[] jobIdList )
         {
-            HttpResponseMessage firstFailedResult = null;
-            HttpResponseMessage lastSuccessResult = null;
+            HttpResponseMessage lastFailedResult = null;
+            HttpResponseMessage lastResult = null;
             // Each job is saved on its own. There is no rollback, so a failure partway leaves
             // earlier assignments stored.
             foreach (var jobId in jobIdList)
@@ -80,20 +80,20 @@ namespace BudgetModule.Controllers.AssetVerification
                 item.AssignedByUserId = AuthenticatedUser.ID;                        
                 // Uses server local time, not UTC.
                 item.AssignedDate = DateTime.Now;
-                lastSuccessResult = this.JsonResponse<VerificationJob>(
+                lastResult = this.JsonResponse<VerificationJob>(
                     GetController().Save(item),
                     System.Net.HttpStatusCode.OK,
                     System.Net.HttpStatusCode.BadRequest
                 );
-                if(!lastSuccessResult.IsSuccessStatusCode)
+                if(!lastResult.IsSuccessStatusCode)
                 {
-                    firstFailedResult = lastSuccessResult;                    
+                    lastFailedResult = lastResult;                    
                 }
             }
-            // Despite the name, failedResult keeps the last failure, not the first, because every
+            // lastFailedResult keeps the last failure, not the first, because every
             // failure overwrites it. With any failure that response is returned. Otherwise the
             // response of the last job is returned, and for an empty list the result is null.
-            return firstFailedResult ?? lastSuccessResult;
+            return lastFailedResult ?? lastResult;
 
         }
 
