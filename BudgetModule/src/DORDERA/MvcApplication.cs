@@ -138,7 +138,7 @@ namespace DORDERA
             // What UseSqlServerStorage does; its overloads name a type of Hangfire.Core's net4x build
             // that the referenced netstandard2.0 build lacks, so the call cannot bind here.
             Hangfire.GlobalConfiguration.Configuration.UseStorage(new SqlServerStorage(budgetModuleConnectionString, options));
-            ScheduleHelper hf = new ScheduleHelper();
+            ScheduleHelper scheduleHelper = new ScheduleHelper();
             if (timeOfDay.Length > 0)
             {
 
@@ -150,7 +150,7 @@ namespace DORDERA
 
                     // The fixed job id makes each restart update the same recurring job instead of
                     // adding a duplicate.
-                    RecurringJob.AddOrUpdate("PMS_Scheduled_email", () => hf.CheckScheduledItems(budgetModuleConnectionString, applicationName), Cron.Daily(hour, minute));
+                    RecurringJob.AddOrUpdate("PMS_Scheduled_email", () => scheduleHelper.CheckScheduledItems(budgetModuleConnectionString, applicationName), Cron.Daily(hour, minute));
                     
                 }                
             }
