@@ -42,9 +42,9 @@ namespace BudgetModule.MEF.UpdateScripts.Version_2._1._0._0
         /// </summary>
         public override bool CanRunUpdateScripts()
         {
-            var sm0 = new SegmentModelAllVersions();
-            var ae0 = new AccountExtension();
-            var ae = new AccountExtensionAllVersions();
+            var segmentModelAllVersions = new SegmentModelAllVersions();
+            var accountExtension = new AccountExtension();
+            var accountExtensionAllVersions = new AccountExtensionAllVersions();
             
             return true;
         }
