@@ -34,8 +34,8 @@ namespace BudgetModule.MEF.UpdateScripts.Version_1._06._04
             // Saving here is a side effect of the gate itself, so ValidateAccounts is written
             // every time this check runs, before any script, and even though the script list is
             // empty.
-            Settings set = new() { ValidateAccounts = true };
-            set.Save();
+            Settings settings = new() { ValidateAccounts = true };
+            settings.Save();
 
             return true;//run all
         }
