@@ -24,7 +24,7 @@ namespace BudgetModule.Controllers.AssetVerification
     public class ExceptionLogController : BaseApiController
     {
       
-        #region RPOXIED METHODS
+        #region PROXIED METHODS
         [HttpPost]
         [Route("SaveExceptions")]
         [Authorization("a2eac809-e706-4914-b704-97db6ee78357")]
