@@ -97,10 +97,9 @@ namespace BudgetModule.Controllers.AssetVerification
         [ModuleLicense("AV")]
         public HttpResponseMessage GetAssetStateLookupValues()
         {
-            // Returns only the states flagged ShowInLookups. The local name does not match the
-            // type it holds.
-            var recommendationTypes = new AssetState().GetList<AssetState>(new Dictionary<string, object>() { {"ShowInLookups",true} });
-            return this.JsonResponse(recommendationTypes, System.Net.HttpStatusCode.OK);
+            // Returns only the states flagged ShowInLookups.
+            var lookupStates = new AssetState().GetList<AssetState>(new Dictionary<string, object>() { {"ShowInLookups",true} });
+            return this.JsonResponse(lookupStates, System.Net.HttpStatusCode.OK);
         }
 
         /// <summary>
