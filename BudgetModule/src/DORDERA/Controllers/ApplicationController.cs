@@ -18,7 +18,7 @@ using Evoflow.Models;
 using Hangfire.SqlServer;
 using Lordenix.DataAwareObject;
 
-namespace DORDERA.Ctonrollers
+namespace DORDERA.Controllers
 {
 	/// <summary>
 	/// Controller for application information.
