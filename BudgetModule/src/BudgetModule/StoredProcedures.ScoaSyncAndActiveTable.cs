@@ -9,7 +9,7 @@ namespace BudgetModule
     {
 
         #region //MSCOA SYNC 2023 2024 default - see updated sync below:
-        #region //this script is not used - use it to update the all versions tables- as explain in MUN-4911
+        #region //this script is not used - use it to update the all versions tables
         /// <summary>
         /// This Stored proc copies all the current accounts and segments in the all version tables (needed for the new MSCOA year)
         /// </summary>
