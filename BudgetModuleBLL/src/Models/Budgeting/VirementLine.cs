@@ -56,7 +56,7 @@ namespace BudgetModule.BLL.Models.Budgeting
                 { "@Year", date.Year },
                 { "@Month", date.Month }
             });
-            return periodId == null || periodId == DBNull.Value ? (int?)null : Convert.ToInt32(periodId);
+            return periodId == null || periodId == DBNull.Value ? null : Convert.ToInt32(periodId);
         }
     }
 }
