@@ -45,7 +45,7 @@ namespace BudgetModule.BLL.Models.Budgeting
 			{
 				var core = Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher();
 				// Yields an empty string when no period year matches.
-				var year = ((object)core.Database.RunScalar("SELECT cYearDescription FROM _etblPeriodYear WHERE idYear = @Year", new Dictionary<string, object> { { "@Year", this.BudgetYear.YearId } }))?.ToString() ?? string.Empty;
+				var year = core.Database.RunScalar("SELECT cYearDescription FROM _etblPeriodYear WHERE idYear = @Year", new Dictionary<string, object> { { "@Year", this.BudgetYear.YearId } })?.ToString() ?? string.Empty;
 				return year;
 			}
 		}
@@ -64,8 +64,8 @@ namespace BudgetModule.BLL.Models.Budgeting
 				var core = Lordenix.Helpers.ModelCoreProviderHelper.CoreFetcher();
 				// Looked up on every read; empty when no account matches AccountId.
 				var sql = "SELECT Account FROM accounts WHERE AccountLink = @AccountId";
-				var accountName = ((object)core.Database.RunScalar(sql,
-					new Dictionary<string, object> { { "@AccountId", this.AccountId } }))?.ToString() ?? string.Empty;
+				var accountName = core.Database.RunScalar(sql,
+					new Dictionary<string, object> { { "@AccountId", this.AccountId } })?.ToString() ?? string.Empty;
 
 				return accountName;
 			}
