@@ -67,7 +67,7 @@ namespace BudgetModule.BLL.Models.PMS
             });
             // Inactive delegations map to zero instead of being dropped, so user id zero can
             // appear in the list.
-            var delegatedByDelegeteeUserIds = delegatedByDelegatee.Select(e => e.Active ? e.DelegatorUserId : 0) as IEnumerable<long>;
+            var delegatedByDelegeteeUserIds = delegatedByDelegatee.Select(e => e.Active ? e.DelegatorUserId : 0);
             // The rater passes as owner if they are the responsible person or an active delegate
             // of that person; otherwise they must be a panel member.
             if (!(kpi.ResponsiblePersonId== this.RatedByUserId || delegatedByDelegeteeUserIds.Contains(kpi.ResponsiblePersonId))) // Considers own ratings
