@@ -161,8 +161,7 @@ namespace BudgetModule.BLL.Services.AssetVerification
 			switch (type)
 			{
 				case Enums.Enums.AssetVerificationActionType.LocationChanged:
-					// The cast throws if the verification has no current location.
-					asset.ILocationNo = (long)assetVerification.CurrentLocationId;
+					asset.ILocationNo = assetVerification.CurrentLocationId;
 					break;
 				case Enums.Enums.AssetVerificationActionType.StateChanged:
 					// The ERP stores the condition by its name, not by the DORDERA state id.
