@@ -47,8 +47,7 @@ namespace BudgetModule.BLL.Services.AssetVerification
 		/// </summary>
 		public void CheckStateAndLocation(BLL.Models.AssetVerification.AssetVerification assetVerification)
 		{
-			// Throws if AssetId is null, because of the cast to long.
-			EvolutionFixedAsset evoAsset = EvolutionFactoryHelper.GetFactory().GetFixedAssetService().Get((long)assetVerification.AssetId);
+			EvolutionFixedAsset evoAsset = EvolutionFactoryHelper.GetFactory().GetFixedAssetService().Get(assetVerification.AssetId);
 			AssetState foundState = new AssetState().LoadById(assetVerification.AssetStateId);
 
 			//Check state
@@ -67,7 +66,7 @@ namespace BudgetModule.BLL.Services.AssetVerification
 				}
 			}
 			//Check location
-			if (!evoAsset.ILocationNo.Equals((long)assetVerification.CurrentLocationId))
+			if (!evoAsset.ILocationNo.Equals(assetVerification.CurrentLocationId))
 			{
 				AssetActionLink link = new AssetActionLink
 				{
