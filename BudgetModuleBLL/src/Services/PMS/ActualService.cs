@@ -61,7 +61,7 @@ namespace BudgetModule.BLL.Services.PMS
             var myDelegatorUserIds = myDelegations.Select(e =>
                 e.Active && (e.AssignType == Enums.Enums.DelegationAssignType.All || e.AssignType == Enums.Enums.DelegationAssignType.KpiActual)
                     ? e.DelegatorUserId
-                    : (long)0).AsEnumerable();
+                    : 0).AsEnumerable();
 
             // Users who are members of the current workflow step of the matching batch, where that
             // step is marked editable, may also submit. Group members are expanded through the
