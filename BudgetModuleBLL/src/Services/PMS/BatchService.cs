@@ -62,7 +62,7 @@ namespace BudgetModule.BLL.Services.PMS
             var success = status.Reject((int)user.EvolutionUserId, reason, 1, ModelCoreProviderHelper.CoreFetcher().Database);
             if (success)
             {
-                ((Lordenix.DataAwareObject.DataAwareObject)status).Save(false);
+                status.Save(false);
 
                 // A successful rejection sends the batch back to New so it can be edited and
                 // resubmitted. On failure nothing on the batch is saved.
