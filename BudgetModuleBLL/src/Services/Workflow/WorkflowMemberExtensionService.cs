@@ -73,7 +73,7 @@ WHERE FS.CategoryID = @categoryId AND FS.ObjectID = @objectId)", paramDictionary
 DELETE FROM _as_WF_FlowStatus
 WHERE CategoryID = @categoryId AND ObjectID = @objectId", paramDictionary);
 
-            var newFlowStatus = new FlowStatus(new Evoflow.Workflow((long)(model.WorkflowID), Core.Database), Core.Database);
+            var newFlowStatus = new FlowStatus(new Evoflow.Workflow(model.WorkflowID, Core.Database), Core.Database);
 
             newFlowStatus.SaveToDatabase(model.ObjectID, model.CategoryID, (int)FlowManagement.GetUserID(user), (int)FlowManagement.GetUserID(user), Core.Database);
             newFlowStatus.OnStartFlow(new EventArgs());
