@@ -71,8 +71,7 @@ namespace BudgetModule.BLL.Helpers
 			try
 			{
 				Task.WaitAll(task);
-				var dataTable = task.Result;
-				return dataTable;
+				return task.Result;
 			}
 			finally
 			{
