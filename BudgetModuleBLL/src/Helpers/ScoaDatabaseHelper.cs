@@ -32,8 +32,7 @@ namespace BudgetModule.BLL.Helpers
 		{
 
 			var connectionStringBuilder = new SqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings["ScoaConnection"].ConnectionString);
-			var dep = new SQLDatabaseObjectParallel(core, connectionStringBuilder.DataSource, connectionStringBuilder.ConnectionString);
-			return dep;
+			return new SQLDatabaseObjectParallel(core, connectionStringBuilder.DataSource, connectionStringBuilder.ConnectionString);
 		}
 
 		public Lordenix.LordenixCore GetScoaCore()
@@ -298,8 +297,7 @@ WHERE SCOAId = @ScoaId";
 			var dataTable = scoaDb.FillTable(query, new Dictionary<string, object>() { { "ScoaId", scoaId } });
 			if (dataTable.Rows.Count > 0)
 			{
-				var row = dataTable.Rows[0];
-				return row;
+				return dataTable.Rows[0];
 			}
 			else
 				return null;
