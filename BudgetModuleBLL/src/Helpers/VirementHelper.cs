@@ -118,8 +118,7 @@ AND Year.BudgetTypeId = @BudgetTypeId");
 				}
 			}
 
-			var table = Core.Database.FillTable(query.ToString(), queryParams);
-			return table;
+			return Core.Database.FillTable(query.ToString(), queryParams);
 
 		}
 
