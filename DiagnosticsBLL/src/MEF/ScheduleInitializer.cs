@@ -63,11 +63,11 @@ namespace Diagnostics.BLL.MEF
                     createTables(lordenixCore);
                     // Hangfire stores the method and its connection string argument;
                     // DeleteInvalidJobs relies on both the method name and that argument.
-                    Expression<Action> demoJobBack = () => this.HandleDiagnostics(serverInfo.ConnectionString);
+                    Expression<Action> diagnosticsJobBack = () => this.HandleDiagnostics(serverInfo.ConnectionString);
                     var backConnect = new SqlConnectionStringBuilder(serverInfo.ConnectionString);
                     // The job ID is the data source plus the catalog, so adding the same database
                     // again updates its existing job.
-                    RecurringJob.AddOrUpdate(backConnect.DataSource + " " + backConnect.InitialCatalog, demoJobBack, Cron.Minutely);
+                    RecurringJob.AddOrUpdate(backConnect.DataSource + " " + backConnect.InitialCatalog, diagnosticsJobBack, Cron.Minutely);
                 }
                 catch (Exception ex)
                 {
