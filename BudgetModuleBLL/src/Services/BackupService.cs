@@ -3,6 +3,7 @@ using System.Data.SqlClient;
 using System.IO;
 using Lordenix.Data.Databases;
 using Lordenix.Helpers;
+using BudgetModule.BLL.Constants;
 
 namespace BudgetModule.BLL.Services
 {
@@ -37,7 +38,7 @@ namespace BudgetModule.BLL.Services
                 cmd.CommandText = sqlStatement;
                 // Allows 3000 seconds, since large backups can run longer than the default
                 // timeout.
-                cmd.CommandTimeout = 3000;
+                cmd.CommandTimeout = SqlConstants.QueryTimeout;
                 cmd.Parameters.AddWithValue("@databaseName", databaseName);
                 cmd.Parameters.AddWithValue("@backupPath", backupPath);
                 cmd.Parameters.AddWithValue("@backupName", databaseName + "-Full Database Backup");
