@@ -9,6 +9,7 @@ using BudgetModule.BLL.Exceptions;
 using BudgetModule.BLL.Models;
 using BudgetModule.BLL.Models.Budgeting;
 using BudgetModule.BLL.Structs;
+using BudgetModule.BLL.Constants;
 using static BudgetModule.BLL.Enums.Enums;
 
 namespace BudgetModule.BLL.Helpers
@@ -248,7 +249,7 @@ namespace BudgetModule.BLL.Helpers
 				{
 					command.CommandText = updateQuery;
 					// The timeout is in seconds; a large subtree update can run long.
-					command.CommandTimeout = 3000;
+					command.CommandTimeout = SqlConstants.QueryTimeout;
 
 					command.Parameters.AddWithValue("@IsVisible", isVisible);
 					command.Parameters.AddWithValue("@IsSelected", isVisible);
