@@ -184,7 +184,7 @@ namespace BudgetModule.BLL.Services.PMS
 			batch.LoadWorkflow();
 			var status = new FlowStatus( ( int ) batch.WorkflowId, Core.Database )
 			{
-				CategoryID = batch.BatchTypeID == Enums.Enums.BatchType.KpiOwnRating ? 5 : 6, // Categories for evaluations, 5 is evaluating yourself and 6 is evaluating panel.
+				CategoryID = batch.BatchTypeID == Enums.Enums.BatchType.KpiOwnRating ? (int)Enums.Enums.WorkflowCategories.KpiOwnRatings : (int)Enums.Enums.WorkflowCategories.KpiPanelRatings, // Categories for evaluations, 5 is evaluating yourself and 6 is evaluating panel.
 				ObjectID = ( int ) batch.ID
 			};
 			status.SaveToDatabase( status.ObjectID, status.CategoryID, requesterId: ( int ) requestor.EvolutionUserId, currentAgent: ( int ) requestor.EvolutionUserId );
