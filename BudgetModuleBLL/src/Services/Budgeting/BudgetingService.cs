@@ -196,7 +196,7 @@ WHERE g.YearId = @Year AND y.BudgetTypeId = @BudgetTypeId", new Dictionary<strin
 		private void UpdateStatusModel(DataTable budgets, BudgetTypeStatusModel statusModel)
 		{
 			// Check if budget is approved
-			if (budgets.AsEnumerable().Where(row => row.FieldOrDefault<int>("WorkflowStatus") == 4).Count() == budgets.Rows.Count)
+			if (budgets.AsEnumerable().Where(row => row.FieldOrDefault<int>("WorkflowStatus") == (int)ElriDex.Enums.WorkflowStatus.Approved).Count() == budgets.Rows.Count)
 			{
 				statusModel.Status = Enums.Enums.BudgetTypeStatus.Approved;
 			}
@@ -221,7 +221,7 @@ WHERE g.YearId = @Year AND y.BudgetTypeId = @BudgetTypeId", new Dictionary<strin
 		private void UpdateUnapprovedStatusModel(BudgetTypeStatusModel statusModel, DataTable budgets)
 		{
 			// Look for budgets that are rejected
-			var rejectedBudgets = budgets.AsEnumerable().Where(row => row.FieldOrDefault<int>("WorkflowStatus") == 3);
+			var rejectedBudgets = budgets.AsEnumerable().Where(row => row.FieldOrDefault<int>("WorkflowStatus") == (int)ElriDex.Enums.WorkflowStatus.Rejected);
 			if (rejectedBudgets.Any())
 			{
 				statusModel.Status = Enums.Enums.BudgetTypeStatus.Warning;
@@ -232,7 +232,7 @@ WHERE g.YearId = @Year AND y.BudgetTypeId = @BudgetTypeId", new Dictionary<strin
 			}
 
 			// Look for budgets that haven't been approved yet
-			var pendingApprovalBudgets = budgets.AsEnumerable().Where(row => row.FieldOrDefault<int>("WorkflowStatus") == 2);
+			var pendingApprovalBudgets = budgets.AsEnumerable().Where(row => row.FieldOrDefault<int>("WorkflowStatus") == (int)ElriDex.Enums.WorkflowStatus.Pending);
 			if (pendingApprovalBudgets.Any())
 			{
 				statusModel.Status = Enums.Enums.BudgetTypeStatus.Warning;
