@@ -16,7 +16,7 @@ namespace BudgetModule.BLL.Constants
         {
             switch (segmentNo)
             {
-                case 5:
+                case (long)Enums.Enums.SegmentNumber.Cost:
                     return GetDefaultsForCostingSegment(scoaVersion);
                 default:
                     return Enumerable.Empty<IEnumerable<string>>();
@@ -31,9 +31,9 @@ namespace BudgetModule.BLL.Constants
         {
             switch (scoaVersion)
             {
-                case 1:
-                case 2:
-                case 3:
+                case (long)Enums.Enums.ScoaVersionInternal.SCOA_V6_1:
+                case (long)Enums.Enums.ScoaVersionInternal.SCOA_V6_2:
+                case (long)Enums.Enums.ScoaVersionInternal.SCOA_V6_3:
                     return new[]{ new[] { "00000000-0000-0000-0000-000000000000",
                                           "1deb6fa3-b56a-4a06-a4bf-6a9fcf0900bd",
                                           "47c7ba65-c270-4a7f-91ba-3842eb629ddf" } };
