@@ -13,11 +13,11 @@ namespace BudgetModule.BLL.Helpers
 			switch (scoaVersion)
 			{
 				case "6.1":
-					return 1;
+					return (int)Enums.Enums.ScoaVersionInternal.SCOA_V6_1;
 				case "6.2":
-					return 2;
+					return (int)Enums.Enums.ScoaVersionInternal.SCOA_V6_2;
 				case "6.3":
-					return 3;
+					return (int)Enums.Enums.ScoaVersionInternal.SCOA_V6_3;
 				default:
 					return 0;
 			}
