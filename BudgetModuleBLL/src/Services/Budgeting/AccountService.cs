@@ -174,7 +174,7 @@ namespace BudgetModule.BLL.Services.Budgeting
 			string mappingTable;
 
 			// SCOA version 1 always uses the unsuffixed mapping table.
-			if (manager.CurrentDorderaSCOAVersionId == 1)
+			if (manager.CurrentDorderaSCOAVersionId == (int)Enums.Enums.ScoaVersionInternal.SCOA_V6_1)
 			{
 				mappingTable = "_as_DORDERA_V_A1ScheduleMapping";
 			}
