@@ -35,13 +35,13 @@ namespace BudgetModule.BLL.Helpers
 
             // The enum order Major, Minor, Build, Revision matches the split positions 0 to 3, so
             // reordering the enum would change which part is returned.
-            var dbVerision = (int)version;
+            var versionPartIndex = (int)version;
             string[] sysVersion = Core.Database.RunScalar<string>("SELECT cValue FROM _etblsystem WHERE cIdentity = 'Ver_App'").Split('.');
-            if (sysVersion.Length < dbVerision + 1)
+            if (sysVersion.Length < versionPartIndex + 1)
             {
                 return -1;
             }
-            return Convert.ToInt32(sysVersion[dbVerision]);
+            return Convert.ToInt32(sysVersion[versionPartIndex]);
         }
 
         /// <summary>
