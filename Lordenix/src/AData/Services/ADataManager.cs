@@ -5,7 +5,6 @@ using Lordenix.AData.Models;
 using Lordenix.Data.Databases;
 using Lordenix.Data.Databases.LordenixDataProtocol;
 using Lordenix.Data.Databases.MSSQL;
-using Lordenix.Data.Logging.Interfaces;
 using Lordenix.Helpers;
 
 
@@ -71,7 +70,7 @@ namespace Lordenix.AData.Services
             if (aDataManager.Data.ContainsKey(dataStore.Key))
             {
                 var core = ModelCoreProviderHelper.CoreFetcher();
-                ((ILog)core.LogManager).Write($"Duplicate key {dataStore.Key} found. Data store has not been added", Severity.Warning, "Duplicate key found");
+                core.LogManager.Write($"Duplicate key {dataStore.Key} found. Data store has not been added", Severity.Warning, "Duplicate key found");
                 return;
             }
 
@@ -85,7 +84,7 @@ namespace Lordenix.AData.Services
             if (aDataManager.Data.ContainsKey(key))
             {
                 var core = ModelCoreProviderHelper.CoreFetcher();
-                ((ILog)core.LogManager).Write($"Duplicate key {key} found. Data store has not been added", Severity.Warning, "Duplicate key found");
+                core.LogManager.Write($"Duplicate key {key} found. Data store has not been added", Severity.Warning, "Duplicate key found");
                 return;
             }
 
