@@ -40,7 +40,7 @@ namespace Lordenix.Net.Email
         public DataAwareCollection<TemplateLayout> GetLayouts()
         {
             TemplateLayout layoutTemplate = new TemplateLayout(core);
-            return (DataAwareCollection<TemplateLayout>)layoutTemplate.GetList<TemplateLayout>(new Dictionary<string, object>() { { "Category", this.ID } });
+            return layoutTemplate.GetList<TemplateLayout>(new Dictionary<string, object>() { { "Category", this.ID } });
         }
         
         public void LoadOrCreateCategory(string categoryName)
