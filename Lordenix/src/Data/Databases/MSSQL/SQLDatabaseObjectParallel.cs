@@ -1077,8 +1077,7 @@ AND TABLE_SCHEMA = @SchemaName";
         /// <returns>Safe string value.</returns>
         public string SafeString(string stringToMakeDatabaseSafe)
 		{
-			string process = System.Text.RegularExpressions.Regex.Replace(stringToMakeDatabaseSafe, @"'", @"''");
-			return process;
+			return System.Text.RegularExpressions.Regex.Replace(stringToMakeDatabaseSafe, @"'", @"''");
 		}
 
 		/// <summary>
