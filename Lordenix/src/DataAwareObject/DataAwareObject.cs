@@ -718,8 +718,7 @@ namespace Lordenix.DataAwareObject
             ConstructedQuery query = conditions != null ? core.Database.CreateSelectQuery(SchemaName, TableName, conditions)
                 : core.Database.CreateSelectQuery(SchemaName, TableName);
 
-            var table = core.Database.FillTable(query);
-            return table;
+            return core.Database.FillTable(query);
         }
 
         public virtual async Task<DataTable> GetTableAsync(Dictionary<string, object> conditions = null)

@@ -455,8 +455,7 @@ namespace Lordenix.DataAwareObject
             string schema = this.GetAttributeValue<TableSchemaNameAttribute>()?.SchemaName ?? "dbo";
 
             ConstructedQuery query = conditions != null ? core.Database.CreateSelectQuery(schema, tableName, conditions) : core.Database.CreateSelectQuery(schema, tableName);
-            DataTable data = core.Database.FillTable(query);
-            return data;
+            return core.Database.FillTable(query);
         }
 
         #endregion Data Selection
