@@ -333,8 +333,7 @@ namespace Lordenix.Helpers.Extentions
       //Map all objects to their id so we can access them directly
       Dictionary<long, T> keyToObjectMap = dt.AsEnumerable().ToDictionary(dr =>
       {
-        var val = dr.FieldOrDefault<long>("ID");
-        return val;
+        return dr.FieldOrDefault<long>("ID");
       }, dr =>
       {
         var o = Activator.CreateInstance(typeof(T), new object[] { core }) as T;
