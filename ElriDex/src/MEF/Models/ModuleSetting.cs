@@ -30,7 +30,7 @@ namespace ElriDex.MEF.Models
             // of a description lookup.
             get
             {
-                if (this.Module == 0)
+                if (this.Module == Module.Undefined)
                     return string.Empty;
 
                 return this.Module.GetDescription();
