@@ -465,16 +465,16 @@ select @RC;";
         /// </summary>
         public int GetFirstStep(int workflowID)
         {
-            var countSql = $@"declare @workflowID int
+            var sql = $@"declare @workflowID int
 declare @workflowIDTranslated int
 select @workflowID = {workflowID}
 --select @workflowIDTranslated = (select iWorkFlowID from _rtblIncidentType where idIncidentType = @workflowID);
 select iWorkflowStatusID from _btblCMWorkFlowMembers where iWorkflowID = @workflowID and iSequenceNo = 0
 ";
-            var ihTable = core.Database.FillTable(countSql);
-            if (ihTable.Rows.Count > 0)
+            var table = core.Database.FillTable(sql);
+            if (table.Rows.Count > 0)
             {
-                return ihTable.Rows[0].FieldOrDefault<int>(0);
+                return table.Rows[0].FieldOrDefault<int>(0);
             }
             return 0;
         }
@@ -485,7 +485,7 @@ select iWorkflowStatusID from _btblCMWorkFlowMembers where iWorkflowID = @workfl
         /// </summary>
         public bool IsLastStep(int workflowID, int workflowStepID)
         {
-            var countSql = $@"declare @workflowID int
+            var sql = $@"declare @workflowID int
 declare @workflowStepID int
 declare @workflowIDTranslated int
 select @workflowID = {workflowID}
@@ -500,7 +500,7 @@ WHERE iWorkFlowID = @workflowID AND iSequenceNo >
 WHERE iWorkFlowID = @workflowID and iWorkFlowStatusID = @workflowStepID)
 ORDER BY iSequenceNo ASC),0)";
 
-            if (core.Database.RunScalar<int>(countSql) > 0)
+            if (core.Database.RunScalar<int>(sql) > 0)
             {
                 return false;
             }
@@ -516,7 +516,7 @@ ORDER BY iSequenceNo ASC),0)";
         /// </summary>
         public int GetNextStep(int workFlow, int currentWorkflowStep)
         {
-            var countSql = $@"declare @workflowID int
+            var sql = $@"declare @workflowID int
 declare @workflowStepID int
 declare @workflowIDTranslated int
 select @workflowID = {workFlow}
@@ -528,7 +528,7 @@ WHERE iWorkFlowID = @workflowID AND iSequenceNo >
 (select iSequenceNo from _btblCMWorkFlowMembers
 WHERE iWorkFlowID = @workflowID and iWorkFlowStatusID = @workflowStepID )
 ORDER BY iSequenceNo ASC), 0)";
-            return core.Database.RunScalar<int>(countSql);
+            return core.Database.RunScalar<int>(sql);
         }
 
         /// <summary>
@@ -536,7 +536,7 @@ ORDER BY iSequenceNo ASC), 0)";
         /// </summary>
         public int[] GetNextStepDetails(int workflowID, int currecutWorkflowStep)
         {
-            var countSql = $@"declare @workflowID int
+            var sql = $@"declare @workflowID int
 declare @workflowStepID int
 declare @workflowIDTranslated int
 select @workflowID = {workflowID}
@@ -548,7 +548,7 @@ WHERE iWorkFlowID = @workflowID AND iSequenceNo >
 (select iSequenceNo from _btblCMWorkFlowMembers
 WHERE iWorkFlowID = @workflowID and iWorkFlowStatusID = @workflowStepID )
 ORDER BY iSequenceNo ASC";
-            using (var table = core.Database.FillTable(countSql))
+            using (var table = core.Database.FillTable(sql))
             {
                 if (table.Rows.Count > 0)
                 {
