@@ -54,9 +54,9 @@ namespace Lordenix.Ftp.Clients
                 {
                     return ActionResultHelpers.ReturnFailedMessage<SftpClient>(null, "Could not connect to the server, please check hostname", socket);
                 }
-                catch(Renci.SshNet.Common.SshConnectionException socket2)
+                catch(Renci.SshNet.Common.SshConnectionException sshConnection)
                 {
-                    return ActionResultHelpers.ReturnFailedMessage<SftpClient>(null, "Could not establish ssh connection. Make sure this is an SFTP endpoint", socket2);
+                    return ActionResultHelpers.ReturnFailedMessage<SftpClient>(null, "Could not establish ssh connection. Make sure this is an SFTP endpoint", sshConnection);
                 }
                 catch(Renci.SshNet.Common.SshAuthenticationException ssh)
                 {
