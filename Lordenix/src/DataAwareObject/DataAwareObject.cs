@@ -223,7 +223,7 @@ namespace Lordenix.DataAwareObject
 
             // Semicolons are removed from the update text so its WHERE clause can be appended to
             // the same statement.
-            var str2 = $"IF NOT EXISTS(SELECT * FROM {schemaName}.{tableName} WHERE {whereClause}) " +
+            var upsertSql = $"IF NOT EXISTS(SELECT * FROM {schemaName}.{tableName} WHERE {whereClause}) " +
                     $"\r\nBEGIN {queryInsert.Query} END" +
                     "\r\nELSE" +
                     "\r\nBEGIN " +
@@ -240,7 +240,7 @@ namespace Lordenix.DataAwareObject
 
             // Only the insert query's values are passed; they include every parameter the update
             // query uses as well.
-            var result = core.Database.FillTableAsTransaction(str2, queryInsert.Values, 10);
+            var result = core.Database.FillTableAsTransaction(upsertSql, queryInsert.Values, 10);
 
             // No row means nothing matched after the statement ran, so the ID and audit are left
             // untouched.
