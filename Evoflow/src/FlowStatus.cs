@@ -635,7 +635,7 @@ namespace Evoflow
 				}
 				
 				var result = GetAgentName(userID) + " rejected the workflow " + stepText + "at " + DateTime.Now + "because: " + reasonText;
-				IncidentId = IncidentManager.PostQuickNewIncident(this, userID, ((int)CategoryID) + ":" + ObjectID, workflow.Name, result, eAction.Reject, IncidentStatus.Completed , database);
+				IncidentId = IncidentManager.PostQuickNewIncident(this, userID, CategoryID + ":" + ObjectID, workflow.Name, result, eAction.Reject, IncidentStatus.Completed , database);
 				OnReject( new WorkflowRejectedEventArgs(userID, this.CategoryID, this.ObjectID, result ) );
 
 				return true;
