@@ -94,7 +94,7 @@ namespace TorviVan.Attributes
 
             if (permissionKey != default(Guid))
             {
-                if (!(actionContext.RequestContext.Principal is IUserPrincipal userPrincipal) || !((Lordenix.Security.UserManagement.IUser)userPrincipal.User).HasPermission(permissionKey))
+                if (!(actionContext.RequestContext.Principal is IUserPrincipal userPrincipal) || !userPrincipal.User.HasPermission(permissionKey))
                 {
                     return containsPermissionKey;
                 }
