@@ -217,7 +217,7 @@ namespace TorviVan.Authentication
 
             // The user is put on the core before the principal is built, so it stays set even if
             // GetPrincipal returns null.
-            core.CurrentUser = (Lordenix.Security.UserManagement.IUser)user;
+            core.CurrentUser = user;
 
             var principal = JWTHelper.GetPrincipal(payloadData, Issuer, user);
 
