@@ -106,7 +106,7 @@ namespace TorviVan
             LordenixCoreHelper.SetCoreFetcher();
 
             var user = MefExports.GetInstance().UserService.GetById(userId);
-            core.CurrentUser = (Lordenix.Security.UserManagement.IUser)user;
+            core.CurrentUser = user;
 
             Thread.CurrentPrincipal = new UserPrincipal(JWTHelper.GetClaimsIdentityFromJwt(payloadData, issuer), user, user.Username, databaseId, core);
 
