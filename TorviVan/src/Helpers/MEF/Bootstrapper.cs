@@ -64,7 +64,7 @@ namespace TorviVan.Helpers.MEF
                     e.Value.GetType().FullName == controllerType.FullName);
             if (importController != null)
             {
-                return importController.Value as IController;
+                return importController.Value;
             }
 
             return null;
