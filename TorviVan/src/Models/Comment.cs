@@ -49,14 +49,12 @@ namespace TorviVan.Models
         public Comment() : this(ModelCoreProviderHelper.CoreFetcher()) { }
         public IEnumerable<Comment> Get()
         {
-            var ret = new Comment().GetList<Comment>();
-            return ret;
+            return new Comment().GetList<Comment>();
         }
 
         public Comment Get(long id)
         {
-            var ret = new Comment().GetList<Comment>(new Dictionary<string, object>() { { "id", id } }).FirstOrDefault();
-            return ret;
+            return new Comment().GetList<Comment>(new Dictionary<string, object>() { { "id", id } }).FirstOrDefault();
         }
 
         public void Post()
