@@ -55,8 +55,7 @@ namespace TorviVan.Controllers
         [EnableQuery]
         public virtual System.Web.Http.IHttpActionResult Get(ODataQueryOptions<T> queryOptions)
         {
-            var options = DbContext.Set<T>();
-            var results = options;
+            var results = DbContext.Set<T>();
             return Ok(results);
         }
 
