@@ -133,12 +133,10 @@ namespace WorkflowManagement.BLL.Models
                 @cDefaultOutline, @bActive, 0, 1, 0);
             SELECT CAST(SCOPE_IDENTITY() AS int)";
 
-                int newIncidentTypeId = ModelCoreProviderHelper.CoreFetcher().Database.RunScalar<int>(sql, query);
-
                 //get last insert incidenttypeid
 
 
-                int last_insert_incidenttype_id = newIncidentTypeId;
+                int last_insert_incidenttype_id = ModelCoreProviderHelper.CoreFetcher().Database.RunScalar<int>(sql, query);
 
 
                 var query2 = new Dictionary<string, object>
