@@ -74,8 +74,8 @@ namespace WorkflowManagement.BLL.Models
             SELECT CAST(SCOPE_IDENTITY() AS int)";
 
                 //get last insert step id
-                int last_insert_incidenttype_id = ModelCoreProviderHelper.CoreFetcher().Database.RunScalar<int>(sql, query);
-                return last_insert_incidenttype_id;
+                int last_insert_step_id = ModelCoreProviderHelper.CoreFetcher().Database.RunScalar<int>(sql, query);
+                return last_insert_step_id;
             }
         }
 
