@@ -435,18 +435,18 @@ namespace Evoflow
 				//Select group or users if a group was set
 				if (FlowManager.AllowGroupApproval && userGroupId > 0)
 				{
-				    Dictionary<string, object> sendMailParameters = new Dictionary<string, object>
+				    Dictionary<string, object> groupParameters = new Dictionary<string, object>
 					{
 						{ "@GroupID", userGroupId }
 					};
 
-					look_up_table = database.FillTable("SELECT CAST(iAgentID as INT) iAgentID FROM AgentGroupMemberView where iGroupID = @GroupID AND iAgentID IS NOT NULL", sendMailParameters);
+					look_up_table = database.FillTable("SELECT CAST(iAgentID as INT) iAgentID FROM AgentGroupMemberView where iGroupID = @GroupID AND iAgentID IS NOT NULL", groupParameters);
 					importanceUsers.AddRange(look_up_table.AsEnumerable().Select(dr => dr.Field<int>("iAgentID")));
 				}
 				//Otherwise Workflow step consists of one user. Force user id
 				else if( userGroupId > 0 )
 				{
-					Dictionary<String, object> sendMailParameters = new Dictionary<string, object>
+					Dictionary<String, object> groupParameters = new Dictionary<string, object>
 					{
 						{ "@UG", userGroupId },
 						{ "@AI", CurrentUserID }
@@ -461,7 +461,7 @@ namespace Evoflow
 				   ELSE -- User not found in group, select the first user
 						COALESCE((SELECT top 1 iAgentID FROM AgentGroupMemberView where iGroupID = @UG),0) 
 					END, 0)";
-					look_up_table = database.FillTable(sendQueryMultipleApproval, sendMailParameters);
+					look_up_table = database.FillTable(sendQueryMultipleApproval, groupParameters);
 					importanceUsers.AddRange(look_up_table.AsEnumerable().Select(dr => dr.Field<int>("AgentID")));
 				}
 
