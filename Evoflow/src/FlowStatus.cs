@@ -624,12 +624,12 @@ namespace Evoflow
                         stepText = "to step " + code + " ";
                         CurrentStep = nr;
 
-                        var sendMailParameters1 = new Dictionary<string, object> {
+                        var memberParameters = new Dictionary<string, object> {
                             { "@workflowId", workflow.Id },
                             { "@sequenceNr", nr }
                         };
                         var query = "select iWorkflowStatusID from _btblCMWorkflowMembers where iWorkflowID = @workflowId and iSequenceNo = @sequenceNr";
-                        this.StatusId = Int32.Parse(ModelCoreProviderHelper.CoreFetcher().Database.FillTable(query, sendMailParameters1).Rows[0][0].ToString());
+                        this.StatusId = Int32.Parse(ModelCoreProviderHelper.CoreFetcher().Database.FillTable(query, memberParameters).Rows[0][0].ToString());
                         this.Save();
                     }
 				}
