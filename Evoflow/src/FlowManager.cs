@@ -369,10 +369,10 @@ namespace Evoflow
                 {
                     for (int ai = 1; ai < args.Length; ai++)
                     {
-                        int tmppi;
-                        if (int.TryParse(args[ai], out tmppi))
+                        int workflowId;
+                        if (int.TryParse(args[ai], out workflowId))
                         {
-                            workflows[fi].Add(tmppi);
+                            workflows[fi].Add(workflowId);
                         }
                         else
                         {
