@@ -392,13 +392,13 @@ namespace Evoflow
             // so index fi lines up with workflows[fi].
             while (src.Contains("~"+methHead))
             {
-                string mData = string.Format("m{0}", fi);
+                string memberName = string.Format("m{0}", fi);
 
                 // The marker is replaced by the generated name, so the script must already contain
                 // the surrounding method syntax.
-                src = regex.Replace(src, mData, 1);
+                src = regex.Replace(src, memberName, 1);
 
-                var v = new ValidatorContainer { Assembly = assembly, Type = "CustomFlowRules.CustomValidation", Member = mData };
+                var v = new ValidatorContainer { Assembly = assembly, Type = "CustomFlowRules.CustomValidation", Member = memberName };
 
                 for (int wi = 0; wi < workflows[fi].Count; wi++)
                 {
