@@ -82,7 +82,7 @@ namespace TorviVan
         {
             StackExchange.Exceptional.ErrorStore.Setup(WebApiCore.GetInstance().ApplicationName, ErrorStore.Default);
             ErrorStore.GetCustomData = GetCustomErrorData;
-            string s = @"IF NOT EXISTS (SELECT * FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[Exceptions]') AND type in (N'U'))
+            string createExceptionsTable = @"IF NOT EXISTS (SELECT * FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[Exceptions]') AND type in (N'U'))
 				BEGIN
 				CREATE TABLE [dbo].[Exceptions](
 					[Id] [bigint] IDENTITY(1,1) NOT NULL,
@@ -137,7 +137,7 @@ namespace TorviVan
 
 				END";
 
-            WebApiCore.LordenixCore.Database.Run(s);
+            WebApiCore.LordenixCore.Database.Run(createExceptionsTable);
         }
     }
 }
