@@ -26,9 +26,9 @@ namespace DimensionBackEnd.Controllers
         [ResponseType(typeof(DimensionFieldCategory))]
         public HttpResponseMessage Get(long id, long dimensionId)
         {
-            var o = new DimensionFieldCategory();
-            o.Load(id);
-            return JsonResponse(o, HttpStatusCode.OK);
+            var dimensionFieldCategory = new DimensionFieldCategory();
+            dimensionFieldCategory.Load(id);
+            return JsonResponse(dimensionFieldCategory, HttpStatusCode.OK);
         }
 
         [Authorize]
