@@ -33,9 +33,9 @@ namespace DimensionBackEnd.Controllers
         [HttpDelete]
         public System.Net.Http.HttpResponseMessage Delete(long id)
         {
-            var dbd = new DimensionLocation();
-            dbd.Load(id);
-            dbd.Delete();
+            var dimensionLocation = new DimensionLocation();
+            dimensionLocation.Load(id);
+            dimensionLocation.Delete();
             return EmptyJsonResponse(System.Net.HttpStatusCode.OK);
         }
 
