@@ -32,9 +32,9 @@ namespace DimensionBackEnd.Controllers
         [HttpDelete]
         public System.Net.Http.HttpResponseMessage Delete(long id)
         {
-            var dbd = new DimensionLink();
-            dbd.Load(id);
-            dbd.Delete();            
+            var dimensionLink = new DimensionLink();
+            dimensionLink.Load(id);
+            dimensionLink.Delete();            
             return EmptyJsonResponse(System.Net.HttpStatusCode.OK);
         }
 
