@@ -75,9 +75,9 @@ namespace DimensionBackEnd.Controllers
         [Route("{id}/{dimensionId}")]
         public System.Net.Http.HttpResponseMessage Delete(long id, long dimensionId)
         {
-            var dbd = new DimensionValue();
-            dbd.Load(id);
-            dbd.Delete();            
+            var dimensionValue = new DimensionValue();
+            dimensionValue.Load(id);
+            dimensionValue.Delete();            
             return EmptyJsonResponse(System.Net.HttpStatusCode.OK);
         }
     }
