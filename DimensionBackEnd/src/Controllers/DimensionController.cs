@@ -39,9 +39,9 @@ namespace DimensionBackEnd.Controllers
         [ResponseType(typeof(Dimension))]
         public System.Net.Http.HttpResponseMessage Get(long id)
         {
-            var dbd = new Dimension();
-            dbd.Load(id);
-            return JsonResponse(dbd, System.Net.HttpStatusCode.OK);
+            var dimension = new Dimension();
+            dimension.Load(id);
+            return JsonResponse(dimension, System.Net.HttpStatusCode.OK);
 
         }
 
@@ -54,9 +54,9 @@ namespace DimensionBackEnd.Controllers
         [Route("{id}")]
         public System.Net.Http.HttpResponseMessage Delete(long id)
         {
-            var dbd = new Dimension();
-            dbd.Load(id);
-            dbd.DeleteAll();            
+            var dimension = new Dimension();
+            dimension.Load(id);
+            dimension.DeleteAll();            
             return EmptyJsonResponse(System.Net.HttpStatusCode.OK);
         }
 
