@@ -69,9 +69,9 @@ namespace DimensionBackEnd.Controllers
         [Route("{id}/{dimensionId}")]
         public System.Net.Http.HttpResponseMessage Delete(long id, long dimensionId)
         {
-            var dbd = new DimensionValueField();
-            dbd.Load(id);
-            dbd.Delete();
+            var dimensionValueField = new DimensionValueField();
+            dimensionValueField.Load(id);
+            dimensionValueField.Delete();
             return EmptyJsonResponse(System.Net.HttpStatusCode.OK);
         }
 
@@ -84,13 +84,13 @@ namespace DimensionBackEnd.Controllers
         [Route("deletesavedvalues/{id}")]
         public System.Net.Http.HttpResponseMessage DeleteSavedValues(long id)
         {
-            var dbd = new DimensionValueField();
-            dbd.Load(id);
+            var dimensionValueField = new DimensionValueField();
+            dimensionValueField.Load(id);
 
-            var ddv = new DimensionValue().GetList<DimensionValue>().Where(w => w.DimensionId == dbd.DimensionID);
+            var ddv = new DimensionValue().GetList<DimensionValue>().Where(w => w.DimensionId == dimensionValueField.DimensionID);
             foreach (DimensionValue v in ddv)
             {
-                v.DeleteValue(dbd.Name);
+                v.DeleteValue(dimensionValueField.Name);
             }
                                     
             return EmptyJsonResponse(System.Net.HttpStatusCode.OK);
