@@ -87,8 +87,8 @@ namespace DimensionBackEnd.Controllers
             var dimensionValueField = new DimensionValueField();
             dimensionValueField.Load(id);
 
-            var ddv = new DimensionValue().GetList<DimensionValue>().Where(w => w.DimensionId == dimensionValueField.DimensionID);
-            foreach (DimensionValue v in ddv)
+            var dimensionValues = new DimensionValue().GetList<DimensionValue>().Where(w => w.DimensionId == dimensionValueField.DimensionID);
+            foreach (DimensionValue v in dimensionValues)
             {
                 v.DeleteValue(dimensionValueField.Name);
             }
