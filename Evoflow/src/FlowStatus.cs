@@ -398,7 +398,7 @@ namespace Evoflow
 		public IEnumerable<int> GetNextUser(int CurrentUserID = 0, IDatabaseObject db = null, bool includeRequester = false)
 		{
 			var database = db == null ? FlowManager.Database : db;
-			List<int> importanceUsers = new List<int>();
+			List<int> approverIds = new List<int>();
 
 			if (IsFullyAuthorized(db))
 			{
@@ -420,7 +420,7 @@ namespace Evoflow
 					var agentType = look_up_table.Rows[0].FieldOrDefault<string>("cAgentType").ToLower();
 					if( agentType == "a" )
 					{
-						importanceUsers.AddRange(look_up_table.AsEnumerable().Select(dr => dr.Field<int>("iAgentID")));
+						approverIds.AddRange(look_up_table.AsEnumerable().Select(dr => dr.Field<int>("iAgentID")));
 					}
 					else if( agentType == "g" )
 					{
@@ -441,7 +441,7 @@ namespace Evoflow
 					};
 
 					look_up_table = database.FillTable("SELECT CAST(iAgentID as INT) iAgentID FROM AgentGroupMemberView where iGroupID = @GroupID AND iAgentID IS NOT NULL", groupParameters);
-					importanceUsers.AddRange(look_up_table.AsEnumerable().Select(dr => dr.Field<int>("iAgentID")));
+					approverIds.AddRange(look_up_table.AsEnumerable().Select(dr => dr.Field<int>("iAgentID")));
 				}
 				//Otherwise Workflow step consists of one user. Force user id
 				else if( userGroupId > 0 )
@@ -462,18 +462,18 @@ namespace Evoflow
 						COALESCE((SELECT top 1 iAgentID FROM AgentGroupMemberView where iGroupID = @UG),0) 
 					END, 0)";
 					look_up_table = database.FillTable(sendQueryMultipleApproval, groupParameters);
-					importanceUsers.AddRange(look_up_table.AsEnumerable().Select(dr => dr.Field<int>("AgentID")));
+					approverIds.AddRange(look_up_table.AsEnumerable().Select(dr => dr.Field<int>("AgentID")));
 				}
 
 				//Also let the requester be able to approve it
-                importanceUsers.Add(RequesterId);
+                approverIds.Add(RequesterId);
 
 
                 //Let the super admin be able to approve it as well
-                importanceUsers.AddRange(GetSuperAdminUserIds(database));
+                approverIds.AddRange(GetSuperAdminUserIds(database));
 			}
 
-			return importanceUsers;
+			return approverIds;
 		}
 
 		protected virtual void OnNextStep(WorkflowNextStepEventArgs e)
