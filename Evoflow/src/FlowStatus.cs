@@ -76,7 +76,7 @@ namespace Evoflow
 			{
 				qry = String.Format(qry, ObjectID, CategoryID);
 				var resultID = database.RunScalar<int>(qry);
-                return resultID == 4;
+                return resultID == (int)eAction.Close;
 			}
 			catch
 			{
