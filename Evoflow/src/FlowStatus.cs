@@ -99,7 +99,7 @@ namespace Evoflow
 			{
 				qry = String.Format(qry, ObjectID, CategoryID);
                 var resultID = database.RunScalar<int>(qry);
-				return resultID == 10;
+				return resultID == (int)eAction.Reject;
 			}
 			catch
 			{
