@@ -244,7 +244,7 @@ namespace Evoflow
 						new Dictionary<string, object> { { "@incidentId", result.Rows[0]["IncidentId"] } });
 					if (incidentResult.Rows.Count > 0)
 					{
-						if (((int)incidentResult.Rows[0][0]) != 10 && ((int)incidentResult.Rows[0][0]) != 4)
+						if (((int)incidentResult.Rows[0][0]) != (int)eAction.Reject && ((int)incidentResult.Rows[0][0]) != (int)eAction.Close)
 						{
 							return true;
 						}
