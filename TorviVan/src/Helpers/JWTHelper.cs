@@ -33,9 +33,7 @@ namespace TorviVan.Helpers
             }
 
             // Enum.Parse is case-sensitive here and throws if the value names no Module member.
-            var module = (Module)Enum.Parse(typeof(Module), tokenType.ToString());
-
-            return module;
+            return (Module)Enum.Parse(typeof(Module), tokenType.ToString());
         }
 
         /// <summary>
