@@ -130,8 +130,7 @@ namespace TorviVan.Helpers
                 // WebApi tokens must carry "databaseId"; a missing key or a non-numeric value
                 // throws.
                 long databaseId = long.Parse(payloadData["databaseId"].ToString());
-                LordenixCore lordenixCore = WebApiCore.GetInstance().GetLordenixCoreByServerInfoId(databaseId);
-                return lordenixCore;
+                return WebApiCore.GetInstance().GetLordenixCoreByServerInfoId(databaseId);
             }
             // Other token types yield no core.
             return null;
