@@ -47,8 +47,8 @@ namespace Evoflow
 			string trcOutline = (outline?.Length > 1024) ? outline.Substring(0, 1024) : outline ?? string.Empty;
 			int triAgentGroupID = 1;
 			int triCurrentAgentID = agentID;
-			int triContractID = 0;
-			int triStatusID = (int)flowStatus.WorkflowId;
+			int triIncidentTypeGroupID = 0;
+			int triWorkflowID = (int)flowStatus.WorkflowId;
 			int triWorkflowStatusID = (int)flowStatus.WorkflowStep.Id;
 			int iIncidentActionID = (int)action;
 			int triSupplierID = 0;
@@ -151,8 +151,8 @@ SELECT @triContractTxID = 0
 SELECT @triBillableTime = 0
 SELECT @triStockID =  {triStockID}
 SELECT @triDuration = 1 -- timer
-SELECT @triIncidentTypeGroupID = {triContractID}
-SELECT @triWorkflowID = {triStatusID}
+SELECT @triIncidentTypeGroupID = {triIncidentTypeGroupID}
+SELECT @triWorkflowID = {triWorkflowID}
 SELECT @triWorkflowStatusID = {triWorkflowStatusID}
 SELECT @trbHasBeenRejected = Coalesce((select bHasBeenRejected from _rtblIncidents where idIncidents = '{flowStatus.IncidentId}'),0)
 SELECT @iIncidentActionID = {(int)iIncidentActionID} -- Laatste actie uitgevoerd
