@@ -155,7 +155,7 @@ SELECT @triIncidentTypeGroupID = {triIncidentTypeGroupID}
 SELECT @triWorkflowID = {triWorkflowID}
 SELECT @triWorkflowStatusID = {triWorkflowStatusID}
 SELECT @trbHasBeenRejected = Coalesce((select bHasBeenRejected from _rtblIncidents where idIncidents = '{flowStatus.IncidentId}'),0)
-SELECT @iIncidentActionID = {(int)iIncidentActionID} -- Laatste actie uitgevoerd
+SELECT @iIncidentActionID = {iIncidentActionID} -- Laatste actie uitgevoerd
 SELECT @bSendRejectionNotifications = 1
 SELECT @triSupplierID = {triSupplierID}
 SELECT @triFixedAssetID = {triFixedAssetID}
