@@ -83,7 +83,7 @@ namespace ReportModuleApi.Api
 
             if (reportLookup == null)
             {
-                return JsonResponse((string)null);
+                return JsonResponse(null);
             }
 
             DatareaderLogins datareaderLogin = new DatareaderLogins();
