@@ -67,7 +67,7 @@ namespace Program.Tests.BudgetModule
                 query.Contains("FROM _etblPeriodYear") ? ((string)values["@year"] == "2024/2025" ? 7L : -1L)
                 : query.Contains("WHERE name = @budgetType") ? ((string)values["@budgetType"] == "Original" ? 1L : -1L)
                 : query.Contains("WHERE NAME = @name") ? ((string)values["@name"] == "ACC-1" ? 10L : -1L)
-                : (object)null;
+                : null;
             return fake;
         }
 

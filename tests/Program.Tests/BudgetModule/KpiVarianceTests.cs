@@ -49,7 +49,7 @@ namespace Program.Tests.BudgetModule
             fake.Scalars = (query, values) =>
                 query.Contains("SELECT KpiId") ? 7L
                 : query.Contains("SELECT DepartmentId") ? 3L
-                : (object)null;
+                : null;
             // members 1 and 2 rate 4 and 2; user 9, no longer on the panel, rated 3 earlier
             fake.Tables = (query, values) =>
                 query.Contains("SELECT PanelUserId") ? FakeDatabase.Table(new[] { "PanelUserId" }, new object[] { 1L }, new object[] { 2L })

@@ -76,7 +76,7 @@ namespace Program.Tests.BudgetModule
         {
             var fake = FakeDatabase.Install();
             // no goal rows: MIN and MAX give NULL, which only COALESCE turns into a number
-            fake.Scalars = (query, values) => query.Contains("COALESCE(") ? 0 : (object)DBNull.Value;
+            fake.Scalars = (query, values) => query.Contains("COALESCE(") ? 0 : DBNull.Value;
             var sdbip = new Sdbip(fake.Core) { ID = 5, PeriodYearFromId = 3, PeriodYearToId = 5 };
 
             Assert.Empty(sdbip.Validate(new ValidationContext(sdbip)).ToList());

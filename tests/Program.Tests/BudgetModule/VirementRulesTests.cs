@@ -43,7 +43,7 @@ namespace Program.Tests.BudgetModule
                 : query.Contains("virements coming in") ? 250m
                 : query.Contains("fActualDebit - fActualCredit") ? 600m
                 : query.Contains("Commitment =") ? 100m
-                : (object)null;
+                : null;
             var line = new VirementLine(fake.Core) { ID = 3, FromAccountId = 4, FromPeriod = 7, Amount = amount, Reference = "V1" };
             line.ValidationMessages = new List<string>();
 

@@ -94,7 +94,7 @@ namespace Program.Tests.BudgetModuleApi
             Catalog("TorviVan.dll");
             object stored = null;
             // UM_User holds user 7's stored text; the old password passes only when its text matches.
-            fake.Scalars = (q, v) => IsPasswordCheck(q) && (stored == null || Equals(v["@oldPassword"], stored)) && Convert.ToInt64(v["@userId"]) == 7 ? (object)1 : null;
+            fake.Scalars = (q, v) => IsPasswordCheck(q) && (stored == null || Equals(v["@oldPassword"], stored)) && Convert.ToInt64(v["@userId"]) == 7 ? 1 : null;
             var controller = new SignedInPasswordResetController(fake.Core);
             controller.ChangePassword(new ChangePasswordModel { oldPassword = "first", newPassword = "old" });
             stored = fake.Executed.Last(e => e.Key.Contains("UPDATE UM_User")).Value["@password"];
@@ -113,7 +113,7 @@ namespace Program.Tests.BudgetModuleApi
         {
             var fake = FakeDatabase.Install();
             Catalog("TorviVan.dll");
-            fake.Scalars = (q, v) => IsPasswordCheck(q) ? (object)0 : null;
+            fake.Scalars = (q, v) => IsPasswordCheck(q) ? 0 : null;
 
             var result = new PasswordResetService(fake.Core).ChangePassword(7, new ChangePasswordModel { oldPassword = "wrong", newPassword = "new" });
 
@@ -245,8 +245,8 @@ namespace Program.Tests.BudgetModuleApi
             var fake = FakeDatabase.Install();
             Catalog("TorviVan.dll");
             fake.Scalars = (q, v) =>
-                q.Contains("EmployeeNumber = @employeeNumber") && Equals(v["@employeeNumber"], "E1") ? (object)sameNumber :
-                q.Contains("EmployeeUserId = @UserId") && Convert.ToInt64(v["@UserId"]) == 7 ? (object)sameUser : null;
+                q.Contains("EmployeeNumber = @employeeNumber") && Equals(v["@employeeNumber"], "E1") ? sameNumber :
+                q.Contains("EmployeeUserId = @UserId") && Convert.ToInt64(v["@UserId"]) == 7 ? sameUser : null;
 
             var result = new EmployeeService().Save(new Employee(fake.Core) { ID = 4, EmployeeNumber = "E1", EmployeeUserId = 7, ManagerId = 2 });
 

@@ -36,7 +36,7 @@ namespace Program.Tests.Evoflow
                 query.Contains("COUNT(*)") ? 2
                 : query.Contains("iWorkflowStatusID from _btblCMWorkFlowMembers") ? 5
                 : query.Contains("DECLARE @RC int") ? 41
-                : (object)null;
+                : null;
             fake.Tables = (query, values) =>
                 query.Contains("from _btblCMWorkflow where") ? FakeDatabase.Table(new[] { "idWorkflow", "cName", "cDescription" }, new object[] { 12, "Budget", "" })
                 : query.Contains("from _btblCMWorkflowStatus") ? FakeDatabase.Table(new[] { "idWorkflowStatus", "cStatusCode", "cDescription" }, new object[] { 5, "MGR", "Manager" })
@@ -86,7 +86,7 @@ namespace Program.Tests.Evoflow
         {
             var fake = FakeDatabase.Install();
             fake.Scalars = (query, values) =>
-                values.ContainsKey("@tableName") ? ((string)values["@tableName"] == "AgentGroupView" ? 0 : 1) : (object)null;
+                values.ContainsKey("@tableName") ? ((string)values["@tableName"] == "AgentGroupView" ? 0 : 1) : null;
 
             FlowManager.InitializeDatabase(false, fake.Core);
 

@@ -29,7 +29,7 @@ namespace Program.Tests.TorviVan
         {
             var fake = FakeDatabase.Install();
             fake.Tables = (query, values) => FakeDatabase.Table(new[] { "Name", "Code" }, new object[] { "Acme", "A1" });
-            fake.Scalars = (query, values) => query.Contains("COUNT(*)") ? (object)42 : null;
+            fake.Scalars = (query, values) => query.Contains("COUNT(*)") ? 42 : null;
             return fake;
         }
 
