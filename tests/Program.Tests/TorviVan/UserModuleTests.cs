@@ -44,7 +44,7 @@ namespace Program.Tests.TorviVan
             Assert.Equal(username, user?.Username);
             Assert.Contains(fake.Executed, e => e.Key.Contains("UM_User") && e.Value.Values.Contains(userId));
             if (user != null)
-                Assert.True(((global::Lordenix.Security.UserManagement.IUser)user).IsSuperAdmin);
+                Assert.True(user.IsSuperAdmin);
         }
 
         [Theory]
