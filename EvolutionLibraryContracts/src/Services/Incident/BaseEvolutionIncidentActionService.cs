@@ -23,8 +23,7 @@ namespace EvolutionLibrary.Contracts.Services.Incident
         {
             var result = EvolutionCoreProvider.CoreFetcher().Database.FillTable("SELECT * FROM " + new EvolutionIncidentAction().TableName);
 
-            IEnumerable<EvolutionIncidentAction> mapped = result.MapTo<EvolutionIncidentAction>();
-            return mapped;
+            return result.MapTo<EvolutionIncidentAction>();
         }
 
         /// <summary>
@@ -37,8 +36,7 @@ namespace EvolutionLibrary.Contracts.Services.Incident
             try
             {
                 DataTable result = filterService.GetResultByFilter(filter, new EvolutionIncidentAction().TableName, EvolutionCoreProvider.CoreFetcher());
-                IEnumerable<EvolutionIncidentAction> mapped = result.MapTo<EvolutionIncidentAction>();
-                return mapped;
+                return result.MapTo<EvolutionIncidentAction>();
             }
             catch (Exception e)
             {
@@ -62,8 +60,7 @@ namespace EvolutionLibrary.Contracts.Services.Incident
             }
 
             // Only the first row is mapped; any further rows with the same id are ignored.
-            EvolutionIncidentAction mapped = result.Rows[0]?.MapTo<EvolutionIncidentAction>();
-            return mapped;
+            return result.Rows[0]?.MapTo<EvolutionIncidentAction>();
         }
     }
 }
