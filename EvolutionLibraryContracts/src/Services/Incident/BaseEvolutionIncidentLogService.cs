@@ -29,8 +29,7 @@ namespace EvolutionLibrary.Contracts.Services.Incident
                                                                                 $"LEFT JOIN _rtblAgents NewUser ON IL.iNewAgentID = NewUser.idAgents\r\n" +
                                                                                 $"LEFT JOIN _rtblIncidentAction IA ON IA.idIncidentAction = IL.iIncidentActionID");
 
-            IEnumerable<EvolutionIncidentLog> mapped = result.MapTo<EvolutionIncidentLog>();
-            return mapped;
+            return result.MapTo<EvolutionIncidentLog>();
         }
 
         /// <summary>
@@ -85,8 +84,7 @@ namespace EvolutionLibrary.Contracts.Services.Incident
                 // it those references fail to resolve.
                 DataTable result = filterService.GetResultByFilter(filter, new EvolutionIncidentLog().TableName + " i", 
                                                                     joins, otherCols, EvolutionCoreProvider.CoreFetcher());
-                IEnumerable<EvolutionIncidentLog> mapped = result.MapTo<EvolutionIncidentLog>();
-                return mapped;
+                return result.MapTo<EvolutionIncidentLog>();
             }
             catch (Exception e)
             {
@@ -114,8 +112,7 @@ namespace EvolutionLibrary.Contracts.Services.Incident
                 throw new EvolutionLibraryNotFoundException("Incident Log", id);
             }
 
-            EvolutionIncidentLog mapped = result.Rows[0]?.MapTo<EvolutionIncidentLog>();
-            return mapped;
+            return result.Rows[0]?.MapTo<EvolutionIncidentLog>();
         }
 
         /// <summary>
