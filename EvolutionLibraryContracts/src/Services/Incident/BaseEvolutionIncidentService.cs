@@ -23,8 +23,7 @@ namespace EvolutionLibrary.Contracts.Services.Incident
         {
             var result = EvolutionCoreProvider.CoreFetcher().Database.FillTable("SELECT * FROM " + new EvolutionIncident().TableName);
 
-            IEnumerable<EvolutionIncident> mapped = result.MapTo<EvolutionIncident>();
-            return mapped;
+            return result.MapTo<EvolutionIncident>();
         }
 
         /// <summary>
@@ -37,8 +36,7 @@ namespace EvolutionLibrary.Contracts.Services.Incident
             try
             {
                 DataTable result = filterService.GetResultByFilter(filter, new EvolutionIncident().TableName, EvolutionCoreProvider.CoreFetcher());
-                IEnumerable<EvolutionIncident> mapped = result.MapTo<EvolutionIncident>();
-                return mapped;
+                return result.MapTo<EvolutionIncident>();
             }
             catch (Exception e)
             {
@@ -64,8 +62,7 @@ namespace EvolutionLibrary.Contracts.Services.Incident
                 throw new EvolutionLibraryNotFoundException("Incident", id);
             }
 
-            EvolutionIncident mapped = result.Rows[0]?.MapTo<EvolutionIncident>();
-            return mapped;
+            return result.Rows[0]?.MapTo<EvolutionIncident>();
         }
 
         /// <summary>
