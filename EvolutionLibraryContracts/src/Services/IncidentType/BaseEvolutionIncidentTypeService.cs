@@ -24,8 +24,7 @@ namespace EvolutionLibrary.Contracts.Services.IncidentType
         {
             var result = EvolutionCoreProvider.CoreFetcher().Database.FillTable("SELECT * FROM _rtblIncidentType");
 
-            IEnumerable<EvolutionIncidentType> mapped = result.MapTo<EvolutionIncidentType>();
-            return mapped;
+            return result.MapTo<EvolutionIncidentType>();
         }
 
         /// <summary>
@@ -38,8 +37,7 @@ namespace EvolutionLibrary.Contracts.Services.IncidentType
             try
             {
                 DataTable result = filterService.GetResultByFilter(filter, "_rtblIncidentType", EvolutionCoreProvider.CoreFetcher());
-                IEnumerable<EvolutionIncidentType> mapped = result.MapTo<EvolutionIncidentType>();
-                return mapped;
+                return result.MapTo<EvolutionIncidentType>();
             }
             catch (Exception e)
             {
@@ -62,8 +60,7 @@ namespace EvolutionLibrary.Contracts.Services.IncidentType
                 throw new EvolutionLibraryNotFoundException("Incident Type", id);
             }
 
-            EvolutionIncidentType mapped = result.Rows[0]?.MapTo<EvolutionIncidentType>();
-            return mapped;
+            return result.Rows[0]?.MapTo<EvolutionIncidentType>();
         }
     }
 }
