@@ -23,8 +23,7 @@ namespace EvolutionLibrary.Contracts.Services.IncidentTypeGroup
         {
             var result = EvolutionCoreProvider.CoreFetcher().Database.FillTable("SELECT * FROM _btblCMIncidentTypeGroup");
 
-            IEnumerable<EvolutionIncidentTypeGroup> mapped = result.MapTo<EvolutionIncidentTypeGroup>();
-            return mapped;
+            return result.MapTo<EvolutionIncidentTypeGroup>();
         }
 
         /// <summary>
@@ -37,8 +36,7 @@ namespace EvolutionLibrary.Contracts.Services.IncidentTypeGroup
             try
             {
                 DataTable result = filterService.GetResultByFilter(filter, "_btblCMIncidentTypeGroup", EvolutionCoreProvider.CoreFetcher());
-                IEnumerable<EvolutionIncidentTypeGroup> mapped = result.MapTo<EvolutionIncidentTypeGroup>();
-                return mapped;
+                return result.MapTo<EvolutionIncidentTypeGroup>();
             }
             catch (Exception e)
             {
@@ -65,8 +63,7 @@ namespace EvolutionLibrary.Contracts.Services.IncidentTypeGroup
                 throw new EvolutionLibraryNotFoundException("Incident Type Group", id);
             }
 
-            EvolutionIncidentTypeGroup mapped = result.Rows[0]?.MapTo<EvolutionIncidentTypeGroup>();
-            return mapped;
+            return result.Rows[0]?.MapTo<EvolutionIncidentTypeGroup>();
         }
     }
 }
