@@ -50,8 +50,7 @@ namespace EvolutionLibrary._7._00.Services.StockItem
             item.Save();
             // StockLink carries the new item ID into SaveUdfs; it must be set before that call.
             model.StockLink = item.ID;
-            var saved = SaveUdfs(model);
-            return saved;
+            return SaveUdfs(model);
         }
 
         /// <summary>
@@ -69,8 +68,7 @@ namespace EvolutionLibrary._7._00.Services.StockItem
             item.Code = model.Code;
             item.Save();
             model.StockLink = item.ID;
-            var saved = SaveUdfs(model);
-            return saved;
+            return SaveUdfs(model);
         }
     }
 }
