@@ -33,7 +33,7 @@ namespace Program.Tests.TorviVan
             return fake;
         }
 
-        /// <summary>A store of its own per test, on the fake database, as 005's ADataStoreHelper adds one.</summary>
+        /// <summary>A store of its own per test, on the fake database, as BudgetModuleBLL's ADataStoreHelper adds one.</summary>
         private static string AddStore(FakeDatabase fake)
         {
             var name = "TestView" + Guid.NewGuid().ToString("N");
