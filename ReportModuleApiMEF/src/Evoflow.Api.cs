@@ -135,16 +135,16 @@ namespace Evoflow.Api.Api
 		[Authorization(Permissions.AUTHORIZATION_OVERVIEW)]
 		[Route("api/Evoflow/CanAuthorize")]
 		public HttpResponseMessage CanAuthorize(FlowCeateModel model) {
-			var xx = new FlowStatus(model.ObjectID, model.CategoryID, ModelCoreProviderHelper.CoreFetcher().Database);
-			return JsonResponse(xx.CanAuthorize(AuthenticatedUser), HttpStatusCode.OK);
+			var fs = new FlowStatus(model.ObjectID, model.CategoryID, ModelCoreProviderHelper.CoreFetcher().Database);
+			return JsonResponse(fs.CanAuthorize(AuthenticatedUser), HttpStatusCode.OK);
 		}
 
 		[HttpPost]
 		[Authorization(Permissions.AUTHORIZATION_OVERVIEW)]
 		[Route("api/Evoflow/IsRejected")]
 		public HttpResponseMessage IsRejected(FlowCeateModel model) {
-			var xx = new FlowStatus(model.ObjectID, model.CategoryID, ModelCoreProviderHelper.CoreFetcher().Database);
-			return JsonResponse(xx.IsRejected(), HttpStatusCode.OK);
+			var fs = new FlowStatus(model.ObjectID, model.CategoryID, ModelCoreProviderHelper.CoreFetcher().Database);
+			return JsonResponse(fs.IsRejected(), HttpStatusCode.OK);
 		}
 
 		[HttpPost]
