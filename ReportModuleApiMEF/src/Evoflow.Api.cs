@@ -189,11 +189,11 @@ namespace Evoflow.Api.Api
 			// request fails before NextStep is called and nothing is resaved.
 			int idToBeAssigned = fs.GetNextUser((int)FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database).First();
 			string message = null;
-			bool xx = fs.NextStep(out message, (int)FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database);
+			bool moved = fs.NextStep(out message, (int)FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database);
 			// The status is resaved whether NextStep returned true or false; the boolean is passed
 			// to the caller unchanged.
 			fs.ResaveToDatabase((int)FlowManagement.GetUserID(AuthenticatedUser), ModelCoreProviderHelper.CoreFetcher().Database);
-			return JsonResponse(xx, HttpStatusCode.OK);
+			return JsonResponse(moved, HttpStatusCode.OK);
 		}
 
 		[HttpPost]
