@@ -47,9 +47,9 @@ namespace ReportModuleApi.Api { [RoutePrefix("api/reportdashboard")] [EnableCors
             ReportingCategory reportingCategory; int catnum; if (int.TryParse(category, out catnum)) { reportingCategory = new ReportingCategory().LoadById(catnum); }
             else { reportingCategory = new ReportingCategory().GetList<ReportingCategory>().FirstOrDefault(c => c.Name.ToLower() == category.ToLower()); } if (reportingCategory == null) { throw new RecordNotFoundException("Category does not exist."); }
 
-            reportService.CheckCategoryPermitted(reportingCategory.ID); var databoard = new ReportDashboard().GetList<ReportDashboard>(new Dictionary<string, object> { { "Name", dashboard } }).FirstOrDefault(); if (databoard == null) { throw new RecordNotFoundException("Dashboard does not exist."); }
+            reportService.CheckCategoryPermitted(reportingCategory.ID); var reportDashboard = new ReportDashboard().GetList<ReportDashboard>(new Dictionary<string, object> { { "Name", dashboard } }).FirstOrDefault(); if (reportDashboard == null) { throw new RecordNotFoundException("Dashboard does not exist."); }
 
-            reportService.CheckHasPermittedCategory(databoard); databoard.ReportingCategory = reportingCategory.ID; databoard.Save(); return JsonResponse("Category successfully set.", System.Net.HttpStatusCode.OK);
+            reportService.CheckHasPermittedCategory(reportDashboard); reportDashboard.ReportingCategory = reportingCategory.ID; reportDashboard.Save(); return JsonResponse("Category successfully set.", System.Net.HttpStatusCode.OK);
         }
 
         [Authorization] [HttpGet] [Route("GetHomeDashboard")] public HttpResponseMessage GetHomeDashboard(long category = 0) {
