@@ -53,7 +53,7 @@ namespace ReportModuleApi.Api { [RoutePrefix("api/reportdashboard")] [EnableCors
         }
 
         [Authorization] [HttpGet] [Route("GetHomeDashboard")] public HttpResponseMessage GetHomeDashboard(long category = 0) {
-            reportService.CheckCategoryPermitted(category); var settings = new ReportSettings(); settings.Load(); var dict = settings.HomeDashboard != null ? JsonConvert.DeserializeObject<Dictionary<long, string>>(settings.HomeDashboard) : new Dictionary<long, string>(); string catDash; dict.TryGetValue(category, out catDash); return JsonResponse(catDash, System.Net.HttpStatusCode.OK);
+            reportService.CheckCategoryPermitted(category); var settings = new ReportSettings(); settings.Load(); var homeDashboardDic = settings.HomeDashboard != null ? JsonConvert.DeserializeObject<Dictionary<long, string>>(settings.HomeDashboard) : new Dictionary<long, string>(); string catDash; homeDashboardDic.TryGetValue(category, out catDash); return JsonResponse(catDash, System.Net.HttpStatusCode.OK);
         }
 
         [Authorization] [HttpGet] [Route("GetDisplayReports")] public HttpResponseMessage GetDisplayReports(
