@@ -77,7 +77,7 @@ namespace EvolutionLibrary.Contracts.Services.Initialization
         {
             var items = new Dictionary<string, string>
             {
-                {"_AS_PeopleLink",               peopeLinkSQL},
+                {"_AS_PeopleLink",               peopleLinkSQL},
                 {"_AS_LinkedStock",              StockViewSQL },
                 {"_as_EVO_SupplierTransaction",  AddSupplierTransactionView },
                 {"_as_EVO_CustomerTransaction",  AddCustomerTransactionView },
@@ -1653,7 +1653,7 @@ BEGIN TRAN
             }
         }
 
-        internal virtual string peopeLinkSQL
+        internal virtual string peopleLinkSQL
         {
             get
             {
