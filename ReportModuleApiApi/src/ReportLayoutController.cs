@@ -151,9 +151,9 @@ namespace ReportModuleApi.Api
             reportService.CheckHasPermittedCategory(report);
 
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(PDFReportXML));
-            PDFReportXML tr = (PDFReportXML)xmlSerializer.Deserialize(new StringReader(reportLayout.LayoutData));
+            PDFReportXML pdfReportXml = (PDFReportXML)xmlSerializer.Deserialize(new StringReader(reportLayout.LayoutData));
 
-            reportLayout.LayoutData = tr.XtraReport; //Strip the XML contents, save only the LayoutData
+            reportLayout.LayoutData = pdfReportXml.XtraReport; //Strip the XML contents, save only the LayoutData
             reportLayout.Save(false);
             return JsonResponse(reportLayout.ID);
         }
