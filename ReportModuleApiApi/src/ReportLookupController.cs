@@ -99,10 +99,10 @@ namespace ReportModuleApi.Api
                 var reportService = new ReportService();
                 lookupSettings.QueryResult = reportService.GetQueryResult(reportLookup.Query, datareaderLogin, null).Data;
             }
-            catch (LordenixDatabaseException ae)
+            catch (LordenixDatabaseException ex)
             {
-                lookupSettings.ExceptionInfo = ae.Message;
-                ModelCoreProviderHelper.CoreFetcher().LogManager.Write(ae.Message);
+                lookupSettings.ExceptionInfo = ex.Message;
+                ModelCoreProviderHelper.CoreFetcher().LogManager.Write(ex.Message);
             }
             return JsonResponse(lookupSettings);
         }
