@@ -121,7 +121,7 @@ namespace Program.Tests.Dimensions
         public void DimensionValuesRoundTripBetweenJsonAndXml()
         {
             FakeDatabase.Install();
-            var json = Convert64(new Dictionary<string, string> { { "1", "5" }, { "2", "7" } });
+            var json = Base64Json(new Dictionary<string, string> { { "1", "5" }, { "2", "7" } });
             var model = new DimensionBaseModel { DimensionValuesJSON = json };
 
             Assert.True(model.LoadDimensionValuesFromJSON());
@@ -132,7 +132,7 @@ namespace Program.Tests.Dimensions
             Assert.Equal(json, model.DimensionValuesJSON);
         }
 
-        private static string Convert64(object value) =>
+        private static string Base64Json(object value) =>
             System.Convert.ToBase64String(Encoding.Default.GetBytes(JsonConvert.SerializeObject(value)));
     }
 }
