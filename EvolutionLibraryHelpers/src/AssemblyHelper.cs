@@ -59,14 +59,14 @@ namespace EvolutionLibrary.Helpers
 			}
 
 			var libraryPath = Path.Combine(modulePath, "EvolutionLibrary");
-			var assemblies = Directory.GetFiles(libraryPath, "*.dll", SearchOption.AllDirectories);
+			var assemblyFiles = Directory.GetFiles(libraryPath, "*.dll", SearchOption.AllDirectories);
 
-			foreach (var assembly in assemblies)
+			foreach (var assemblyFile in assemblyFiles)
 			{
-				var an = AssemblyName.GetAssemblyName(assembly);
+				var assemblyName = AssemblyName.GetAssemblyName(assemblyFile);
 				// Loads by assembly name, not by file path. The name must also resolve through
 				// normal probing or AssemblyResolve.
-				AppDomain.CurrentDomain.Load(an);
+				AppDomain.CurrentDomain.Load(assemblyName);
 			}
 		}
 	}
