@@ -54,9 +54,9 @@ namespace Lordenix.Ftp.Clients
                 {
                     return ActionResultHelpers.ReturnFailedMessage<SftpClient>(null, "Could not connect to the server, please check hostname", socket);
                 }
-                catch(Renci.SshNet.Common.SshConnectionException sshConnection)
+                catch(Renci.SshNet.Common.SshConnectionException connectionException)
                 {
-                    return ActionResultHelpers.ReturnFailedMessage<SftpClient>(null, "Could not establish ssh connection. Make sure this is an SFTP endpoint", sshConnection);
+                    return ActionResultHelpers.ReturnFailedMessage<SftpClient>(null, "Could not establish ssh connection. Make sure this is an SFTP endpoint", connectionException);
                 }
                 catch(Renci.SshNet.Common.SshAuthenticationException ssh)
                 {
