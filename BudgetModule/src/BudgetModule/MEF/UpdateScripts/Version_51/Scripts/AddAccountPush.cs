@@ -126,36 +126,42 @@ FROM
 				WHERE 
 					  S0.BreakDownAllowed = 'Required' 
 					  AND A.Status = 2
+					  AND A.ImportBatchId = @importBatchId
 			UNION ALL
 			SELECT 'Item' as segment,A.SegmentModel1Guid as SegmentGuid, A.SegmentModel1Description as Description, S0.SCOAFile, S0.ShortDesc0, S0.ShortDesc1, S0.ShortDesc2, S0.ShortDesc3, S0.ShortDesc4, S0.ShortDescription, S0.SCOAAccount, S0.ShortCode, S0.AccountNumber, S0.ID As ScoaId from _as_DORDERA_AccountExtensionImport A
 			LEFT JOIN SCOA.DBo.SCOA_V6_3 S0 on A.SegmentModel1Guid = s0.SCOAId
 				WHERE 
 					  S0.BreakDownAllowed = 'Required'
 					  AND A.Status = 2
+					  AND A.ImportBatchId = @importBatchId
 			UNION ALL
 			SELECT 'Fund' as segment,A.SegmentModel2Guid as SegmentGuid, A.SegmentModel2Description as Description, S0.SCOAFile, S0.ShortDesc0, S0.ShortDesc1, S0.ShortDesc2, S0.ShortDesc3, S0.ShortDesc4, S0.ShortDescription, S0.SCOAAccount, S0.ShortCode, S0.AccountNumber, S0.ID As ScoaId from _as_DORDERA_AccountExtensionImport A
 			LEFT JOIN SCOA.DBo.SCOA_V6_3 S0 on A.SegmentModel2Guid = s0.SCOAId
 				WHERE 
 					  S0.BreakDownAllowed = 'Required' 
 					  AND A.Status = 2
+					  AND A.ImportBatchId = @importBatchId
 			UNION ALL
 			SELECT 'Function' as segment,A.SegmentModel3Guid as SegmentGuid, A.SegmentModel3Description as Description, S0.SCOAFile, S0.ShortDesc0, S0.ShortDesc1, S0.ShortDesc2, S0.ShortDesc3, S0.ShortDesc4, S0.ShortDescription, S0.SCOAAccount, S0.ShortCode, S0.AccountNumber, S0.ID As ScoaId from _as_DORDERA_AccountExtensionImport A
 			LEFT JOIN SCOA.DBo.SCOA_V6_3 S0 on A.SegmentModel3Guid = s0.SCOAId
 				WHERE 
 					  S0.BreakDownAllowed = 'Required' 
 					  AND A.Status = 2
+					  AND A.ImportBatchId = @importBatchId
 			UNION ALL
 			SELECT 'Region' as segment,A.SegmentModel4Guid as SegmentGuid, A.SegmentModel4Description as Description, S0.SCOAFile, S0.ShortDesc0, S0.ShortDesc1, S0.ShortDesc2, S0.ShortDesc3, S0.ShortDesc4, S0.ShortDescription, S0.SCOAAccount, S0.ShortCode, S0.AccountNumber, S0.ID As ScoaId from _as_DORDERA_AccountExtensionImport A
 			LEFT JOIN SCOA.DBo.SCOA_V6_3 S0 on A.SegmentModel4Guid = s0.SCOAId
 				WHERE 
 					  S0.BreakDownAllowed = 'Required'
 					  AND A.Status = 2 
+					  AND A.ImportBatchId = @importBatchId
 			UNION ALL
 			SELECT 'Cost' as segment,A.SegmentModel5Guid as SegmentGuid, A.SegmentModel5Description as Description, S0.SCOAFile, S0.ShortDesc0, S0.ShortDesc1, S0.ShortDesc2, S0.ShortDesc3, S0.ShortDesc4, S0.ShortDescription, S0.SCOAAccount, S0.ShortCode, S0.AccountNumber, S0.ID As ScoaId from _as_DORDERA_AccountExtensionImport A
 			LEFT JOIN SCOA.DBo.SCOA_V6_3 S0 on A.SegmentModel5Guid = s0.SCOAId
 				WHERE 
 					  S0.BreakDownAllowed = 'Required'
-					  AND A.Status = 2) S
+					  AND A.Status = 2
+					  AND A.ImportBatchId = @importBatchId) S
 			LEFT JOIN _as_DORDERA_SegmentModelAllVersions SM on 
 																			S.SegmentGuid = SM.NodeGuid 
 																			AND SM.SCOAVersion = @scoaVersion
@@ -234,36 +240,42 @@ FROM
 					WHERE 
 						  S0.BreakDownAllowed = 'No' 
 						  AND A.Status = 2
+						  AND A.ImportBatchId = @importBatchId
 				UNION ALL
 				SELECT 'Item' as segment,A.SegmentModel1Guid as SegmentGuid, Description, S0.SCOAFile, S0.ShortDesc0, S0.ShortDesc1, S0.ShortDesc2, S0.ShortDesc3, S0.ShortDesc4, S0.ShortDescription, S0.SCOAAccount, S0.ShortCode, S0.AccountNumber, S0.ID As ScoaId from _as_DORDERA_AccountExtensionImport A
 				LEFT JOIN SCOA.DBo.SCOA_V6_3 S0 on A.SegmentModel1Guid = s0.SCOAId
 					WHERE 
 						  S0.BreakDownAllowed = 'No'
 						  AND A.Status = 2
+						  AND A.ImportBatchId = @importBatchId
 				UNION ALL
 				SELECT 'Fund' as segment,A.SegmentModel2Guid as SegmentGuid, Description, S0.SCOAFile, S0.ShortDesc0, S0.ShortDesc1, S0.ShortDesc2, S0.ShortDesc3, S0.ShortDesc4, S0.ShortDescription, S0.SCOAAccount, S0.ShortCode, S0.AccountNumber, S0.ID As ScoaId from _as_DORDERA_AccountExtensionImport A
 				LEFT JOIN SCOA.DBo.SCOA_V6_3 S0 on A.SegmentModel2Guid = s0.SCOAId
 					WHERE 
 						  S0.BreakDownAllowed = 'No' 
 						  AND A.Status = 2
+						  AND A.ImportBatchId = @importBatchId
 				UNION ALL
 				SELECT 'Function' as segment,A.SegmentModel3Guid as SegmentGuid, Description, S0.SCOAFile, S0.ShortDesc0, S0.ShortDesc1, S0.ShortDesc2, S0.ShortDesc3, S0.ShortDesc4, S0.ShortDescription, S0.SCOAAccount, S0.ShortCode, S0.AccountNumber, S0.ID As ScoaId from _as_DORDERA_AccountExtensionImport A
 				LEFT JOIN SCOA.DBo.SCOA_V6_3 S0 on A.SegmentModel3Guid = s0.SCOAId
 					WHERE 
 						  S0.BreakDownAllowed = 'No' 
 						  AND A.Status = 2
+						  AND A.ImportBatchId = @importBatchId
 				UNION ALL
 				SELECT 'Region' as segment,A.SegmentModel4Guid as SegmentGuid, Description, S0.SCOAFile, S0.ShortDesc0, S0.ShortDesc1, S0.ShortDesc2, S0.ShortDesc3, S0.ShortDesc4, S0.ShortDescription, S0.SCOAAccount, S0.ShortCode, S0.AccountNumber, S0.ID As ScoaId from _as_DORDERA_AccountExtensionImport A
 				LEFT JOIN SCOA.DBo.SCOA_V6_3 S0 on A.SegmentModel4Guid = s0.SCOAId
 					WHERE 
 						  S0.BreakDownAllowed = 'No'
 						  AND A.Status = 2 
+						  AND A.ImportBatchId = @importBatchId
 				UNION ALL
 				SELECT 'Cost' as segment,A.SegmentModel5Guid as SegmentGuid, Description, S0.SCOAFile, S0.ShortDesc0, S0.ShortDesc1, S0.ShortDesc2, S0.ShortDesc3, S0.ShortDesc4, S0.ShortDescription, S0.SCOAAccount, S0.ShortCode, S0.AccountNumber, S0.ID As ScoaId from _as_DORDERA_AccountExtensionImport A
 				LEFT JOIN SCOA.DBo.SCOA_V6_3 S0 on A.SegmentModel5Guid = s0.SCOAId
 					WHERE 
 						  S0.BreakDownAllowed = 'No'
-						  AND A.Status = 2) S
+						  AND A.Status = 2
+						  AND A.ImportBatchId = @importBatchId) S
 				LEFT JOIN _as_DORDERA_SegmentModelAllVersions SM on 
 																				S.SegmentGuid = SM.NodeGuid 
 																				AND SM.SCOAVersion = @scoaVersion
