@@ -598,11 +598,9 @@ LEFT JOIN (
 	LEFT JOIN " + new Kpi(Core).TableName + @" K	 ON K.KpiHeaderId = KH.ID
 	LEFT JOIN " + new KpiAccountLink(Core).TableName + @" KL ON KL.KpiId = K.ID
 	LEFT JOIN " + new AccountExtension(Core).TableName + @" AE ON AE.ID = KL.AccountExtensionId
-	LEFT JOIN _etblBudgets B ON B.iBudgetAccountID = AE.AccountId
-	LEFT JOIN _etblPeriod P ON B.iBudgetPeriodID = P.idPeriod
-	LEFT JOIN _etblAccBlnc AB ON AB.iAccBlncPeriodID = P.idPeriod
+	LEFT JOIN _etblPeriod P ON P.iYearID = @year
+	LEFT JOIN _etblAccBlnc AB ON AB.iAccBlncAccountID = AE.AccountId AND AB.iAccBlncPeriodID = P.idPeriod
 	--LEFT JOIN PostGL GL ON GL.AccountLink = A.AccountLink
-	--WHERE P.iYearID = @year
 	GROUP BY Kpa.ID
 		,Kpa.Code
 		,Kpa.Name
