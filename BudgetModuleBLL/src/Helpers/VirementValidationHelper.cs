@@ -180,34 +180,33 @@ FROM {
                     new AccountExtension().TableName
                 } AE 
 	 LEFT JOIN (
-		SELECT AE.ID,
-			AE.Name,
-			BUY.YearId,
-			BUY.BudgetTypeId,
-			VB.FilterYearId,
-			VB.BudgetTypeId As VirementBudgetTypeId
+		SELECT BL.AccountExtensionId
 			,COALESCE(Sum( CASE
 			WHEN BUY.YearId = @AccountingYear AND BUY.BudgetTypeId = @BudgetType
 			THEN BL.FullYearAmount
 			ELSE 0
 			END), 0) AS TotalBudget
+		FROM {new BudgetLine().TableName} BL
+		LEFT JOIN {new BudgetYear().TableName} BUY ON BUY.ID = BL.BudgetYearId
+		GROUP BY BL.AccountExtensionId
+	 ) BudgetTable ON AE.ID = BudgetTable.AccountExtensionId
+	 -- The virements are summed apart from the budget lines, so neither total is multiplied by the other's rows
+	 LEFT JOIN (
+		SELECT VL.FromAccountId
 			, COALESCE(Sum(CASE
 			WHEN VB.FilterYearId = @AccountingYear AND VB.BudgetTypeId = @BudgetType
 			-- Sum all of the virement amounts and replace the stored amount with the new amount in case of the current line
 			THEN CASE WHEN VL.ID IN (@Lines) THEN 0 ELSE VL.Amount END
 			ELSE 0
 			END), 0) AS TotalVirement
-		FROM {new AccountExtension().TableName} AE
-		LEFT JOIN {new BudgetLine().TableName} BL ON AE.ID = BL.AccountExtensionId
-		LEFT JOIN {new BudgetYear().TableName} BUY ON BUY.ID = BL.BudgetYearId
-		LEFT JOIN {
+		FROM {
                     new VirementLine().TableName
-                } VL ON AE.ID = VL.FromAccountId
+                } VL
 		LEFT JOIN {
                     new VirementBatch().TableName
                 } VB ON VB.ID = VL.VirementBatchId
-		GROUP BY AE.ID, AE.Name, BUY.YearId, BUY.BudgetTypeId, VB.FilterYearId, VB.BudgetTypeId
-	 ) InnerTable ON AE.ID = InnerTable.ID AND YearId = @AccountingYear AND BudgetTypeId = @BudgetType
+		GROUP BY VL.FromAccountId
+	 ) VirementTable ON AE.ID = VirementTable.FromAccountId
 WHERE AE.ID = @ID";
 
         public virtual void ValidateMaximumAccountPercentage(VirementLine line, VirementBatch batch,
