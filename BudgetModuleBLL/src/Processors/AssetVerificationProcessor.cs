@@ -31,9 +31,9 @@ namespace BudgetModule.BLL.Processors
 		/// </summary>
 		public virtual void AddPredefinition(IQueryOptions options)
 		{
-			// Replaces any earlier predefinition. The variable is declared but never assigned, so
-			// it stays NULL.
-			options.Predefinition = "DECLARE @VerificationRunId BIGINT";
+			// Replaces any earlier predefinition. The variable holds the run that is open today, found
+			// as the verification services find it, so its locations with a job are left out.
+			options.Predefinition = "DECLARE @VerificationRunId BIGINT = ( SELECT TOP 1 ID FROM _as_DORDERA_VerificationRun WHERE GETDATE() > StartDate AND GETDATE() < DueDate )";
 		}
 
 		/// <summary>
