@@ -43,8 +43,8 @@ namespace BudgetModule.BLL.Helpers
 
             // Segments 0 to 5 are joined by guid with INNER JOIN. An import row whose guid for any
             // of them is missing from the SCOA table is left out of the result. Segment 6 is a
-            // LEFT JOIN on description, so its columns come back null when no custom segment
-            // matches.
+            // LEFT JOIN on description among the custom segments, which are kept under version 1,
+            // so its columns come back null when no custom segment matches.
             string sql = $@"
 SELECT 
 
@@ -343,7 +343,7 @@ ON SegmentModel4Guid = SM4.SCOAId
 INNER JOIN [SCOA].[dbo].{tableName} SM5
 ON SegmentModel5Guid = SM5.SCOAId
 LEFT JOIN {new SegmentModel(this.core).TableName} SM6
-ON Import.SegmentModel6Description = SM6.Description
+ON Import.SegmentModel6Description = SM6.Description AND SM6.SegmentNumber = 6 AND SM6.SCOAVersion = 1
 
 -- Select for the correct scoa id
 WHERE Import.SCOAVersion = @scoaVersion;";

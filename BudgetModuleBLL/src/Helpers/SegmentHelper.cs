@@ -40,7 +40,7 @@ namespace BudgetModule.BLL.Helpers
 
 		public SegmentModel GetMscSegmentModelByDescription(string description)
 		{
-			return new SegmentModel(Core).GetList<SegmentModel>(new Dictionary<string, object> { { "Description", description } }).FirstOrDefault();
+			return new SegmentModel(Core).GetList<SegmentModel>(new Dictionary<string, object> { { "Description", description }, { "SegmentNumber", 6 } }).FirstOrDefault();
 		}
 
 		/// <summary>
