@@ -98,7 +98,7 @@ AS
 		 FROM _as_DORDERA_VerificationRun AMVR
 			  LEFT JOIN dbo._as_DORDERA_VerificationJob AMVJ ON AMVR.ID = AMVJ.VerificationRunId
 
-			  LEFT JOIN dbo._as_DORDERA_AssetVerification AMAV ON AMVJ.VerificationRunId = AMAV.JobId
+			  LEFT JOIN dbo._as_DORDERA_AssetVerification AMAV ON AMVJ.ID = AMAV.JobId
 
 			  LEFT JOIN dbo._btblFALocation BF ON AMVJ.LocationId = BF.idLocationNo
 
