@@ -149,7 +149,7 @@ namespace DimensionBackEnd.Models
         {
             if (!string.IsNullOrEmpty(DimensionValuesJSON))
             {
-                if (DimensionValuesJSON.Contains("dimensionid"))
+                if (DimensionValues?.ToString()?.Contains("dimensionid") == true)
                 {
                     LoadDimensionValuesFromJSON();
                 }

@@ -132,6 +132,21 @@ namespace Program.Tests.Dimensions
             Assert.Equal(json, model.DimensionValuesJSON);
         }
 
+        [Fact]
+        public void DimensionIdValuesKeepTheirFormWhenALoadedRecordIsSaved()
+        {
+            var fake = FakeDatabase.Install();
+            fake.Tables = (query, values) => query.TrimStart().StartsWith("SELECT")
+                ? FakeDatabase.Table(new[] { "ID", "DimensionValues" }, new object[] { 3L, "<Values><Value dimensionid=\"2\" value=\"7\" /></Values>" })
+                : null;
+            var model = new DimensionBaseModel();
+            model.Load(3);
+
+            model.Save(false);
+
+            Assert.Contains("<Values><Value dimensionid=\"2\" value=\"7\" /></Values>", fake.Executed.Last().Value.Values.Select(v => v?.ToString()));
+        }
+
         private static string Base64Json(object value) =>
             System.Convert.ToBase64String(Encoding.Default.GetBytes(JsonConvert.SerializeObject(value)));
     }
