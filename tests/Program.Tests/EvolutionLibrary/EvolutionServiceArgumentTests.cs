@@ -16,6 +16,7 @@ using EvolutionLibrary.Contracts.Models.DeliveryAddress;
 using EvolutionLibrary.Contracts.Models.Supplier;
 using EvolutionLibrary.Contracts.Exceptions;
 using EvolutionLibrary.Contracts.Models.GlAccount;
+using EvolutionLibrary.Contracts.Models.Project;
 using EvolutionLibrary.Contracts.Structs.Customer;
 
 namespace Program.Tests.EvolutionLibrary
@@ -118,6 +119,23 @@ namespace Program.Tests.EvolutionLibrary
             new DeliveryAddressService().Update(5, new EvolutionDeliveryAddress { DeliveryAddressCode = "MAIN" });
 
             database.Verify(d => d.RunScalar(It.Is<string>(q => q.Contains("_AS_AddUpdateDeliveryAddress")), It.IsAny<Dictionary<string, object>>()));
+        }
+
+        /// <summary>
+        /// A project updated by id with a changed code takes that code under its own id.
+        /// </summary>
+        [Fact]
+        public void UpdateProject_WithAChangedCode_WritesToTheGivenId()
+        {
+            var sent = new List<Dictionary<string, object>>();
+            var database = new Mock<IDatabaseObject>();
+            database.Setup(d => d.Run(It.IsAny<string>(), It.IsAny<Dictionary<string, object>>()))
+                .Callback((string query, Dictionary<string, object> values) => sent.Add(values));
+            EvolutionCoreProvider.CoreFetcher = () => new LordenixCore("test") { Database = database.Object };
+
+            new ProjectService().Update(5, new EvolutionProject { ProjectLink = 5, ProjectCode = "P002", ProjectName = "Water Works" });
+
+            Assert.Contains(sent, values => values.ContainsKey("@ID") && Convert.ToInt64(values["@ID"]) == 5 && (string)values["@PJCode"] == "P002");
         }
 
         /// <summary>

@@ -185,7 +185,14 @@ namespace EvolutionLibrary.Contracts.Services.Project
 				}
 
 				// The stored procedure identifies the project by its code, not by the id argument,
-				// and returns the project's link.
+				// and returns the project's link; so the project with the given id takes the model's
+				// code first (a stored project sent without a code keeps its own).
+				EvolutionCoreProvider.CoreFetcher().Database.Run($"UPDATE {model.TableName} SET ProjectCode = @PJCode WHERE ProjectLink = @ID AND @PJCode <> ''", new Dictionary<string, object>
+				{
+					{"@PJCode", model.ProjectCode },
+					{"@ID", id }
+				});
+
 				var result = EvolutionCoreProvider.CoreFetcher().Database.RunScalar<int>(
 					@"
 					_as_AddUpdateProject
