@@ -219,5 +219,16 @@ namespace Program.Tests.BudgetModuleApi
 
             Assert.False(Convert.ToBoolean(db.Rows(table).Single()["Enabled"]));
         }
+
+        [Fact]
+        public void ValidationRules_PutSavesTheRuleItsAddressNamesWhenTheBodyCarriesNoId()
+        {
+            var table = new ValidationRule(db.Core).TableName;
+            var id = db.Add(table, new { Rule = 1L, Description = "Account names are required", Enabled = true });
+
+            new ValidationRuleController().Put(id, new ValidationRule(db.Core) { Rule = (Enums.ValidationRule)1, Description = "Account names are required", Enabled = false });
+
+            Assert.False(Convert.ToBoolean(db.Rows(table).Single()["Enabled"]));
+        }
     }
 }

@@ -28,8 +28,7 @@ namespace BudgetModule.Controllers
         [Authorization("0433df2e-da0a-4c89-b7de-3a399a544c81")]
         public HttpResponseMessage Put(long id, [FromBody] ValidationRule rule)
         {
-            // The route id is not applied to the rule, so the body alone decides which rule is
-            // saved.
+            rule.ID = id;
             rule.Save(true);
             return EmptyJsonResponse(HttpStatusCode.OK);
         }
