@@ -41,7 +41,8 @@ namespace BudgetModule.MEF.DiagnosticActions.BudgetingActions
 		                                          "\t\t\tCONCAT(D.EmailAddresses, B.EmailAddresses)\r\n" +
 		                                          "\tEND\r\n" +
 		                                          "FROM _as_DIAG_Diagnostic D\r\n" +
-		                                          "LEFT JOIN _as_DIAG_DiagnosticBatch B ON D.DiagnosticBatchId = B.ID";
+		                                          "LEFT JOIN _as_DIAG_DiagnosticBatch B ON D.DiagnosticBatchId = B.ID\r\n" +
+		                                          "WHERE D.ActionControllerGuid = @ActionGuid";
 
 		/// <inheritdoc />
 		public List<IDiagnosticLogError> RunAction(LordenixCore core)
@@ -62,7 +63,7 @@ namespace BudgetModule.MEF.DiagnosticActions.BudgetingActions
 					// no email.
 					if (dt.Rows.Count > 0)
 					{
-						var emailAddresses = core.Database.RunScalar<string>(GetEmailAddresses);
+						var emailAddresses = core.Database.RunScalar<string>(GetEmailAddresses, new Dictionary<string, object> { { "@ActionGuid", ActionGuid } });
 						var hostName = Dns.GetHostName(); // Retrive the Name of HOST
 						var sb = new StringBuilder();
 						sb.Append("<p>Dear all,</p>");
