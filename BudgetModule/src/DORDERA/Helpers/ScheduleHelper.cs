@@ -115,8 +115,8 @@ namespace DORDERA.Helpers
         string periodIds = periods.Select(period => period.ID.ToString()).Join(",");
 
         // Builds one row per department, responsible person and period. Departments that already
-        // have a batch in WorkflowStatus 4 for these periods are skipped, as are rows where the
-        // department or person id is 0.
+        // have a batch in WorkflowStatus 4 for a period are skipped for that period, as are rows
+        // where the department or person id is 0.
         string query = $@"
 SELECT u.ID as UserId, u.Username, u.Email, dep.Name as DepartmentName, per.Name as PeriodName, per.DueDateDate as PeriodDueDate FROM 
 	(SELECT header.DepartmentId, kpi.ResponsiblePersonId, period.ID as PmsPeriodId FROM _as_DORDERA_Kpi kpi
@@ -126,7 +126,7 @@ SELECT u.ID as UserId, u.Username, u.Email, dep.Name as DepartmentName, per.Name
 		ON period.ID in ({periodIds})
 	GROUP BY header.DepartmentId, kpi.ResponsiblePersonId, period.ID
 	HAVING DepartmentId <> 0 AND ResponsiblePersonId <> 0
-		AND NOT EXISTS(SELECT * FROM _as_DORDERA_Batch WHERE DepartmentId = header.DepartmentId AND WorkflowStatus = 4 AND period.ID in ({periodIds}))) Results
+		AND NOT EXISTS(SELECT * FROM _as_DORDERA_Batch WHERE DepartmentId = header.DepartmentId AND WorkflowStatus = 4 AND PmsPeriodId = period.ID)) Results
 LEFT JOIN _as_DORDERA_Department dep
 	ON Results.DepartmentId = dep.ID
 LEFT JOIN UM_User u
