@@ -3,6 +3,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using BudgetModule.BLL.Helpers;
 using BudgetModule.BLL.Models.Budgeting;
+using BudgetModule.BLL.Services.Budgeting;
 using Program.Tests.Evoflow;
 using Xunit;
 using PeriodType = BudgetModule.BLL.Enums.Enums.PeriodType;
@@ -80,6 +81,25 @@ namespace Program.Tests.BudgetModule
             var sdbip = new Sdbip(fake.Core) { ID = 5, PeriodYearFromId = 3, PeriodYearToId = 5 };
 
             Assert.Empty(sdbip.Validate(new ValidationContext(sdbip)).ToList());
+        }
+
+        [Fact]
+        public void RefusedSdbipSaveKeepsTheGoalsOutsideItsNewPeriod()
+        {
+            var fake = FakeDatabase.Install();
+            // goals run over years 3 to 5; the SDBIP is to end in year 4, which validation refuses
+            fake.Scalars = (query, values) => query.Contains("MIN(YearId)") ? 3 : query.Contains("MAX(YearId)") ? 5 : (object)null;
+            var goalsTable = new SdbipGoals(fake.Core).TableName;
+            fake.Tables = (query, values) =>
+                query.Contains("_etblPeriodYear") ? FakeDatabase.Table(new[] { "idYear", "cYearDescription", "dYearStartDate" },
+                    new object[] { 3, "2023", new DateTime(2022, 7, 1) }, new object[] { 4, "2024", new DateTime(2023, 7, 1) }, new object[] { 5, "2025", new DateTime(2024, 7, 1) })
+                : query.Contains(goalsTable) && query.TrimStart().StartsWith("SELECT") ? FakeDatabase.Table(new[] { "ID", "SdbipId", "YearId" }, new object[] { 8L, 5L, 5 })
+                : null;
+
+            var result = new SdbipService(fake.Core).Save(new Sdbip(fake.Core) { ID = 5, PeriodYearFromId = 3, PeriodYearToId = 4 });
+
+            Assert.False(result.Valid);
+            Assert.DoesNotContain(fake.Executed, e => e.Key.TrimStart().StartsWith("DELETE", StringComparison.OrdinalIgnoreCase) || e.Key.TrimStart().StartsWith("UPDATE", StringComparison.OrdinalIgnoreCase));
         }
     }
 }

@@ -37,9 +37,13 @@ namespace BudgetModule.BLL.Services.Budgeting
 
         public override ActionResult<Sdbip> Save(Sdbip data)
         {
-            // The SDBIP is saved first, so goals are then read and pruned against the new year
-            // range even when this save failed.
+            // The SDBIP is saved first; goals are read and pruned against the new year range only
+            // when this save succeeded.
             var result = base.Save(data);
+            if (!result)
+            {
+                return result;
+            }
             var years = new BudgetHelper(Core).GetYears(data.PeriodYearFromId, data.PeriodYearToId);
             //Since goals could be removed when changing the enddate, the goals should also be removed
             var allGoals = new SdbipGoals().GetList<SdbipGoals>(new Dictionary<string, object>() { { "SdbipId", data.ID } });
