@@ -42,6 +42,23 @@ namespace Program.Tests.BudgetModule
         }
 
         [Fact]
+        public void AccountLinksAreLeftAsTheyWereWhenALaterAccountIsLinkedElsewhereThatYear()
+        {
+            var fake = FakeDatabase.Install();
+            var kpiTable = new Kpi(fake.Core).TableName;
+            // KPI 7 of year 2024 has no links yet; account 2 is linked to another KPI that year
+            fake.Tables = (query, values) =>
+                query.Contains("SELECT AccountExtensionId") ? null
+                : query.Contains(kpiTable) ? FakeDatabase.Table(new[] { "ID", "YearId" }, new object[] { 7L, 2024L })
+                : null;
+            fake.Scalars = (query, values) => query.Contains("COUNT(KAL.ID)") && Equals(values["@accountExtensionId"], 2L) ? 1 : (object)null;
+            var links = new[] { new KpiAccountLink(fake.Core) { KpiId = 7, AccountExtensionId = 1 }, new KpiAccountLink(fake.Core) { KpiId = 7, AccountExtensionId = 2 } };
+
+            Assert.Throws<ValidationException>(() => new KpiAccountLinkService(fake.Core).SaveAccountLinks(7, links));
+            Assert.DoesNotContain(fake.Executed, e => e.Key.Contains("INSERT"));
+        }
+
+        [Fact]
         public void PanelRatingIsTheMeanOfTheCurrentPanelMembers()
         {
             var fake = FakeDatabase.Install();

@@ -107,6 +107,7 @@ namespace BudgetModule.BLL.Services.PMS
             // Read once before changes, so the removal pass compares against the links as they
             // were.
             var linkedAccountIds = GetLinkedAccountIds(kpiId).Data;
+            var newLinks = new List<KpiAccountLink>();
 
             foreach (var link in accountLinks)
             {
@@ -127,13 +128,18 @@ $@"SELECT COUNT(KAL.ID) FROM {new KpiAccountLink().TableName} KAL
 
                     if (countForYear > 0)
                     {
-                        // Throwing partway leaves earlier inserts in place, since there is no
-                        // transaction here.
+                        // Nothing has been written yet, since new links are only stored once
+                        // every new account has passed this check.
                         throw new ValidationException("A link to this account for this year already exists");
                     }
 
-                    link.Upsert(new[] { "KpiId", "AccountExtensionId" });
+                    newLinks.Add(link);
                 }
+            }
+
+            foreach (var link in newLinks)
+            {
+                link.Upsert(new[] { "KpiId", "AccountExtensionId" });
             }
 
             foreach (var linkedAccountId in linkedAccountIds)
