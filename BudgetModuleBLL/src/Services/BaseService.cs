@@ -60,9 +60,8 @@ namespace BudgetModule.BLL.Services
             }
 
             var obj = (T) constructor.Invoke(new object[] {ModelCoreProviderHelper.CoreFetcher()});
-            // Loads the record into the new instance, which cannot be null at this point whatever
-            // the id.
-            obj.LoadById(id);
+            // Loads the record into the new instance; a missing record gives null.
+            obj = obj.LoadById(id);
 
             if (obj == null)
             {

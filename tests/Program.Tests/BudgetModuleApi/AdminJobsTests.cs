@@ -6,8 +6,10 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Web;
+using BudgetModule.BLL.Exceptions;
 using BudgetModule.BLL.Models;
 using BudgetModule.BLL.Services;
+using BudgetModule.BLL.Services.AssetVerification;
 using BudgetModule.BLL.Services.AuditLogs;
 using BudgetModule.BLL.Structs;
 using BudgetModule.Controllers;
@@ -40,8 +42,9 @@ namespace Program.Tests.BudgetModuleApi
     }
 
     /// <summary>
-    /// Jobs 2 (password change), 4 (module settings) and 16 (audit logs, employees) through the
-    /// program's controllers and services, answered from a fake database.
+    /// Jobs 2 (password change), 4 (module settings), 15 (asset verification, deleting) and 16
+    /// (audit logs, employees) through the program's controllers and services, answered from a
+    /// fake database.
     /// </summary>
     [Collection(FakeDatabase.Collection)]
     public class AdminJobsTests : IDisposable
@@ -165,6 +168,22 @@ namespace Program.Tests.BudgetModuleApi
 
             var values = db.Rows(table).Select(r => Convert.ToInt64(r["Module"]) + "=" + r["Value"]).OrderBy(s => s);
             Assert.Equal(new[] { (long)Module.UserModule + "=Light", (long)Module.CategoryModule + "=Blue" }.OrderBy(s => s), values);
+        }
+
+        // Job 15: asset verification, deleting.
+        [Fact]
+        public void AssetVerification_DeletingAnIdThatMatchesNoRecordIsReportedAsNotFound()
+        {
+            var fake = FakeDatabase.Install();
+
+            var run = new VerificationRunService().Delete(42);
+            var state = new AssetStateService().Delete(42);
+
+            Assert.False(run.Valid);
+            Assert.IsType<BudgetModuleNotFoundException>(run.Exception);
+            Assert.False(state.Valid);
+            Assert.IsType<BudgetModuleNotFoundException>(state.Exception);
+            Assert.DoesNotContain(fake.Executed, e => e.Key.TrimStart().StartsWith("DELETE", StringComparison.OrdinalIgnoreCase));
         }
 
         // Job 16: audit logs.

@@ -15,6 +15,11 @@ namespace BudgetModule.BLL.Services.AssetVerification
 		public override ActionResult<AssetState> Delete(long id)
 		{
 			var item = new AssetState().LoadById(id);
+			if (item == null)
+			{
+				return ActionResultHelpers.ReturnFailedException<AssetState>(item, new BudgetModuleNotFoundException("item", id));
+			}
+
 			// Deletion is refused when CanDelete reports errors.
 			var valErrors = item.CanDelete();
 
