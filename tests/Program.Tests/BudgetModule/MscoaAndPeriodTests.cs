@@ -1,9 +1,13 @@
 using System;
 using System.ComponentModel.DataAnnotations;
+using System.Data;
 using System.Linq;
+using System.Threading;
 using BudgetModule.BLL.Helpers;
 using BudgetModule.BLL.Models.Budgeting;
 using BudgetModule.BLL.Services.Budgeting;
+using Lordenix.Security.UserManagement;
+using Moq;
 using Program.Tests.Evoflow;
 using Xunit;
 using PeriodType = BudgetModule.BLL.Enums.Enums.PeriodType;
@@ -70,6 +74,38 @@ namespace Program.Tests.BudgetModule
         public void PeriodStartMonthStepsBackWithWrapAround(int endMonth, PeriodType type, int startMonth)
         {
             Assert.Equal(startMonth, PeriodTypeHelper.GetStartMonth(endMonth, type));
+        }
+
+        [Fact]
+        public void AccountStatusMappingReadsTheSegmentThatValidationLoads()
+        {
+            var fake = FakeDatabase.Install();
+            var segmentTable = new SegmentModel(fake.Core).TableName;
+            var scoaId = Guid.NewGuid();
+            // SCOA 6.1; the project segment (id 11) comes from the database, answered slowly
+            fake.Tables = (query, values) =>
+                query.Contains("_as_DORDERA_MunicipalSettings") ? FakeDatabase.Table(new[] { "ID", "Name", "Value" }, new object[] { 1L, "CurrentDorderaSCOAVersionId", "1" })
+                : query.Contains(segmentTable) && Equals(values.Values.FirstOrDefault(), 11L) ? Slowly(FakeDatabase.Table(new[] { "ID", "NodeGuid" }, new object[] { 11L, scoaId }))
+                : query.Contains("_as_DORDERA_V_A1ScheduleMapping") && Equals(values["Scoaid"], scoaId) ? FakeDatabase.Table(new[] { "IudfMappingCode" }, new object[] { "IUDF1" })
+                : null;
+            SegmentSetupTableHelper.SetSegmentSetupTable(FakeDatabase.Table(new[] { "ID", "Name" },
+                new object[] { 0, "Project" }, new object[] { 1, "Item" }, new object[] { 2, "Fund" }, new object[] { 3, "Function" }, new object[] { 4, "Regional" }, new object[] { 5, "Costing" }));
+            try
+            {
+                var accounts = new MscoaService(fake.Core).GetAccountsStatus(new[] { new AccountExtension(fake.Core) { SegmentModel0Id = 11 } }, new Mock<IUser>().Object, Guid.NewGuid());
+
+                Assert.Equal("IUDF1", accounts.Single().IudfMappingCode);
+            }
+            finally
+            {
+                SegmentSetupTableHelper.ResetSegmentSetupTable();
+            }
+        }
+
+        private static DataTable Slowly(DataTable table)
+        {
+            Thread.Sleep(300);
+            return table;
         }
 
         [Fact]

@@ -162,16 +162,13 @@ order by InternalBreakDownNumber desc";
                 }
             }
 
-            // Field loading and validation run at the same time on the same accounts. The returned
-            // sequence is the one from ValidateAccounts.
-            Parallel.Invoke(() => {
-                Parallel.ForEach(accounts, account =>
-                {
-                    new AccountService(Core).LoadIudfAndMtsfFields(account);
-                });
-                },
-            () => {
-                 accounts = new AccountValidationHelper(Core).ValidateAccounts(accounts);
+            // Validation runs first, loading any segment the account lacks, and field loading then
+            // reads the loaded accounts. The returned sequence is the one from ValidateAccounts.
+            accounts = new AccountValidationHelper(Core).ValidateAccounts(accounts);
+
+            Parallel.ForEach(accounts, account =>
+            {
+                new AccountService(Core).LoadIudfAndMtsfFields(account);
             });
 
             return accounts;
