@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -108,7 +109,7 @@ namespace Lordenix.Report
         {
             get
             {
-                return "PLACEHOLDER_SALT";
+                return ConfigurationManager.AppSettings.Get("DatareaderLoginsSalt") ?? "PLACEHOLDER_SALT";
             }
         }
 
