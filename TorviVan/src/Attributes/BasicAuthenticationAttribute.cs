@@ -1,13 +1,15 @@
 using System;
+using System.Configuration;
 using System.Text;
 using System.Web.Mvc;
 
 namespace TorviVan.Attributes
 {
     /// <summary>
-    /// Guards an MVC action with HTTP basic authentication against one user name and password.
-    /// Without matching credentials the action does not run and the answer is 401 with a Basic
-    /// challenge, so the browser asks for them.
+    /// Guards an MVC action with HTTP basic authentication against the user name and password of
+    /// two named appSettings; an absent setting matches no credentials. Without matching credentials
+    /// the action does not run and the answer is 401 with a Basic challenge, so the browser asks for
+    /// them.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method, AllowMultiple = false)]
     public class BasicAuthenticationAttribute : ActionFilterAttribute
@@ -15,10 +17,10 @@ namespace TorviVan.Attributes
         public string Username { get; private set; }
         public string Password { get; private set; }
 
-        public BasicAuthenticationAttribute(string username, string password)
+        public BasicAuthenticationAttribute(string usernameSetting, string passwordSetting)
         {
-            Username = username;
-            Password = password;
+            Username = ConfigurationManager.AppSettings.Get(usernameSetting);
+            Password = ConfigurationManager.AppSettings.Get(passwordSetting);
         }
 
         public override void OnActionExecuting(ActionExecutingContext filterContext)

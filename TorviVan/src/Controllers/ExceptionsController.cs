@@ -6,7 +6,7 @@ namespace TorviVan.Controllers
 {
     public class ExceptionsController : Controller
     {
-        [BasicAuthentication("admin", "PASSWORD_PLACEHOLDER")]
+        [BasicAuthentication("ExceptionsUsername", "ExceptionsPassword")]
         public ActionResult Index()
         {
             System.Web.HttpContext context = System.Web.HttpContext.Current;
