@@ -228,6 +228,7 @@ namespace ElriDex.UserModule.Authentication
             }
             if (string.Compare(ConfigurationManager.AppSettings.Get("IsDeploying"), "true", true) == 0)
             {
+                tempUser = (authorizationContext.HttpContext.User as IUserPrincipal)?.User;
                 if ((tempUser == null) || !tempUser.IsType("Admin", "SuperAdmin"))
                 {
                     authorizationContext.Result = new RedirectToRouteResult(
@@ -235,6 +236,7 @@ namespace ElriDex.UserModule.Authentication
                             {"action", "Logout"},
                             {"controller", "Authentication"}
                         });
+                    return;
                 }
             }
             if ((authorizationOptions == null) || (authorizationOptions.Count == 0))
