@@ -62,7 +62,11 @@ namespace Lordenix.Net.Email
             MailMessage mailMessage = new MailMessage();
             if (string.IsNullOrWhiteSpace(mail.FromAddress.Address))
             {
-                mailMessage.From = new System.Net.Mail.MailAddress(this.Defaults.DefaultSenderAddress,this.Defaults.DefaultSenderDisplayName);
+                // Without a default sender the SMTP settings' sender applies.
+                if (!string.IsNullOrWhiteSpace(this.Defaults?.DefaultSenderAddress))
+                {
+                    mailMessage.From = new System.Net.Mail.MailAddress(this.Defaults.DefaultSenderAddress,this.Defaults.DefaultSenderDisplayName);
+                }
             }
             else
             {

@@ -1,0 +1,27 @@
+using System.Linq;
+using Lordenix;
+using Lordenix.Net.Email;
+using Xunit;
+
+namespace Program.Tests.Lordenix
+{
+    public class EmailAndMefTests
+    {
+        /// <summary>
+        /// A manager made by the network factory has no defaults: a mail without a from address still
+        /// becomes a message, its sender left to the SMTP settings.
+        /// </summary>
+        [Fact]
+        public void MailWithoutSenderOnAFactoryManagerBecomesAMessage()
+        {
+            var manager = SmtpEmailFactory.CreateNetManager(new LordenixCore("Tests"), "mail.municipality.example", false);
+            var mail = new Mail { Subject = "Budget approved" };
+            mail.ToAddresses.Add(new EMailAddress("cfo@municipality.example"));
+
+            var message = manager.MailToMailMessage(mail);
+
+            Assert.Equal("cfo@municipality.example", message.To.Single().Address);
+            Assert.Null(message.From);
+        }
+    }
+}
