@@ -1,10 +1,17 @@
 using System.Linq;
 using Lordenix;
+using Lordenix.Helpers.Mef;
 using Lordenix.Net.Email;
 using Xunit;
 
 namespace Program.Tests.Lordenix
 {
+    public interface IBudgetReader { }
+
+    public interface IBudgetWriter { }
+
+    public class BudgetStore : IBudgetReader, IBudgetWriter { }
+
     public class EmailAndMefTests
     {
         /// <summary>
@@ -22,6 +29,17 @@ namespace Program.Tests.Lordenix
 
             Assert.Equal("cfo@municipality.example", message.To.Single().Address);
             Assert.Null(message.From);
+        }
+
+        /// <summary>
+        /// A class with two interfaces maps to one of them, the first.
+        /// </summary>
+        [Fact]
+        public void InterfaceOfAClassWithTwoInterfaces()
+        {
+            var assemblies = new AssemblyList(typeof(BudgetStore).Assembly);
+
+            Assert.Equal(typeof(IBudgetReader), assemblies.GetInterface(typeof(BudgetStore)));
         }
     }
 }

@@ -51,8 +51,9 @@ namespace Lordenix.Helpers.Mef
 
     public Type GetInterface(Type objType)
     {
-      // The indexer throws KeyNotFoundException if objType is not found in any listed assembly.
-      return GetSingle(objType, x => objType.GetInterfaces().Any(z => z == x))[objType];
+      // A class with several interfaces maps to the first of them, as the class is the key. The
+      // indexer throws KeyNotFoundException if objType is not found in any listed assembly.
+      return GetSingle(objType, x => x == objType.GetInterfaces().FirstOrDefault())[objType];
     }
 
     public Type GetObject(Type interfaceType)
