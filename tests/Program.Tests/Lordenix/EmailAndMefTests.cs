@@ -12,6 +12,10 @@ namespace Program.Tests.Lordenix
 
     public class BudgetStore : IBudgetReader, IBudgetWriter { }
 
+    public interface IBudgetArchive : IBudgetReader { }
+
+    public class BudgetArchive : IBudgetArchive { }
+
     public class EmailAndMefTests
     {
         /// <summary>
@@ -40,6 +44,17 @@ namespace Program.Tests.Lordenix
             var assemblies = new AssemblyList(typeof(BudgetStore).Assembly);
 
             Assert.Equal(typeof(IBudgetReader), assemblies.GetInterface(typeof(BudgetStore)));
+        }
+
+        /// <summary>
+        /// A class whose interface extends another, both in the listed assembly, maps to one of them.
+        /// </summary>
+        [Fact]
+        public void InterfaceOfAClassWithAnExtendedInterface()
+        {
+            var assemblies = new AssemblyList(typeof(BudgetArchive).Assembly);
+
+            Assert.Contains(assemblies.GetInterface(typeof(BudgetArchive)), typeof(BudgetArchive).GetInterfaces());
         }
     }
 }

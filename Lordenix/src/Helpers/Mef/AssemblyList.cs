@@ -29,7 +29,7 @@ namespace Lordenix.Helpers.Mef
 
     /// <summary>
     /// ToDictionary throws when one class matches more than one interface that passes the filter,
-    /// since the class is the key.
+    /// since the class is the key. Interfaces that extend one are passed over, having no interface map.
     /// </summary>
     public Dictionary<Type, Type> GetMappings(Func<Type, Type> resolver, Func<Type, bool> filter)
     {
@@ -39,7 +39,7 @@ namespace Lordenix.Helpers.Mef
     from c in assembly.GetTypes()
     from i in c.GetInterfaces()
     select new { c, i }
-                where filter.Invoke(x.i)
+                where filter.Invoke(x.i) && !x.c.IsInterface
                 select new { ClassType = x.c.GetInterfaceMap(x.i).TargetType, InterfaceType = resolver.Invoke(x.i) }
               select genericExportList).ToDictionary(x => x.ClassType, z => z.InterfaceType);
     }
