@@ -140,6 +140,21 @@ namespace Program.Tests.BudgetModuleApi
         }
 
         [Fact]
+        public void Budgeting_AReopenedAccountsFlowPutsTheSdbipBackInApproval()
+        {
+            var table = new Sdbip(db.Core).TableName;
+            var id = db.Add(table, new { WorkflowStatus = (long)WorkflowStatus.Approved, WorkflowId = 9L });
+            db.Mock.Setup(d => d.Run(It.Is<global::Lordenix.Data.Databases.ConstructedQuery>(q => q.GetType().Name != "TableQuery")));
+            HttpContext.Current = null;
+            ComposeWithTorviVan();
+
+            typeof(WorkflowHelper).GetMethod("HandleReopened", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(new WorkflowHelper(db.Core), new object[] { new global::Evoflow.FlowStatus(db.Core) { CategoryID = 1, ObjectID = (int)id } });
+
+            Assert.Equal((long)WorkflowStatus.Pending, Convert.ToInt64(db.Rows(table).Single()["WorkflowStatus"]));
+        }
+
+        [Fact]
         public void Budgeting_AccountSeparatorDefaultsToSlashWhenNoEntityRowIsStored()
         {
             var body = Body(new MscoaSettingsController().GetAccountCharSeparator());

@@ -71,7 +71,7 @@ namespace BudgetModule.Helpers
             switch (status.CategoryID)
             {
                 case (int)FlowCategoryType.Accounts:
-                    SetStatus<AccountExtension>(status.ObjectID, WorkflowStatus.Pending);
+                    SetStatus<Sdbip>(status.ObjectID, WorkflowStatus.Pending);
                     break;
 
                 case (int)FlowCategoryType.Budget:
