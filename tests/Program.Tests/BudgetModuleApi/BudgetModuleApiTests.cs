@@ -194,6 +194,16 @@ namespace Program.Tests.BudgetModuleApi
         }
 
         [Fact]
+        public void Budgeting_TheAccountTypeVirementAllowedRightsCanBeGranted()
+        {
+            var controller = new AccountTypeVirementAllowedController();
+            var permissions = new global::BudgetModule.MEF.Permissions();
+
+            Assert.All(new[] { controller.GetAuthorizationKey, controller.GetIdAuthorizationKey, controller.PostAuthorizationKey, controller.DeleteAuthorizationKey },
+                key => Assert.True(permissions.PermissionKeyExists(System.Guid.Parse(key))));
+        }
+
+        [Fact]
         public void Import_BudgetWithoutAFileIsRefused()
         {
             var response = new ImportController().Budget();

@@ -287,6 +287,12 @@ namespace BudgetModule.MEF
                 .AddPermission(new ElriDex.UserModule.Models.Permission.Permission(B2B_VIEW, "B2B_VIEW", "View", ""))
                 .AddPermission(new ElriDex.UserModule.Models.Permission.Permission(B2B_DELETE, "B2B_DELETE", "Delete", ""));
 
+            budgetModuleGroup.AddPermissionGroup(new PermissionGroup("Account type virement allowed", ""))
+                .AddPermission(new ElriDex.UserModule.Models.Permission.Permission(ACCOUNT_TYPE_VIREMENT_ALLOWED_ALL, "ACCOUNT_TYPE_VIREMENT_ALLOWED_ALL", "Show", ""))
+                .AddPermission(new ElriDex.UserModule.Models.Permission.Permission(ACCOUNT_TYPE_VIREMENT_ALLOWED_EDIT, "ACCOUNT_TYPE_VIREMENT_ALLOWED_EDIT", "Edit", ""))
+                .AddPermission(new ElriDex.UserModule.Models.Permission.Permission(ACCOUNT_TYPE_VIREMENT_ALLOWED_VIEW, "ACCOUNT_TYPE_VIREMENT_ALLOWED_VIEW", "View", ""))
+                .AddPermission(new ElriDex.UserModule.Models.Permission.Permission(ACCOUNT_TYPE_VIREMENT_ALLOWED_DELETE, "ACCOUNT_TYPE_VIREMENT_ALLOWED_DELETE", "Delete", ""));
+
             // This subgroup is captioned as a framework manager link, but it registers the
             // EMPLOYEE_* identifiers. Checks for these rights have to use the EMPLOYEE_*
             // constants.
