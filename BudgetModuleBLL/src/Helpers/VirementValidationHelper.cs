@@ -287,9 +287,7 @@ WHERE iAccBlncPeriodID IN (
 	 )
   )
   AND iAccBlncAccountID = @AccountID
-GROUP BY iAccBlncPeriodID
-	, iAccBlncAccountID
-	, iAccBlncTxBranchID",
+GROUP BY iAccBlncAccountID",
                 new Dictionary<string, object>
                 {
                     {
@@ -477,8 +475,7 @@ AND BuY.YearId = @YearId",
 	WHERE iAccBlncPeriodID = @PeriodID
 	AND iAccBlncAccountID = @AccountID
 	GROUP BY iAccBlncPeriodID
-		, iAccBlncAccountID
-		, iAccBlncTxBranchID",
+		, iAccBlncAccountID",
                 new Dictionary<string, object>
                 {
                     {
