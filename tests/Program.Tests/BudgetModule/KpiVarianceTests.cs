@@ -59,6 +59,19 @@ namespace Program.Tests.BudgetModule
         }
 
         [Fact]
+        public void ASingleLinkIsRefusedWhenTheAccountIsLinkedToAnotherKpiThatYear()
+        {
+            var fake = FakeDatabase.Install();
+            // account 2 is already linked to another KPI of KPI 7's year
+            fake.Scalars = (query, values) => query.Contains("COUNT(KAL.ID)") && Equals(values["@accountExtensionId"], 2L) ? 1 : (object)null;
+
+            var result = new KpiAccountLinkService(fake.Core).Save(new KpiAccountLink(fake.Core) { KpiId = 7, AccountExtensionId = 2 });
+
+            Assert.False(result.Valid);
+            Assert.DoesNotContain(fake.Executed, e => e.Key.Contains("INSERT"));
+        }
+
+        [Fact]
         public void PanelRatingIsTheMeanOfTheCurrentPanelMembers()
         {
             var fake = FakeDatabase.Install();

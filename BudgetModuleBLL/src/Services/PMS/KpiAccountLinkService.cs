@@ -89,6 +89,23 @@ namespace BudgetModule.BLL.Services.PMS
                 return data.ReturnFailedException<KpiAccountLink>(new ArgumentNullException(nameof(data)));
             }
 
+            // As in SaveAccountLinks, an account may be linked to only one KPI per year; another link
+            // of this KPI to the account is the same link and is updated below.
+            if (CoreFetcher().Database.RunScalar<int>(
+$@"SELECT COUNT(KAL.ID) FROM {new KpiAccountLink().TableName} KAL
+					LEFT JOIN {new Kpi().TableName} K ON K.ID = KAL.KpiId
+					WHERE KAL.AccountExtensionId = @accountExtensionId
+						AND K.YearId = (SELECT YearId FROM {new Kpi().TableName} WHERE ID = @kpiId)
+						AND KAL.KpiId <> @kpiId",
+                    new Dictionary<string, object>
+                    {
+                        { "@accountExtensionId", data.AccountExtensionId},
+                        { "@kpiId", data.KpiId}
+                    }) > 0)
+            {
+                return data.ReturnFailedException<KpiAccountLink>(new ValidationException("A link to this account for this year already exists"));
+            }
+
             // KpiId and AccountExtensionId form the upsert key, so saving an existing pair updates
             // it and does not add a duplicate.
             data.Upsert(new[] { "KpiId", "AccountExtensionId" });
