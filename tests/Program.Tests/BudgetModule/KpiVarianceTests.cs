@@ -1,5 +1,6 @@
 using System.Linq;
 using ElriDex.Models.Exceptions;
+using BudgetModule.BLL.Models.AssetVerification;
 using BudgetModule.BLL.Models.PMS;
 using BudgetModule.BLL.Services.PMS;
 using Program.Tests.Evoflow;
@@ -69,6 +70,22 @@ namespace Program.Tests.BudgetModule
 
             Assert.False(result.Valid);
             Assert.DoesNotContain(fake.Executed, e => e.Key.Contains("INSERT"));
+        }
+
+        [Fact]
+        public void AJobListsOnlyItsOwnVerificationsWhenAnotherJobHasTheSameLocation()
+        {
+            var fake = FakeDatabase.Install();
+            // the only stored verification belongs to job 6, which is also at location 9
+            fake.Tables = (query, values) => query.Contains(new AssetVerification(fake.Core).TableName)
+                && values.Values.All(v => Equals(v, 6L) || Equals(v, 9) || Equals(v, "9"))
+                ? FakeDatabase.Table(new[] { "ID", "JobId", "AssetId", "CurrentLocationId" }, new object[] { 1L, 6L, 0, 9 })
+                : null;
+            var job = new VerificationJob(fake.Core) { ID = 5, LocationId = "9" };
+
+            job.LoadAssetVerifications();
+
+            Assert.Empty(job.AssetVerifications);
         }
 
         [Fact]

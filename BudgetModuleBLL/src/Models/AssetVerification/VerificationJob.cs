@@ -56,9 +56,8 @@ namespace BudgetModule.BLL.Models.AssetVerification
 
         public void LoadAssetVerifications()
         {
-            // Verifications are selected by the asset's current location, not by this job's ID.
             var filter = new Dictionary<string, dynamic>{
-                {"CurrentLocationId",LocationId }
+                {"JobId",ID }
             };
             AssetVerifications = new AssetVerification().GetList<AssetVerification>(filter);
             foreach (var verification in AssetVerifications)
