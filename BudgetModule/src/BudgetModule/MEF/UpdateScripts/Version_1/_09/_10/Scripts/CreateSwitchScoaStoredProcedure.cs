@@ -173,6 +173,8 @@ END
 --5) Update all the accounts														(SAGE)
 	--* Update the values
 
+BEGIN TRY
+BEGIN TRANSACTION
 	--Lets use an error result table for the data that is not syncing correctly.
 IF OBJECT_ID('tempdb..#SegmentsInUse') IS NOT NULL BEGIN
 	DROP TABLE #SegmentsInUse
@@ -622,9 +624,17 @@ INSERT INTO [dbo].[_etblGLSegment]
 				Errors,
 				Message		
 			 from #ValidationResultsSync where Status in ('Failed')
+			ROLLBACK TRAN
 			RETURN
 		END	
 	DROP table #ValidationResultsSync
+	COMMIT TRAN
+END TRY
+BEGIN CATCH
+	IF @@TRANCOUNT > 0
+		ROLLBACK TRAN;
+	THROW;
+END CATCH
 
 
 
