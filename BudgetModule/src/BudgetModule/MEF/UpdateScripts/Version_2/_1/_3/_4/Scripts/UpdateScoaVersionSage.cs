@@ -108,6 +108,7 @@ SELECT @SwitchToVersionTable = (SELECT ScoaTableName from SCOA.dbo._as_SCOA_Scoa
 			A.ucGLCOstGuidCode = CAST(COALESCE(SCOA5.ScoaID,'00000000-0000-0000-0000-000000000000') as VARCHAR(36)),	--A.ucGLProjectGuidCode =
 			A.ucGLLongCostingCode = SCOA5.accountnumber, --A.ucGLLongProjectCode
 			A.ucGLLongcostingCodeDescription =  LEFT(SCOA5.SCOAAccount,250),	--A.ucGLLongProjectCodeDescription
+			A.ActiveAccount = CASE WHEN A.uiSCOAVersion <> @SageSCOAVersionID THEN 1 ELSE A.ActiveAccount END,	--Left inactive by an earlier switch
 			a.uiSCOAVersion = @NewSCOAversionID
 	FROM Accounts A
 	LEFT JOIN _as_DORDERA_AccountsAllVersions AV on AV.Accountlink = A.Accountlink AND AV.SCOAVersion = @NewSCOAversionID
