@@ -447,7 +447,7 @@ LEFT JOIN _as_DORDERA_KpiHeader  Header ON Header.SdbipId = Sdbip.ID
 LEFT JOIN _as_DORDERA_Kpi Kpi ON Kpi.KpiHeaderId = Header.ID
 LEFT JOIN _as_DORDERA_KpiActual  Actual ON Kpi.ID = Actual.KpiId
 LEFT JOIN _as_DORDERA_KpiRating  Rating ON Rating.KpiActualId = Actual.ID
-WHERE Kpi.YearId = 2   
+WHERE Kpi.YearId = (SELECT YearId FROM _as_DORDERA_PmsPeriod WHERE ID = @period)   
 AND Header.KpiClassificationId = CASE WHEN @class = 0 OR @class IS NULL
 	THEN header.KpiClassificationId
 	ELSE @class
