@@ -102,7 +102,7 @@ BEGIN
 		SET @firstName = CONCAT('f', LEFT(@userName, 19));
 		SET @lastName = CONCAT('l', LEFT(@userName, 29));
 		SET @evoEmail = LEFT(@email, 60);
-		SET @evoUserName = LEFT(@userName, 50);
+		SET @evoUserName = LEFT((SELECT Username FROM UM_User WHERE ID = @id), 50);
 	
 
 		IF @hasEvoAccount = 0 AND @password <> ''
