@@ -526,6 +526,7 @@ namespace Lordenix.Helpers
         };
         private static readonly Dictionary<string, int> SignatureOffsetPerExtension = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
         {
+            { ".ISO", 32769 },
             { ".MOV", 4 },
             { ".TAR", 257 }
         };

@@ -1,6 +1,8 @@
 using System;
 using System.Security.Cryptography;
+using System.Text;
 using Lordenix.Data.Serialization;
+using Lordenix.Helpers;
 using Lordenix.Helpers.Passwords;
 using Newtonsoft.Json;
 using Xunit;
@@ -67,6 +69,16 @@ namespace Program.Tests.Lordenix
         {
             Assert.Throws<ArgumentNullException>(() => "".EncryptStringAES());
             Assert.Throws<ArgumentNullException>(() => ((string)null).DecryptStringAES());
+        }
+
+        [Fact]
+        public void IsoImageIsKnownByItsVolumeDescriptor()
+        {
+            var image = new byte[40960];
+            image[32768] = 1;
+            Encoding.ASCII.GetBytes("CD001").CopyTo(image, 32769);
+
+            Assert.True(FileUtils.IsAllowedFile(".iso", image));
         }
     }
 }
