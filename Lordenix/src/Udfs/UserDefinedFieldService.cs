@@ -100,6 +100,7 @@ where t.name = @TableName
                 string.Empty: "ALTER TABLE " + QuoteIdentifier(tableName) + " DROP CONSTRAINT " + QuoteIdentifier(defaultConstraintName);
 
             string addDefaultSQL = string.Empty;
+            string fillNullsSQL = string.Empty;
             if (udf.ForceValue && udf.ForceValue)
             {
                 nullOrNot = "NOT NULL";
@@ -111,6 +112,8 @@ where t.name = @TableName
                 defaultValue = "'" + defaultValue.Replace("'", "''") + "'";
 
                 addDefaultSQL = "ALTER TABLE " + QuoteIdentifier(tableName) + " ADD DEFAULT " + defaultValue + " FOR " + QuoteIdentifier(columnName) + ";";
+                fillNullsSQL = "UPDATE " + QuoteIdentifier(tableName) + " SET " + QuoteIdentifier(columnName) + " = @DefaultValue WHERE " + QuoteIdentifier(columnName) + " IS NULL";
+                columnParameters.Add("@DefaultValue", udf.DefaultValue);
             }
 
             string createSql = @"IF EXISTS (
@@ -121,6 +124,7 @@ where t.name = @TableName
 )
 BEGIN
 	" + dropDefaultSQl + @";
+	" + fillNullsSQL + @";
 	ALTER TABLE " + QuoteIdentifier(tableName) + @"	ALTER COLUMN " + QuoteIdentifier(columnName) + " " + columnType[udf.DataType] + " " + nullOrNot + @";
 	" + addDefaultSQL + @";
 END
