@@ -1,7 +1,10 @@
+using System;
 using System.Linq;
 using Lordenix.Data.Databases;
 using Lordenix.Data.Databases.LordenixDataProtocol;
 using Lordenix.Data.Databases.MSSQL;
+using Lordenix.Evolution.Incidents;
+using Program.Tests.Evoflow;
 using Xunit;
 
 namespace Program.Tests.Lordenix
@@ -141,6 +144,19 @@ namespace Program.Tests.Lordenix
             var reread = SqlDatabaseConnection.GetFromConnectionString(connection.GetConnectionString());
 
             Assert.True(reread.TrustServerCertificate);
+        }
+
+        [Fact]
+        public void NewIncidentPostedAgainKeepsAValidStatus()
+        {
+            var fake = FakeDatabase.Install();
+            fake.Scalars = (q, v) => 12;
+            var incident = new IncidentHeader(fake.Core, new DateTime(2024, 5, 1), 3);
+
+            incident.PostIncident(1, 0, 3);
+            incident.PostIncident(2, 0, 3);
+
+            Assert.Contains("SELECT @triIncidentStatusID  = 1 ", fake.Executed.Last().Key);
         }
     }
 }

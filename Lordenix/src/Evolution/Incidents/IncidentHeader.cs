@@ -43,6 +43,7 @@ namespace Lordenix.Evolution.Incidents
             this.ChangeLog = string.Empty;
             this.DueBy = dueDate;
             this.CurrentEvolutionUserID = currentEvolutionUserID;
+            this.Status = IncidentStatus.NotStarted;
         }
 
         /// <summary>
