@@ -254,8 +254,8 @@ namespace Lordenix.Data.Files.Documents
 			process.StartInfo.FileName = fileInfo.FullName;
 			process.StartInfo.UseShellExecute = true;
 
-			// Without edit rights the file is briefly marked read-only while the shell opens it,
-			// then its original attributes are restored.
+			// Without edit rights the file is marked read-only until the application the shell opens
+			// it with exits, then its original attributes are restored.
 			if (DocumentPermissions != null && !DocumentPermissions.CanEdit)
 			{
 				if (networkCredentials != null)
@@ -268,7 +268,8 @@ namespace Lordenix.Data.Files.Documents
 						{
 							File.SetAttributes(fileInfo.FullName, attributes | FileAttributes.ReadOnly);
 							
-							process.Start();
+							if (process.Start())
+								process.WaitForExit();
 						}
 						finally
 						{
@@ -284,7 +285,8 @@ namespace Lordenix.Data.Files.Documents
 					{
 						File.SetAttributes(fileInfo.FullName, attributes | FileAttributes.ReadOnly);
 						
-						process.Start();
+						if (process.Start())
+							process.WaitForExit();
 					}
 					finally
 					{
